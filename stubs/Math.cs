@@ -249,5 +249,5 @@ namespace ABB.Robotics.Math
         public override string ToString() => Translation + " " + EulerZYX;
     }
 
-    public enum Axis { X, Y, Z }
+    public enum Axis { X, Y, Z, None }
 }

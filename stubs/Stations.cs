@@ -59,8 +59,8 @@ namespace ABB.Robotics.RobotStudio.Stations
         public Matrix4 GlobalMatrix => Transform.GlobalMatrix;
     }
 
-    public enum SystemState { Unknown, Starting, RapidRunning, SysFail, Stopped, Executing_Rapid }
-    public enum MechanicalUnitType { None, Robot, Single, TCPRobot }
+    public enum SystemState { Unknown, Starting, RapidRunning, SysFail, Stopped, Executing_Rapid, Started }
+    public enum MechanicalUnitType { None, Robot, Single, TCPRobot, ProcessUnit, Rotator }
     public enum MechanismType { Robot, ExternalAxis, Tool, Device, Conveyor }
     public enum JointType { Linear, Rotational }
     public enum ForwardKinematicsResult { Success, OutOfLimits, Failure }
@@ -252,10 +252,9 @@ namespace ABB.Robotics.RobotStudio.Stations
     }
 
     /// <summary>An argument of an instruction: its parameter name and value text.</summary>
-    public partial class RsInstructionArgument
+    public partial class RsInstructionArgument : ProjectObject
     {
         public RsInstructionArgument(string name, string value) { Name = name; Value = value; Enabled = true; }
-        public string Name { get; }
         public string Value { get; set; }
         public bool Enabled { get; set; }
     }

@@ -1,0 +1,29 @@
+// Stand-in for the host SDK: inverse kinematics for a target in its work object, with a tool.
+using ABB.Robotics.Math;
+
+namespace ABB.Robotics.RobotStudio.Stations
+{
+    public partial class Mechanism
+    {
+        /// <summary>
+        /// Joint values that put the tool's TCP at the target (its robtarget in its work object).
+        /// flip asks for the other wrist solution: the same orientation from the Euler angles
+        /// (z + pi, pi - y, x + pi).
+        /// </summary>
+        public bool CalculateInverseKinematics(RsTarget target, RsToolData tool, bool flip, out double[] jointValues)
+        {
+            jointValues = null;
+            if (MechanismType != MechanismType.Robot) return false;
+            Matrix4 world = target.WorkObject.ObjectFrame.GlobalMatrix * target.RobTarget.Frame.Matrix;
+            Matrix4 flange = Transform.GlobalMatrix.Inverse() * world * tool.Frame.Matrix.Inverse();
+            Vector3 p = flange.Translation, e = flange.EulerZYX;
+            double pi = System.Math.PI;
+            double[] jv = flip ? new[] { p.x, p.y, p.z, Wrap(e.z + pi), Wrap(pi - e.y), Wrap(e.x + pi) } : new[] { p.x, p.y, p.z, e.z, e.y, e.x };
+            if (!InsideLimits(jv)) return false;
+            jointValues = jv;
+            return true;
+        }
+
+        private static double Wrap(double a) => System.Math.Atan2(System.Math.Sin(a), System.Math.Cos(a));
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the host SDK: the frame a target is drawn at in the station (world), kept by the
+// target apart from its robtarget's data.
+using ABB.Robotics.Math;
+
+namespace ABB.Robotics.RobotStudio.Stations
+{
+    public partial class RsTarget
+    {
+        public Transform ReferenceFrame { get; } = new Transform(() => Matrix4.Identity);
+    }
+}
