@@ -74,11 +74,9 @@ namespace Tests
         private RsDataDeclaration Decl(string name) => _task.DataDeclarations[name];
         private Matrix4 Local(string name) => ((RsRobTarget)Decl(name)).Frame.Matrix;
         private Vector3 World(string name, string wobj) => (((RsWorkObject)Decl(wobj)).ObjectFrame.GlobalMatrix * Local(name)).Translation;
-        private double[] Axes(string name) => ((RsJointTarget)Decl(name)).GetRobotAxes(true).GetAxisValues();
+        private double[] Axes(string name) => ((RsJointTarget)Decl(name)).GetRobotAxes(true).GetAxisValues().Select(v => Math.Round(v, 9) + 0.0).ToArray();
 
         private static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected.Distance(actual) < 1e-9, actual.ToString());
-
-        private static void Near(double[] expected, double[] actual) => Assert.Equal(expected.Select(v => Math.Round(v, 9)), actual.Select(v => Math.Round(v, 9) + 0.0));
 
         // J13
         [Fact]
@@ -92,7 +90,7 @@ namespace Tests
             Near(new Vector3(0.4, -0.1, 0.5), Local("T20").Translation);
             Near(t30 + v, World("T30", "wobj1"));
             Near(v, _task.Targets[0].ReferenceFrame.GlobalMatrix.Translation);
-            Near(new[] { 0.6, 0.2, 0.8, 0, 0, 0 }, Axes("J10"));
+            Assert.Equal(new[] { 0.6, 0.2, 0.8, 0, 0, 0 }, Axes("J10"));
             Assert.Equal(count, _task.DataDeclarations.Count);
         }
 
@@ -103,7 +101,7 @@ namespace Tests
             Near(new Vector3(0.5, 0, 0.5), World("T10", "wobj0"));
             Near(new Vector3(0, 1, 0), Local("T10").GetAxisVector(Axis.X));
             Near(new Vector3(0.3, 0.5, 0.5), World("T20", "wobj1"));
-            Near(new[] { 0.5, 0, 0.8, Math.PI / 2, 0, 0 }, Axes("J10"));
+            Assert.Equal(new[] { 0.5, 0, 0.8, Math.Round(Math.PI / 2, 9), 0, 0 }, Axes("J10"));
 
             _controller.SystemState = SystemState.Stopped;
             ShellTaskDialog.Answer(DialogResult.OK);
@@ -215,11 +213,9 @@ namespace Tests
         [Fact]
         public void ArgumentPropertiesGetTheChoiceListsOfTheirTypes()
         {
-            foreach (string w in new[] { "wobj10", "wobj2" }) _task.DataDeclarations.Add(new RsWorkObject { Name = w });
-            _task.DataDeclarations.Add(new RsToolData { Name = "tool1" });
-            _task.DataDeclarations.Add(new RsGenericDataDeclaration("bool") { Name = "flag1" });
-            _task.DataDeclarations.Add(new RsGenericDataDeclaration("num") { Name = "reg10" });
-            _task.DataDeclarations.Add(new RsGenericDataDeclaration("num") { Name = "reg2", ModuleName = "Other", Local = true });
+            foreach (RsDataDeclaration data in new RsDataDeclaration[] { new RsWorkObject { Name = "wobj10" }, new RsWorkObject { Name = "wobj2" }, new RsToolData { Name = "tool1" },
+                new RsGenericDataDeclaration("bool") { Name = "flag1" }, new RsGenericDataDeclaration("num") { Name = "reg10" }, new RsGenericDataDeclaration("num") { Name = "reg2", ModuleName = "Other", Local = true } })
+                _task.DataDeclarations.Add(data);
             var d = Description("Proc");
             Group(d, "On:switch:opt", "Off:switch:opt");
             foreach (string p in new[] { "Tool:tooldata", "WObj:wobjdata:opt", "Unit:mecunit", "Flag:bool", "Value:num:opt" }) Group(d, p);
