@@ -39,11 +39,10 @@ namespace Tests
             var axes = default(RobotAxisValues);
             RobotAxisValues.SetAxisValues(ref axes, new[] { 0.5, 0, 0.8, 0, 0, 0 });
             jt.SetRobotAxes(axes, true);
-            _path = AddPath("Path_10");
+            _task.PathProcedures.Add(_path = new RsPathProcedure("Path_10"));
             Move(_path, "ToPoint", "T10");
             Move(_path, "ToPoint", "T20", "WObj", "wobj1");
-            Move(_path, "ToPoint", "T30", "WObj", "wobj1");
-            Move(_path, "ToPoint", "T30", "WObj", "wobj1");
+            for (int i = 0; i < 2; i++) Move(_path, "ToPoint", "T30", "WObj", "wobj1");
             Move(_path, "ToJointPos", "J10", "Tool", "tool0");
         }
 
@@ -55,13 +54,6 @@ namespace Tests
             rt.Frame.Matrix = new Matrix4(new Vector3(x, y, 0.5), new Vector3(Deg(rx), 0, Deg(rz)));
             _task.DataDeclarations.Add(rt);
             return rt;
-        }
-
-        private RsPathProcedure AddPath(string name)
-        {
-            var path = new RsPathProcedure(name);
-            _task.PathProcedures.Add(path);
-            return path;
         }
 
         private static void Move(RsPathProcedure path, params string[] args)
@@ -114,7 +106,8 @@ namespace Tests
         // five moves at x 0, 0.1, 0.3, 0.6, 1.0 from 0 to 90 deg about Z; P3 tilted 20 deg about X
         private RsPathProcedure InterpolationPath()
         {
-            RsPathProcedure path = AddPath("Interp");
+            var path = new RsPathProcedure("Interp");
+            _task.PathProcedures.Add(path);
             double[][] p = { new[] { 0, 0, 0.0 }, new[] { 0.1, 0, 10 }, new[] { 0.3, 20, 0.0 }, new[] { 0.6, 0, 30.0 }, new[] { 1, 0, 90.0 } };
             for (int i = 0; i < 5; i++) Move(path, "ToPoint", Rob("P" + (i + 1), p[i][0], 0, p[i][1], p[i][2]).Name);
             return path;
@@ -133,7 +126,7 @@ namespace Tests
         }
 
         [Fact]
-        public void InterpolationModesAndRange()
+        public void InterpolationModesRangeAndErrors()
         {
             RsPathProcedure path = InterpolationPath();
             new PathInterpolationHelper(path).InterpolatePath(false, Axis.None, "P2", "P4");
@@ -151,12 +144,7 @@ namespace Tests
             Near(z, Local("P3").GetAxisVector(Axis.Z));
             Assert.Equal(0, Local("P3").GetAxisVector(Axis.X).Dot(z), 9);
             Near(new Vector3(0.3, 0, 0.5), Local("P3").Translation);
-        }
 
-        [Fact]
-        public void InterpolationErrors()
-        {
-            RsPathProcedure path = InterpolationPath();
             Move(path, "CirPoint", Rob("C1", 1.1, 0.1, 0, 0).Name, "ToPoint", Rob("P6", 1.0, 0.2, 0, 0).Name);
             var helper = new PathInterpolationHelper(path);
             string Error(bool linear, string start, string end) =>
