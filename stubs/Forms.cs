@@ -91,6 +91,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             if (StickySelection && _selection.Length > 0) return;
             _selection = new Selection(ABB.Robotics.RobotStudio.Selection.SelectedObjects.ToArray());
             SelectionChanged?.Invoke(this, EventArgs.Empty);
+            ValidateToolControlInternal();
         }
 
         protected override void OnLoad(EventArgs e)

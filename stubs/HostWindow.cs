@@ -34,7 +34,7 @@ namespace HostStandIn
             _objects.SelectedIndexChanged += (s, e) => SelectFromList();
             Logger.MessageAdded += (s, m) => _log.Items.Add(m);
             ProjectObject.ProjectObjectChanged += (s, e) => { if (e.ChangeType != ProjectObjectChangeType.Modified) FillObjects(); };
-            Application.Idle += (s, e) => UpdateCommands();
+            Application.Idle += (s, e) => { UpdateCommands(); UIEnvironment.RaiseIdle(); };
         }
 
         public IEnumerable<ToolStripButton> CommandButtons => _buttons.Values;

@@ -62,7 +62,7 @@ namespace ABB.Robotics.RobotStudio.Stations
     public enum SystemState { Unknown, Starting, RapidRunning, SysFail, Stopped, Executing_Rapid }
     public enum MechanicalUnitType { None, Robot, Single, TCPRobot }
     public enum MechanismType { Robot, ExternalAxis, Tool, Device, Conveyor }
-    public enum JointType { Linear, Rotational }
+    public enum JointType { Linear, Rotational, Undefined }
     public enum ForwardKinematicsResult { Success, OutOfLimits, Failure }
     public enum SimulationState { Stopped, Running, Paused }
 
@@ -99,7 +99,7 @@ namespace ABB.Robotics.RobotStudio.Stations
     /// forward kinematics gives the TCP in its base frame (Transform), and inverse kinematics is the
     /// exact inverse within the joint limits. An external axis has one linear or revolute joint.
     /// </summary>
-    public partial class Mechanism : ProjectObject
+    public partial class Mechanism : GraphicComponent
     {
         private double[] _jointValues;
 

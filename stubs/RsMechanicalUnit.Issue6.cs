@@ -1,0 +1,65 @@
+// Stand-in of the host SDK (issue 6): activation of a mechanical unit, its logical axes and the
+// joints of its mechanism they drive, and the units of a task.
+using System;
+using System.Linq;
+using RobotStudio.API.Internal;
+
+namespace ABB.Robotics.RobotStudio.Stations
+{
+    public partial class RsMechanicalUnit
+    {
+        private MechanicalUnitActivationMode _activationMode = MechanicalUnitActivationMode.Active;
+
+        public static event EventHandler ActivationModeChanged;
+
+        public MechanicalUnitActivationMode ActivationMode
+        {
+            get { return _activationMode; }
+            set { _activationMode = value; ActivationModeChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
+        /// <summary>Number of joints: those of the mechanism, or one for a conveyor without one.</summary>
+        private int JointCount => Mechanism?.JointTypes.Length ?? 1;
+
+        private bool IsRobot => MechanicalUnitType == MechanicalUnitType.Robot || MechanicalUnitType == MechanicalUnitType.TCPRobot;
+
+        /// <summary>
+        /// The logical axis of each joint. A robot's joints are axes 1 to 6; the other units of the
+        /// same task number their joints on from 7 (eax_a), in the order of the controller's units.
+        /// </summary>
+        public int[] GetLogicalAxis()
+        {
+            int first = 1;
+            if (!IsRobot)
+            {
+                first = 7;
+                RsIrc5Controller controller = Parent as RsIrc5Controller;
+                foreach (RsMechanicalUnit mu in controller?.MechanicalUnits ?? Enumerable.Empty<RsMechanicalUnit>())
+                {
+                    if (mu == this) break;
+                    if (!mu.IsRobot && mu.Mechanism?.Task == Mechanism?.Task) first += mu.JointCount;
+                }
+            }
+            return Enumerable.Range(first, JointCount).ToArray();
+        }
+
+        /// <summary>The index in the mechanism's joint values of each joint.</summary>
+        public int[] GetMechanismJointIndex() => Enumerable.Range(0, JointCount).ToArray();
+
+        /// <summary>Whether a conveyor moves by this unit: a conveyor mechanism, or a conveyor connected to it.</summary>
+        public bool IsConveyor() =>
+            Mechanism?.MechanismType == MechanismType.Conveyor
+            || ApiServices.Conveyor.GetConnection(Parent as RsIrc5Controller, Name) != null;
+    }
+
+    public partial class RsIrc5Controller
+    {
+        /// <summary>The units of the task's controller whose mechanism the task drives.</summary>
+        public static RsMechanicalUnit[] FindMechanicalUnitsByTask(RsTask task)
+        {
+            RsIrc5Controller controller = task?.Parent as RsIrc5Controller;
+            if (controller == null) return new RsMechanicalUnit[0];
+            return controller.MechanicalUnits.Where(mu => mu.Mechanism != null && mu.Mechanism.Task == task).ToArray();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in of the host SDK: the base of the station's graphical objects (mechanisms, conveyors).
+namespace ABB.Robotics.RobotStudio.Stations
+{
+    public partial class GraphicComponent : ProjectObject
+    {
+    }
+}
