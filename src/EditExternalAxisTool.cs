@@ -153,8 +153,8 @@ namespace ValleTia.ElementToolControls
         protected override bool ValidateToolControl()
         {
             if (!base.ValidateToolControl() || FilteredSelection.Count == 0) return false;
-            Type type = FilteredSelection.First().GetType();
-            return FilteredSelection.All(s => s.GetType() == type);
+            Type type = FilteredSelection.First()?.GetType();
+            return FilteredSelection.All(s => s?.GetType() == type);
         }
 
         private void InitializeComponent()
@@ -729,7 +729,7 @@ namespace ValleTia.ElementToolControls
         private void EnableControls()
         {
             Type type = FilteredSelection.First().GetType();
-            base.Enabled = FilteredSelection.All(s => s.GetType() == type);
+            base.Enabled = FilteredSelection.All(s => s?.GetType() == type);
             foreach (System.Windows.Forms.Control ctl in base.Controls)
             {
                 if (ctl is System.Windows.Forms.Button

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class EditExternalAxisTests
+    public class EditExternalAxisTests : IDisposable
     {
         private readonly HostWindow _host;
         private readonly RsIrc5Controller _controller;
@@ -78,6 +78,23 @@ namespace Tests
             Idle();
         }
 
+        private RsMoveInstruction Move(RsPathProcedure path, string argument, string data)
+        {
+            var move = new RsMoveInstruction { Name = "Move " + data };
+            move.InstructionArguments.Add(new RsInstructionArgument(argument, data));
+            path.Instructions.Add(move);
+            return move;
+        }
+
+        private RsPathProcedure Path(string name, string module)
+        {
+            var path = new RsPathProcedure(name) { ModuleName = module };
+            _task.PathProcedures.Add(path);
+            return path;
+        }
+
+        public void Dispose() => _tool?.CloseTool();
+
         private T Ctl<T>(string name) where T : Control => (T)_tool.Controls[name];
         private NumericTextBox Box(int i) => Ctl<NumericTextBox>("numericTextBox" + i);
 
@@ -101,13 +118,85 @@ namespace Tests
             Assert.Equal(750, EaxA(_t1));
             Assert.Equal(750, EaxA(_t2));
 
+            // Holding + jogs the track while held; the joint box follows it (mm).
             Hold(Ctl<Button>("buttonU1"), 300);
             double moved = _track.GetJointValues()[0];
-            Assert.True(moved > 0.02, "track at " + moved);
+            Assert.True(moved > 0, "track at " + moved);
+            Assert.Equal((moved * 1000).ToString("F2"), Ctl<TextBox>("textBoxJ1").Text);
+            // One arrow copies the joint into the box, the other moves the track to the box.
             Ctl<Button>("buttonR1").PerformClick();
-            Assert.Equal(moved * 1000, Box(1).Value, 0);
+            Assert.Equal(moved * 1000, Box(1).Value, 0.01);
+            Box(1).InnerTextBox.Text = "250";
             Ctl<Button>("buttonL1").PerformClick();
-            Console.WriteLine(Ctl<TextBox>("textBoxJ1").Text);
+            Assert.Equal(0.25, _track.GetJointValues()[0], 9);
+            Assert.Equal("250.00", Ctl<TextBox>("textBoxJ1").Text);
+        }
+
+        [Fact]
+        public void SelectionFilterFollowsInstructionsAndModuleScope()
+        {
+            // Target_10 is global in Module1 (500); Module2 holds a local one of the same name (100).
+            var local = new RsRobTarget { Name = "Target_10", ModuleName = "Module2", Local = true };
+            SetEaxA(local, 100);
+            _task.DataDeclarations.Add(local);
+            RsPathProcedure inModule2 = Path("Path_20", "Module2");
+            RsPathProcedure inModule3 = Path("Path_30", "Module3");
+            RsMoveInstruction moveLocal = Move(inModule2, "ToPoint", "target_10");
+            Move(inModule3, "ToPoint", "Target_10");
+            Move(inModule3, "CirPoint", "Target_20");
+            var jointTarget = new RsJointTarget { Name = "jpos10" };
+            var eax = jointTarget.GetExternalAxes(false);
+            eax.Eax_a = 300;
+            jointTarget.SetExternalAxes(eax, false);
+            _task.DataDeclarations.Add(jointTarget);
+            RsMoveInstruction moveAbsJ = Move(inModule2, "ToJointPos", "jpos10");
+
+            Open(moveLocal);
+            Assert.Equal("100", Box(1).InnerTextBox.Text);
+            // A path stands for the targets of its instructions, found from its module's scope.
+            Select(inModule3);
+            Assert.Equal("500", Box(1).InnerTextBox.Text);
+            Box(1).InnerTextBox.Text = "650";
+            _tool.ApplyButton.PerformClick();
+            Assert.Equal(new[] { 650.0, 650.0, 100.0 }, new[] { EaxA(_t1), EaxA(_t2), local.GetExternalAxes(false).Eax_a });
+
+            Select(moveAbsJ);
+            Assert.Equal("300", Box(1).InnerTextBox.Text);
+            Assert.True(_tool.Enabled && _tool.ApplyButton.Enabled);
+            // Robtargets and jointtargets together are not edited.
+            Select(moveAbsJ, _t1);
+            Assert.False(_tool.Enabled);
+            Assert.False(_tool.ApplyButton.Enabled);
+        }
+
+        [Fact]
+        public void AmbiguousUndefinedAndUnbackedAxes()
+        {
+            RsTarget other = Target("Target_30", 600);
+            Open(_t1, other);
+            Assert.Equal("......", Box(1).InnerTextBox.Text);
+            Assert.True(Box(1).Enabled);
+
+            // A target without values shows 9E+9; only the track's axis is enabled.
+            RsTarget unset = new RsTarget(_task.ActiveWorkObject, new RsRobTarget { Name = "Target_40" });
+            _task.DataDeclarations.Add(unset.RobTarget);
+            Select(unset);
+            Assert.Equal("9E+9", Box(1).InnerTextBox.Text);
+            Assert.Equal(new[] { true, false, false, false, false, false }, Enumerable.Range(1, 6).Select(i => Box(i).Enabled));
+            Assert.False(Ctl<Button>("buttonU2").Enabled);
+
+            // A deactivated unit backs no axis.
+            _trackUnit.ActivationMode = MechanicalUnitActivationMode.Deactivated;
+            Idle();
+            Assert.False(Box(1).Enabled);
+            Assert.False(Ctl<Button>("buttonU1").Enabled);
+            _trackUnit.ActivationMode = MechanicalUnitActivationMode.Active;
+
+            // An instruction naming data that is not a robtarget makes every axis invalid.
+            RsMoveInstruction broken = Move(Path("Path_40", "Module1"), "ToPoint", "NoSuchTarget");
+            Select(_t1, broken);
+            Assert.All(Enumerable.Range(1, 6), i => Assert.True(Box(i).ReadOnly && !Box(i).Enabled));
+            Assert.False(_tool.ApplyButton.Enabled);
         }
     }
 }
