@@ -25,7 +25,7 @@ namespace ABB.Robotics.RobotStudio.Stations
 
         /// <summary>
         /// The logical axis of each joint. A robot's joints are axes 1 to 6; the other units of the
-        /// same task number their joints on from 7 (eax_a), in the order of the controller's units.
+        /// controller number their joints on from 7 (eax_a), in the order of the controller's units.
         /// </summary>
         public int[] GetLogicalAxis()
         {
@@ -37,7 +37,7 @@ namespace ABB.Robotics.RobotStudio.Stations
                 foreach (RsMechanicalUnit mu in controller?.MechanicalUnits ?? Enumerable.Empty<RsMechanicalUnit>())
                 {
                     if (mu == this) break;
-                    if (!mu.IsRobot && mu.Mechanism?.Task == Mechanism?.Task) first += mu.JointCount;
+                    if (!mu.IsRobot) first += mu.JointCount;
                 }
             }
             return Enumerable.Range(first, JointCount).ToArray();

@@ -111,7 +111,14 @@ namespace Tests
         [Fact]
         public void ShowsSetsAndJogsTheTrackAxisOfTheSelectedTargets()
         {
-            Open(_t1, _t2);
+            _tool = new EditExternalAxisTool();
+            _host.ShowTool(_tool);
+            // The user picks both targets in the host's object list.
+            ListBox list = _host.ObjectList;
+            for (int i = 0; i < list.Items.Count; i++)
+                if (list.Items[i].ToString().Contains("(RsTarget)")) list.SetSelected(i, true);
+            Idle();
+            Assert.Equal(new object[] { _t1, _t2 }, _tool.Selection);
             Assert.Equal("500", Box(1).InnerTextBox.Text);
             Box(1).InnerTextBox.Text = "750";
             _tool.ApplyButton.PerformClick();
@@ -122,6 +129,9 @@ namespace Tests
             Hold(Ctl<Button>("buttonU1"), 300);
             double moved = _track.GetJointValues()[0];
             Assert.True(moved > 0, "track at " + moved);
+            Thread.Sleep(120);
+            Application.DoEvents();
+            Assert.Equal(moved, _track.GetJointValues()[0]);
             Assert.Equal((moved * 1000).ToString("F2"), Ctl<TextBox>("textBoxJ1").Text);
             // One arrow copies the joint into the box, the other moves the track to the box.
             Ctl<Button>("buttonR1").PerformClick();
@@ -129,7 +139,7 @@ namespace Tests
             Box(1).InnerTextBox.Text = "250";
             Ctl<Button>("buttonL1").PerformClick();
             Assert.Equal(0.25, _track.GetJointValues()[0], 9);
-            Assert.Equal("250.00", Ctl<TextBox>("textBoxJ1").Text);
+            Assert.Equal(250.0.ToString("F2"), Ctl<TextBox>("textBoxJ1").Text);
         }
 
         [Fact]
@@ -197,6 +207,24 @@ namespace Tests
             Select(_t1, broken);
             Assert.All(Enumerable.Range(1, 6), i => Assert.True(Box(i).ReadOnly && !Box(i).Enabled));
             Assert.False(_tool.ApplyButton.Enabled);
+        }
+
+        [Fact]
+        public void ConveyorAxisJogsTheConnectedConveyor()
+        {
+            // A unit without mechanism that a conveyor is connected to: its axis is eax_b.
+            _controller.MechanicalUnits.Add(new RsMechanicalUnit { Name = "CNV1", MechanicalUnitType = MechanicalUnitType.Single });
+            Open(_t1);
+            Assert.False(Box(2).Enabled);
+
+            var conveyor = new Conveyor { Name = "Conveyor" };
+            Station.ActiveStation.GraphicComponents.Add(conveyor);
+            conveyor.Connections.Add(new ConveyorConnection { Controller = _controller, MechanicalUnitName = "CNV1" });
+            Select(_t2);
+            Assert.True(Box(2).Enabled);
+            Hold(Ctl<Button>("buttonU2"), 200);
+            Assert.True(conveyor.Layout.Position > 0);
+            Assert.Equal(0, _track.GetJointValues()[0]);
         }
     }
 }
