@@ -10,10 +10,16 @@ namespace ABB.Robotics.RobotStudio.Stations
     {
         public List<RsInstructionDescription> InstructionDescriptions { get; } = new List<RsInstructionDescription>();
 
-        /// <summary>The declaration of that name in the module, else the task-global (not local) one of another module.</summary>
-        public RsDataDeclaration FindDataDeclarationFromModuleScope(string name, string moduleName) =>
-            DataDeclarations.FirstOrDefault(d => d.Name == name && d.ModuleName == moduleName)
-            ?? DataDeclarations.FirstOrDefault(d => d.Name == name && !d.Local);
+        /// <summary>
+        /// The data a name means in the module (RAPID names ignore case): the module's own
+        /// declaration first, else a declaration of another module that is not local.
+        /// </summary>
+        public RsDataDeclaration FindDataDeclarationFromModuleScope(string name, string moduleName)
+        {
+            Func<string, string, bool> same = (a, b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+            return DataDeclarations.FirstOrDefault(d => same(d.Name, name) && same(d.ModuleName, moduleName))
+                ?? DataDeclarations.FirstOrDefault(d => same(d.Name, name) && !d.Local);
+        }
 
         public RsDataDeclaration[] FindDataDeclarationsByType(Type type) => DataDeclarations.Where(type.IsInstanceOfType).ToArray();
 

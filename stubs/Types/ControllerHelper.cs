@@ -1,7 +1,9 @@
 // Stand-in for the host's controller services: names of the task's data of a RAPID data type that
-// are visible from a module (its own data and the task-global data of other modules).
+// are visible from a module (its own data and the task-global data of other modules), and the arm
+// plane of a seven-axis robot.
 using System;
 using System.Linq;
+using ABB.Robotics.Math;
 using ABB.Robotics.RobotStudio.Stations;
 
 namespace RobotStudio.API.Internal
@@ -14,6 +16,21 @@ namespace RobotStudio.API.Internal
                 .Where(d => string.Equals(d.DataType, dataType, StringComparison.OrdinalIgnoreCase))
                 .Where(d => d.ModuleName == moduleName || (includeGlobal && !d.Local))
                 .Select(d => d.Name).ToArray();
+        }
+
+        /// <summary>
+        /// The arm plane of a seven-axis robot. The stand-in's mechanisms have no seven-axis robot,
+        /// so every mechanism has no arm plane: false, with identity frames and zero values.
+        /// </summary>
+        public static bool GetArmPlaneInfo(Mechanism mech, out Matrix4 baseToArmFrame, out Matrix4 baseToTCP,
+            out double armAngle, out double armOffset, out int turns)
+        {
+            baseToArmFrame = Matrix4.Identity;
+            baseToTCP = Matrix4.Identity;
+            armAngle = 0;
+            armOffset = 0;
+            turns = 0;
+            return false;
         }
     }
 }
