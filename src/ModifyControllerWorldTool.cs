@@ -379,7 +379,7 @@ namespace ValleTia.ElementToolControls
     {
       // Outside the per-task combo mode, the panel always works on the first task.
       RsTask selectedTask = (m_controller!=null && m_controller.Tasks.Count>0) ? m_controller.Tasks[0] : null;
-      if (m_MultiMoveType == VcConfigurationData.MultiMoveOptionType.SingleMotionTask)
+      if (m_controller != null && m_MultiMoveType == VcConfigurationData.MultiMoveOptionType.SingleMotionTask)
       {
         // Uses the same index offset as Apply. The all-tasks entry shows the first task's values.
         selectedTask = comboBoxTasks.SelectedIndex > 0 ? m_controller.Tasks[comboBoxTasks.SelectedIndex - 1] : m_controller.Tasks[0];

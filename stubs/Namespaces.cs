@@ -5,4 +5,4 @@ namespace ABB.Robotics.RobotStudio.UI.Forms { internal class NamespaceMarker { }
 namespace ABB.Robotics.RobotStudio.Project { internal class NamespaceMarker { } }
 namespace ABB.Robotics.RobotStudio.Diagnostics { internal class NamespaceMarker { } }
 namespace RobotStudio.API.Internal { internal class NamespaceMarker { } }
-namespace RobotStudio.Services.Controller { public class VcConfigurationData { } }
+namespace RobotStudio.Services.Controller { public partial class VcConfigurationData { } }

@@ -1,0 +1,21 @@
+// Stand-in of the host's undo context: undo steps that group the edits made between their
+// begin and end. The stand-in keeps no history; it tracks the open steps.
+namespace ABB.Robotics.RobotStudio.Project
+{
+    public enum CancelUndoStepType { Silent, RestoreBackup }
+
+    public static partial class UndoContext
+    {
+        private static int _openSteps;
+
+        public static void BeginUndoStep(string name) => _openSteps++;
+
+        /// <summary>Drops the open step's edits from the history; the step still has to be ended.</summary>
+        public static void CancelUndoStep(CancelUndoStepType type) { }
+
+        public static void EndUndoStep()
+        {
+            if (_openSteps > 0) _openSteps--;
+        }
+    }
+}
