@@ -1,8 +1,13 @@
 // Stand-in of the host's undo context: undo steps that group the edits made between their
 // begin and end. The stand-in keeps no history; it tracks the open steps.
-namespace ABB.Robotics.RobotStudio.Project
+namespace ABB.Robotics.RobotStudio.Stations
 {
     public enum CancelUndoStepType { Silent, RestoreBackup }
+}
+
+namespace ABB.Robotics.RobotStudio.Project
+{
+    using ABB.Robotics.RobotStudio.Stations;
 
     public static partial class UndoContext
     {
@@ -10,7 +15,7 @@ namespace ABB.Robotics.RobotStudio.Project
 
         public static void BeginUndoStep(string name) => _openSteps++;
 
-        /// <summary>Drops the open step's edits from the history; the step still has to be ended.</summary>
+        /// <summary>Drops the open step's edits; the stand-in has no history to drop them from. The step still has to be ended.</summary>
         public static void CancelUndoStep(CancelUndoStepType type) { }
 
         public static void EndUndoStep()
