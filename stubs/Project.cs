@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace ABB.Robotics.RobotStudio
 {
-    public enum ProjectObjectChangeType { Added, Removed, Moved, Modified }
+    public enum ProjectObjectChangeType { Added, Removed, Moved, Modified, Modify = Modified, PropertyChanged }
 
     public class ProjectObjectChangedEventArgs : EventArgs
     {

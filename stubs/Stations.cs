@@ -64,7 +64,7 @@ namespace ABB.Robotics.RobotStudio.Stations
     public enum MechanismType { Robot, ExternalAxis, Tool, Device, Conveyor }
     public enum JointType { Linear, Rotational }
     public enum ForwardKinematicsResult { Success, OutOfLimits, Failure }
-    public enum SimulationState { Stopped, Running, Paused }
+    public enum SimulationState { Stopped, Running, Paused, Editing, VirtualTimeSim }
 
     public static partial class Simulator
     {
@@ -180,7 +180,11 @@ namespace ABB.Robotics.RobotStudio.Stations
         public ProjectObjectCollection<RsPathProcedure> PathProcedures { get; }
         public ProjectObjectCollection<RsTarget> Targets { get; }
         public RsWorkObject ActiveWorkObject { get; set; }
-        public RsToolData ActiveTool { get; set; }
+        public RsToolData ActiveTool
+        {
+            get { return _activeTool; }
+            set { _activeTool = value; ActiveToolChanged?.Invoke(this, new ProjectObjectPropertyChangedEventArgs()); }
+        }
         public RsPathProcedure ActivePathProcedure { get; set; }
     }
 
@@ -262,7 +266,7 @@ namespace ABB.Robotics.RobotStudio.Stations
 
     public partial class RsInstruction : ProjectObject
     {
-        public List<RsInstructionArgument> InstructionArguments { get; } = new List<RsInstructionArgument>();
+        public RsInstructionArgumentCollection InstructionArguments { get; } = new RsInstructionArgumentCollection();
 
         public RsInstructionArgument GetArgumentByName(string name) => InstructionArguments.FirstOrDefault(a => a.Name == name);
     }

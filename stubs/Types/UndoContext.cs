@@ -13,7 +13,12 @@ namespace ABB.Robotics.RobotStudio.Project
     {
         private static int _openSteps;
 
+        public static bool IsInUndoStep => _openSteps > 0;
+
         public static void BeginUndoStep(string name) => _openSteps++;
+
+        /// <summary>Opens a step whose edits join the last step; it is ended like any other.</summary>
+        public static void AppendToUndoStep(string name) => _openSteps++;
 
         /// <summary>Drops the open step's edits; the stand-in has no history to drop them from. The step still has to be ended.</summary>
         public static void CancelUndoStep(CancelUndoStepType type) { }

@@ -1,0 +1,52 @@
+// Stand-in of the host SDK: a task's targets of a work object, the change of its active tool, and
+// the joint values of its external axes (the joints of its units other than robots, in the order
+// of the controller's units, as eax_a to eax_f; metres and radians).
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ABB.Robotics.RobotStudio.Stations
+{
+    public partial class RsTask
+    {
+        private const double NotUsed = 9E9;
+        private RsToolData _activeTool;
+
+        public event ProjectObjectPropertyChangedEventHandler ActiveToolChanged;
+
+        public RsTarget[] FindTargetsByWorkObject(RsWorkObject workObject) => Targets.Where(t => t.WorkObject == workObject).ToArray();
+
+        private IEnumerable<Mechanism> ExternalAxisMechanisms() =>
+            ((Parent as RsIrc5Controller)?.MechanicalUnits ?? Enumerable.Empty<RsMechanicalUnit>())
+            .Where(u => u.Mechanism != null && u.Mechanism.Task == this
+                        && u.MechanicalUnitType != MechanicalUnitType.Robot && u.MechanicalUnitType != MechanicalUnitType.TCPRobot)
+            .Select(u => u.Mechanism);
+
+        /// <summary>Six values, eax_a to eax_f; 9E9 where no joint is.</summary>
+        public double[] GetExternalAxisJointValues()
+        {
+            List<double> values = ExternalAxisMechanisms().SelectMany(m => m.GetJointValues()).Take(6).ToList();
+            while (values.Count < 6) values.Add(NotUsed);
+            return values.ToArray();
+        }
+
+        /// <summary>
+        /// Sets the joints from eax_a on; a 9E9 value leaves its joint as it is. False, with no joint
+        /// changed, when a value is outside its joint's limits.
+        /// </summary>
+        public bool SetExternalAxisJointValues(double[] values, bool notify)
+        {
+            var updates = new List<KeyValuePair<Mechanism, double[]>>();
+            int next = 0;
+            foreach (Mechanism m in ExternalAxisMechanisms())
+            {
+                double[] jv = m.GetJointValues();
+                for (int j = 0; j < jv.Length; j++, next++)
+                    if (next < values.Length && values[next] != NotUsed) jv[j] = values[next];
+                if (!m.InsideLimits(jv)) return false;
+                updates.Add(new KeyValuePair<Mechanism, double[]>(m, jv));
+            }
+            foreach (var u in updates) u.Key.SetJointValues(u.Value, notify);
+            return true;
+        }
+    }
+}
