@@ -196,7 +196,7 @@ namespace Tests
             Assert.False(Ctl<Button>("buttonU2").Enabled);
 
             // A deactivated unit backs no axis.
-            _trackUnit.ActivationMode = MechanicalUnitActivationMode.Deactivated;
+            _trackUnit.ActivationMode = MechanicalUnitActivationMode.Inactive;
             Idle();
             Assert.False(Box(1).Enabled);
             Assert.False(Ctl<Button>("buttonU1").Enabled);

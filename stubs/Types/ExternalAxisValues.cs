@@ -10,5 +10,8 @@ namespace ABB.Robotics.RobotStudio.Stations
         public double Eax_d { get; set; }
         public double Eax_e { get; set; }
         public double Eax_f { get; set; }
+
+        /// <summary>eax_a to eax_f.</summary>
+        public double[] GetAxisValues() => new[] { Eax_a, Eax_b, Eax_c, Eax_d, Eax_e, Eax_f };
     }
 }
