@@ -631,7 +631,6 @@ namespace ValleTia.ElementToolControls
             bool isCircularTrue = this.radioButtonCircular.Checked;
 
             Matrix4 StationMatrix = useWobj.ObjectFrame.GlobalMatrix;
-            // The inverted work-object matrix is computed but not used by the shown code.
             StationMatrix.InvertRigid();
 
             string strTargetName = "";
@@ -705,7 +704,7 @@ namespace ValleTia.ElementToolControls
 
                     i0 = i0 + 1;
                     TempMatrixArray.Add(rotatedIdentity);
-                    ToolPositionArray.Add(CurMatrix);
+                    ToolPositionArray.Add(StationMatrix * CurMatrix);
                 }
 
                 Matrix4 cirFrameMat = Matrix4.Identity;

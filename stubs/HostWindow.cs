@@ -86,6 +86,8 @@ namespace HostStandIn
             if (o is RsMechanicalUnit m && m.Mechanism != null) return new ProjectObject[] { m.Mechanism };
             if (o is RsTask t) return t.DataDeclarations.Concat<ProjectObject>(t.Targets).Concat(t.PathProcedures);
             if (o is RsPathProcedure p) return p.Instructions;
+            if (o is Part part) return part.Bodies;
+            if (o is Body b) return b.Wires.Concat<ProjectObject>(b.Faces);
             return Enumerable.Empty<ProjectObject>();
         }
 
