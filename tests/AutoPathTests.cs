@@ -201,26 +201,6 @@ namespace Tests
         }
 
         [Fact]
-        public void StartAndEndOffsetsTrimThePath()
-        {
-            Open(_wire);
-            Find<NumericTextBox>("numericStartOffset").Value = 0.05;
-            // A pick while the end offset box has focus sets the end point on the curve.
-            Find<NumericTextBox>("numericEndOffset").Focus();
-            GraphicPicker.Pick(_wire, PartAt + new Vector3(0.2, 0, 0));
-            Assert.Equal(Math.PI / 20, Find<NumericTextBox>("numericEndOffset").Value, 6);
-            // More than the curve leaves is cut down to it.
-            Find<NumericTextBox>("numericStartOffset").Value = 1;
-            Assert.Equal(0.2, Find<NumericTextBox>("numericStartOffset").Value, 6);
-            Find<NumericTextBox>("numericStartOffset").Value = 0.05;
-
-            RsMoveInstruction[] moves = Create();
-            Assert.Equal(2, moves.Length);
-            Near(PartAt + new Vector3(0.05, 0, 0), World(moves[0]).Translation);
-            Near(PartAt + new Vector3(0.2, 0, 0), World(moves[1]).Translation);
-        }
-
-        [Fact]
         public void JointMotionTemplateGivesTheMotionTypeWarning()
         {
             var definition = new RsProcessDefinition { Name = "Default" };

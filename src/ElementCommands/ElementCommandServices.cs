@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ABB.Robotics.RobotStudio;
 using ABB.Robotics.RobotStudio.Stations;
 
 namespace ValleTia.ElementCommands
@@ -10,28 +9,25 @@ namespace ValleTia.ElementCommands
     /// </summary>
     public static class ElementCommandServices
     {
-        private const string PathPrefix = "Path_";
-        private const int Step = 10;
-
         /// <summary>
         /// A new, empty path procedure in the task, named "Path_" and the first number in steps of ten
         /// that no path or data of the task uses.
         /// </summary>
         public static RsPathProcedure CreatePath(RsTask task)
         {
-            int number = Step;
-            while (task.PathProcedures.Contains(PathPrefix + number) || task.DataDeclarations.Contains(PathPrefix + number))
+            int number = 10;
+            while (task.PathProcedures.Contains("Path_" + number) || task.DataDeclarations.Contains("Path_" + number))
             {
-                number += Step;
+                number += 10;
             }
-            RsPathProcedure path = new RsPathProcedure(PathPrefix + number);
+            RsPathProcedure path = new RsPathProcedure("Path_" + number);
             task.PathProcedures.Add(path);
             return path;
         }
 
         /// <summary>
-        /// Declares the robtarget under the name in the work object's task and adds a target for it in
-        /// the work object. The robtarget's frame is relative to the work object.
+        /// Declares the robtarget (its frame relative to the work object) under the name in the work
+        /// object's task, and adds a target for it in the work object.
         /// </summary>
         public static RsTarget CreateTarget(RsWorkObject workObject, RsRobTarget robTarget, string name)
         {
@@ -44,54 +40,31 @@ namespace ValleTia.ElementCommands
         }
 
         /// <summary>
-        /// A move of the motion type to the target, with the tool and work object, from the active
+        /// A move of the motion type to the target with the tool and work object, from the active
         /// process template of the work object's task.
         /// </summary>
         public static RsMoveInstruction CreateMoveInstruction(RsWorkObject workObject, RsTarget toPoint, RsToolData tool, MotionType motionType)
         {
-            RsMoveInstruction instruction = NewMoveInstruction(TaskOf(workObject), motionType);
-            instruction.InstructionArguments.Add(new RsInstructionArgument("ToPoint", toPoint.Name));
-            AddToolAndWorkObject(instruction, tool, workObject);
-            return instruction;
+            return NewMoveInstruction(workObject, tool, motionType, "ToPoint", toPoint);
         }
 
         /// <summary>
-        /// A circular move through the circle point to the target, with the tool and work object, from
-        /// the active process template of the work object's task.
+        /// A circular move through the circle point to the target, otherwise as CreateMoveInstruction.
         /// </summary>
         public static RsMoveInstruction CreateCircularMoveInstruction(RsWorkObject workObject, RsTarget cirPoint, RsTarget toPoint, RsToolData tool)
         {
-            RsMoveInstruction instruction = NewMoveInstruction(TaskOf(workObject), MotionType.Circular);
-            instruction.InstructionArguments.Add(new RsInstructionArgument("CirPoint", cirPoint.Name));
-            instruction.InstructionArguments.Add(new RsInstructionArgument("ToPoint", toPoint.Name));
-            AddToolAndWorkObject(instruction, tool, workObject);
-            return instruction;
+            return NewMoveInstruction(workObject, tool, MotionType.Circular, "CirPoint", cirPoint, "ToPoint", toPoint);
         }
 
         /// <summary>
         /// The task's current external axis values: the joint values of the external axis mechanisms
-        /// the task drives, in the controller's order, from eax_a on; the rest unused (9E9).
+        /// the task drives, in the controller's order from eax_a on; the rest unused (9E9).
         /// </summary>
         public static ExternalAxisValues GetExternalAxisValues(RsTask task, RsWorkObject workObject)
         {
-            double[] values = Enumerable.Repeat(9E9, 6).ToArray();
-            int index = 0;
-            RsIrc5Controller controller = task?.Parent as RsIrc5Controller;
-            if (controller != null)
-            {
-                foreach (RsMechanicalUnit unit in controller.MechanicalUnits)
-                {
-                    Mechanism mechanism = unit.Mechanism;
-                    if (mechanism == null || mechanism.MechanismType != MechanismType.ExternalAxis || mechanism.Task != task)
-                    {
-                        continue;
-                    }
-                    foreach (double value in mechanism.GetJointValues())
-                    {
-                        if (index < values.Length) values[index++] = value;
-                    }
-                }
-            }
+            double[] values = ((task?.Parent as RsIrc5Controller)?.MechanicalUnits.Select(u => u.Mechanism) ?? Enumerable.Empty<Mechanism>())
+                .Where(m => m != null && m.MechanismType == MechanismType.ExternalAxis && m.Task == task)
+                .SelectMany(m => m.GetJointValues()).Concat(Enumerable.Repeat(9E9, 6)).ToArray();
             return new ExternalAxisValues { Eax_a = values[0], Eax_b = values[1], Eax_c = values[2], Eax_d = values[3], Eax_e = values[4], Eax_f = values[5] };
         }
 
@@ -104,21 +77,22 @@ namespace ValleTia.ElementCommands
         /// A template whose active motion is a joint move has no linear or circular move to give; a
         /// task without an active template gives the plain moves.
         /// </summary>
-        private static RsMoveInstruction NewMoveInstruction(RsTask task, MotionType motionType)
+        private static RsMoveInstruction NewMoveInstruction(RsWorkObject workObject, RsToolData tool, MotionType motionType, params object[] points)
         {
-            RsProcessTemplate template = task?.ActiveProcessDefinition?.ActiveProcessTemplate;
+            RsProcessTemplate template = TaskOf(workObject).ActiveProcessDefinition?.ActiveProcessTemplate;
             if (template != null && template.ActiveMotionType == MotionType.Joint && motionType != MotionType.Joint)
             {
                 throw new InvalidOperationException("The active process template " + template.Name + " has no " + motionType + " move.");
             }
             string name = motionType == MotionType.Linear ? "MoveL" : motionType == MotionType.Circular ? "MoveC" : "MoveJ";
-            return new RsMoveInstruction { Name = name, MotionType = motionType };
-        }
-
-        private static void AddToolAndWorkObject(RsMoveInstruction instruction, RsToolData tool, RsWorkObject workObject)
-        {
+            RsMoveInstruction instruction = new RsMoveInstruction { Name = name, MotionType = motionType };
+            for (int i = 0; i < points.Length; i += 2)
+            {
+                instruction.InstructionArguments.Add(new RsInstructionArgument((string)points[i], ((RsTarget)points[i + 1]).Name));
+            }
             instruction.InstructionArguments.Add(new RsInstructionArgument("Tool", tool?.Name));
             instruction.InstructionArguments.Add(new RsInstructionArgument("WObj", workObject.Name));
+            return instruction;
         }
     }
 }

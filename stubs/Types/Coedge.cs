@@ -72,23 +72,17 @@ namespace ABB.Robotics.RobotStudio.Stations
         /// <summary>Distance along the coedge of the point nearest to a world point, and how far that is.</summary>
         internal double Nearest(Vector3 world, out double distance)
         {
-            const int samples = 64;
-            double best = 0;
-            distance = double.MaxValue;
-            for (int i = 0; i <= samples; i++)
-            {
-                double d = PointAt(Length * i / samples).Distance(world);
-                if (d < distance) { distance = d; best = Length * i / samples; }
-            }
-            double lo = Math.Max(0, best - Length / samples), hi = Math.Min(Length, best + Length / samples);
+            double lo = 0, hi = Length, best = 0, step = Length / 64;
+            for (double s = 0; s <= Length + 1e-12; s += Math.Max(step, 1e-12))
+                if (PointAt(s).Distance(world) < PointAt(best).Distance(world)) best = s;
+            lo = Math.Max(0, best - step);
+            hi = Math.Min(Length, best + step);
             for (int i = 0; i < 60; i++)
             {
-                double m1 = lo + (hi - lo) / 3, m2 = hi - (hi - lo) / 3;
-                if (PointAt(m1).Distance(world) < PointAt(m2).Distance(world)) hi = m2; else lo = m1;
+                if (PointAt(lo + (hi - lo) / 3).Distance(world) < PointAt(hi - (hi - lo) / 3).Distance(world)) hi -= (hi - lo) / 3; else lo += (hi - lo) / 3;
             }
-            best = (lo + hi) / 2;
-            distance = PointAt(best).Distance(world);
-            return best;
+            distance = PointAt((lo + hi) / 2).Distance(world);
+            return (lo + hi) / 2;
         }
     }
 }

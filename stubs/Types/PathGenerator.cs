@@ -18,27 +18,21 @@ namespace RobotStudio.API.Internal
         private readonly List<Coedge> _chain = new List<Coedge>();
         private List<Matrix4> _matrices = new List<Matrix4>();
         private List<RsPointType> _types = new List<RsPointType>();
-        private bool _dirty;
-        private double _minDistance = 0.003, _cordaFault = 0.005, _maxRadius = 100, _constantDistance = 0.01;
-        private bool _circular, _constantLength, _useReferenceSurface;
-        private Face _referenceSurface;
         private double _startOffset, _endOffset;
 
-        /// <summary>The coedge or offset point the last preview showed (null when cleared).</summary>
+        /// <summary>The coedge the last preview showed (null when cleared).</summary>
         public Coedge PreviewCoedge { get; private set; }
-        public Vector3? PreviewPoint { get; private set; }
-
         /// <summary>Linear points closer than this to the previous one are left out.</summary>
-        public double MinDistance { get { return _minDistance; } set { _minDistance = value; _dirty = true; } }
+        public double MinDistance { get; set; } = 0.003;
         /// <summary>Largest distance of a chord from the arc it replaces.</summary>
-        public double CordaFault { get { return _cordaFault; } set { _cordaFault = value; _dirty = true; } }
+        public double CordaFault { get; set; } = 0.005;
         /// <summary>Arcs up to this radius become circular moves in circular mode.</summary>
-        public double MaxRadius { get { return _maxRadius; } set { _maxRadius = value; _dirty = true; } }
-        public double ConstantDistance { get { return _constantDistance; } set { _constantDistance = value; _dirty = true; } }
-        public bool Circular { get { return _circular; } set { _circular = value; _dirty = true; } }
-        public bool ConstantLength { get { return _constantLength; } set { _constantLength = value; _dirty = true; } }
-        public Face ReferenceSurface { get { return _referenceSurface; } set { _referenceSurface = value; _dirty = true; } }
-        public bool UseReferenceSurface { get { return _useReferenceSurface; } set { _useReferenceSurface = value; _dirty = true; } }
+        public double MaxRadius { get; set; } = 100;
+        public double ConstantDistance { get; set; } = 0.01;
+        public bool Circular { get; set; }
+        public bool ConstantLength { get; set; }
+        public Face ReferenceSurface { get; set; }
+        public bool UseReferenceSurface { get; set; }
 
         public bool IsEmpty => _chain.Count == 0;
         public double Length => _chain.Sum(c => c.Length);
@@ -48,20 +42,20 @@ namespace RobotStudio.API.Internal
         public double StartOffsetLength
         {
             get { return _startOffset; }
-            set { _startOffset = Math.Max(0, Math.Min(value, Length - _endOffset)); _dirty = true; }
+            set { _startOffset = Math.Max(0, Math.Min(value, Length - _endOffset)); }
         }
 
         /// <summary>Where the path ends, as a length back from the end of the chain.</summary>
         public double EndOffsetLength
         {
             get { return _endOffset; }
-            set { _endOffset = Math.Max(0, Math.Min(value, Length - _startOffset)); _dirty = true; }
+            set { _endOffset = Math.Max(0, Math.Min(value, Length - _startOffset)); }
         }
 
         /// <summary>Adds the wire's coedges in order, each joined on to the end of the chain.</summary>
         public void AddWire(Wire wire)
         {
-            foreach (Coedge coedge in wire.Coedges) Attach(coedge);
+            foreach (Coedge coedge in wire.Coedges) Add(coedge);
         }
 
         /// <summary>Adds the wire's edge nearest the picked point; null when it does not join the chain's end.</summary>
@@ -74,20 +68,14 @@ namespace RobotStudio.API.Internal
         public bool Preview(Wire wire, Vector3 pickedPosition, bool extend) => ShowPreview(NearestCoedge(wire.Coedges, pickedPosition));
         public bool Preview(Face face, Vector3 pickedPosition, bool extend) => ShowPreview(NearestCoedge(face.Coedges, pickedPosition));
 
-        public void ClearPreview()
-        {
-            PreviewCoedge = null;
-            PreviewPoint = null;
-        }
+        public void ClearPreview() => PreviewCoedge = null;
 
         /// <summary>Shows a start or end point; false when the point is not on the chain.</summary>
         public bool PreviewStartEnd(Vector3 position, bool start)
         {
             ClearPreview();
             NearestOnChain(position, out double distance);
-            if (distance > PickTolerance) return false;
-            PreviewPoint = position;
-            return true;
+            return distance <= PickTolerance;
         }
 
         public void SetStartOffsetPoint(Vector3 position) => StartOffsetLength = NearestOnChain(position, out double _);
@@ -98,7 +86,6 @@ namespace RobotStudio.API.Internal
         {
             _chain.Reverse();
             foreach (Coedge coedge in _chain) coedge.Reversed = !coedge.Reversed;
-            _dirty = true;
         }
 
         public void RemoveFirst() => Remove(0);
@@ -109,7 +96,6 @@ namespace RobotStudio.API.Internal
             _chain.Clear();
             _startOffset = _endOffset = 0;
             ClearPreview();
-            _dirty = true;
         }
 
         /// <summary>Redraws the path: its frames are made again.</summary>
@@ -117,14 +103,14 @@ namespace RobotStudio.API.Internal
 
         public List<Matrix4> GetMatrices()
         {
-            if (_dirty) GenerateMatrices();
-            return _matrices.ToList();
+            GenerateMatrices();
+            return _matrices;
         }
 
         public List<RsPointType> GetMatrixTypeInPath()
         {
-            if (_dirty) GenerateMatrices();
-            return _types.ToList();
+            GenerateMatrices();
+            return _types;
         }
 
         /// <summary>
@@ -139,7 +125,6 @@ namespace RobotStudio.API.Internal
         {
             _matrices = new List<Matrix4>();
             _types = new List<RsPointType>();
-            _dirty = false;
             if (IsEmpty) return;
 
             double from = Math.Min(_startOffset, Length), to = Math.Max(from, Length - _endOffset);
@@ -239,25 +224,16 @@ namespace RobotStudio.API.Internal
             _types.Add(type);
         }
 
+        /// <summary>Joins a copy of the coedge on to the end of the chain; null when it does not join.</summary>
         private IEnumerable<Coedge> Add(Coedge source)
-        {
-            Coedge added = Attach(source);
-            return added == null ? null : new[] { added };
-        }
-
-        /// <summary>
-        /// Joins a copy of the coedge on to the end of the chain, turned if its end meets the chain's
-        /// end; null when it is already in the chain or meets it nowhere.
-        /// </summary>
-        private Coedge Attach(Coedge source)
         {
             Coedge copy = Joinable(source);
             if (copy == null) return null;
             _chain.Add(copy);
-            _dirty = true;
-            return copy;
+            return new[] { copy };
         }
 
+        /// <summary>A copy of the coedge, turned if its end meets the chain's end; null when it is already in the chain or meets it nowhere.</summary>
         private Coedge Joinable(Coedge source)
         {
             if (source == null || _chain.Any(c => c.Source == source)) return null;
@@ -270,24 +246,10 @@ namespace RobotStudio.API.Internal
             return copy;
         }
 
-        private bool ShowPreview(Coedge source)
-        {
-            ClearPreview();
-            PreviewCoedge = Joinable(source);
-            return PreviewCoedge != null;
-        }
+        private bool ShowPreview(Coedge source) => (PreviewCoedge = Joinable(source)) != null;
 
-        private static Coedge NearestCoedge(IEnumerable<Coedge> coedges, Vector3 position)
-        {
-            double best = double.MaxValue;
-            Coedge nearest = null;
-            foreach (Coedge c in coedges)
-            {
-                c.Nearest(position, out double distance);
-                if (distance < best) { best = distance; nearest = c; }
-            }
-            return nearest;
-        }
+        private static Coedge NearestCoedge(IEnumerable<Coedge> coedges, Vector3 position) =>
+            coedges.OrderBy(c => { c.Nearest(position, out double distance); return distance; }).FirstOrDefault();
 
         /// <summary>Length from the start of the chain to the point of it nearest to position.</summary>
         private double NearestOnChain(Vector3 position, out double distance)
@@ -309,7 +271,6 @@ namespace RobotStudio.API.Internal
             _chain.RemoveAt(index);
             _startOffset = Math.Min(_startOffset, Length);
             _endOffset = Math.Min(_endOffset, Length - _startOffset);
-            _dirty = true;
         }
     }
 }

@@ -9,19 +9,14 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
     public partial class TemporaryGraphic
     {
         private readonly TemporaryGraphics _owner;
-        internal TemporaryGraphic(TemporaryGraphics owner, Matrix4 matrix, Vector3[] points, Part part)
+        internal TemporaryGraphic(TemporaryGraphics owner, Matrix4 matrix)
         {
             _owner = owner;
             Matrix = matrix;
-            Points = points;
-            Part = part;
         }
 
-        /// <summary>Where a part is drawn.</summary>
+        /// <summary>Where a part is drawn; a line's end.</summary>
         public Matrix4 Matrix { get; }
-        /// <summary>The ends of a line.</summary>
-        public Vector3[] Points { get; }
-        public Part Part { get; }
 
         public void Delete() => _owner.Items.Remove(this);
     }
@@ -31,10 +26,10 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         public List<TemporaryGraphic> Items { get; } = new List<TemporaryGraphic>();
 
         public TemporaryGraphic DrawLine(Vector3 from, Vector3 to, int width, Color color) =>
-            Draw(new TemporaryGraphic(this, Matrix4.Identity, new[] { from, to }, null));
+            Draw(new TemporaryGraphic(this, new Matrix4(to, new Vector3())));
 
         public TemporaryGraphic DrawPart(Matrix4 matrix, Part part) =>
-            Draw(new TemporaryGraphic(this, matrix, new Vector3[0], part));
+            Draw(new TemporaryGraphic(this, matrix));
 
         private TemporaryGraphic Draw(TemporaryGraphic graphic)
         {
