@@ -117,20 +117,7 @@ namespace Tests
         }
 
         [Fact]
-        public void CircularModeMakesTheArcOneMoveC()
-        {
-            Open(_wire);
-            Find<RadioButton>("radioButtonCircular").Checked = true;
-            RsMoveInstruction[] moves = Create();
-            Assert.Equal(new[] { "MoveL", "MoveL", "MoveC" }, moves.Select(m => m.Name));
-            double h = 0.1 * Math.Sqrt(0.5);
-            Near(PartAt + new Vector3(0.2 + h, 0.1 - h, 0), World(moves[2], "CirPoint").Translation);
-            Near(PartAt + new Vector3(0.3, 0.1, 0), World(moves[2]).Translation);
-            Assert.Equal("tool0", moves[2].GetArgumentByName("Tool").Value);
-        }
-
-        [Fact]
-        public void ApproachAndDepartAddTargetsOffAlongTheApproachAxis()
+        public void CircularArcIsOneMoveCAndApproachAndDepartAddTargetsOffAlongTheApproachAxis()
         {
             Open(_wire);
             Find<RadioButton>("radioButtonCircular").Checked = true;
@@ -141,6 +128,10 @@ namespace Tests
 
             RsMoveInstruction[] moves = Create();
             Assert.Equal(new[] { "MoveL", "MoveL", "MoveL", "MoveC", "MoveL" }, moves.Select(m => m.Name));
+            double h = 0.1 * Math.Sqrt(0.5);
+            Near(PartAt + new Vector3(0.2 + h, 0.1 - h, 0), World(moves[3], "CirPoint").Translation);
+            Near(PartAt + new Vector3(0.3, 0.1, 0), World(moves[3]).Translation);
+            Assert.Equal("tool0", moves[3].GetArgumentByName("Tool").Value);
             Near(PartAt + new Vector3(0, 0, 0.05), World(moves[0]).Translation);
             Near(PartAt + new Vector3(0.3, 0.1, 0.03), World(moves[4]).Translation);
             // Off the curve along the target's own -Z (its approach axis), orientation kept.

@@ -29,10 +29,6 @@ namespace ABB.Robotics.RobotStudio.Stations
 
         public ProjectObjectCollection<Wire> Wires { get; }
         public ProjectObjectCollection<Face> Faces { get; }
-        public Vector3 Center { get; private set; }
-        public double Radius { get; private set; }
-
-        public static Body CreateSolidSphere(Vector3 center, double radius) =>
-            new Body { Name = "Sphere", Center = center, Radius = radius };
+        public static Body CreateSolidSphere(Vector3 center, double radius) => new Body { Name = "Sphere" };
     }
 }
