@@ -1,6 +1,4 @@
-// Stand-in for the host SDK: the move instruction's arguments by parameter name, and the lookup
-// of an instruction's argument by name.
-using System.Collections.Generic;
+// Stand-in for the host SDK: the move instruction's arguments by parameter name.
 
 namespace ABB.Robotics.RobotStudio.Stations
 {
@@ -11,14 +9,4 @@ namespace ABB.Robotics.RobotStudio.Stations
         public RsInstructionArgument GetWObjArgument() => GetArgumentByName("WObj");
     }
 
-    public static partial class RsInstructionArgumentCollectionExtensions
-    {
-        public static bool TryGetInstructionArgument(this List<RsInstructionArgument> arguments, string name, ref RsInstructionArgument argument)
-        {
-            RsInstructionArgument found = arguments.Find(a => a.Name == name);
-            if (found == null) return false;
-            argument = found;
-            return true;
-        }
-    }
 }

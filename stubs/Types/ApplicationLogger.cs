@@ -16,5 +16,9 @@ namespace ABB.Robotics.RobotStudio.Diagnostics
         {
             if (_loggedOnce.Add(e.GetType().FullName + e.Message) && showInLog) LogException(e);
         }
+
+        /// <summary>Logs the exception under a heading (the stand-in never shows a dialog).</summary>
+        public static void LogException(string heading, Exception exception, bool showDialog) =>
+            Logger.AddMessage(new LogMessage(heading + ": " + exception.GetType().Name + ": " + exception.Message, LogMessageSeverity.Error));
     }
 }
