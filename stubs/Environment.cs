@@ -32,11 +32,11 @@ namespace ABB.Robotics.RobotStudio.Environment
 
         public static IEnumerable<CommandBarButton> All => _commands.Values;
 
-        /// <summary>The command with this id; the host makes it on first use, captioned by its id.</summary>
+        /// <summary>The command with this id; the host makes it on first use, captioned by its own caption or its id.</summary>
         public static CommandBarButton FromID(string id)
         {
             if (!_commands.TryGetValue(id, out CommandBarButton cmd))
-                _commands[id] = cmd = new CommandBarButton(id, id);
+                _commands[id] = cmd = new CommandBarButton(id, HostCaption(id));
             return cmd;
         }
 
@@ -51,6 +51,13 @@ namespace ABB.Robotics.RobotStudio.Environment
             return e.Enabled;
         }
 
-        public void Execute() => ExecuteCommand?.Invoke(this, new ExecuteCommandEventArgs());
+        /// <summary>Runs the command; while it runs it is the currently executing one, then it is announced.</summary>
+        public void Execute()
+        {
+            UIEnvironment.CurrentlyExecutingCommand = this;
+            try { ExecuteCommand?.Invoke(this, new ExecuteCommandEventArgs()); }
+            finally { UIEnvironment.CurrentlyExecutingCommand = null; }
+            UIEnvironment.OnExecutedCommand(this);
+        }
     }
 }

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace ABB.Robotics.RobotStudio
 {
-    public enum ProjectObjectChangeType { Added, Removed, Moved, Modified }
+    public enum ProjectObjectChangeType { Added, Removed, Moved, Modified, Renamed }
 
     public class ProjectObjectChangedEventArgs : EventArgs
     {
@@ -25,7 +25,7 @@ namespace ABB.Robotics.RobotStudio
         public virtual string Name
         {
             get { return _name; }
-            set { _name = value; RaiseChanged(this, ProjectObjectChangeType.Modified); }
+            set { bool renamed = _name != null && _name != value; _name = value; RaiseChanged(this, renamed ? ProjectObjectChangeType.Renamed : ProjectObjectChangeType.Modified); }
         }
 
         public ProjectObject Parent { get; internal set; }
