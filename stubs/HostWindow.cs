@@ -58,10 +58,11 @@ namespace HostStandIn
             _toolPane.Controls.Add(tool);
         }
 
-        /// <summary>Asks every command for its state, as the host does when it is idle.</summary>
+        /// <summary>Asks every command and open tool window for its state, as the host does when it is idle.</summary>
         public void UpdateCommands()
         {
             foreach (var pair in _buttons) pair.Value.Enabled = pair.Key.QueryEnabled();
+            foreach (ToolControlBase tool in _toolPane.Controls.OfType<ToolControlBase>()) tool.OnHostIdle();
         }
 
         /// <summary>Lists the station's objects, each indented under its parent.</summary>

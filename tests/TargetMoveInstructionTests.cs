@@ -1,0 +1,238 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using ABB.Robotics.Math;
+using ABB.Robotics.RobotStudio;
+using ABB.Robotics.RobotStudio.Stations;
+using ABB.Robotics.RobotStudio.Stations.Forms;
+using HostStandIn;
+using ValleTia.ElementCommands;
+using ValleTia.ElementToolControls;
+using Xunit;
+
+namespace Tests
+{
+    public class TargetMoveInstructionTests : System.IDisposable
+    {
+        private readonly HostWindow _host;
+        private readonly RsTask _task;
+        private readonly RsWorkObject _wobj1;
+        private readonly RsPathProcedure _path;
+
+        public TargetMoveInstructionTests()
+        {
+            Selection.SelectedObjects.Clear();
+            Options.SetValue("RobotStudio", "Rapid.NotificationDefaultDataUsage", true);
+            Notifications.Suspend("InsertMoveInstructionTool", false);
+            _host = Example.Program.Start();
+            _host.Show();
+            _task = Station.ActiveStation.ActiveTask;
+            _wobj1 = new RsWorkObject { Name = "wobj1" };
+            _wobj1.UserFrame.Matrix = new Matrix4(new Vector3(1, 0, 0), new Vector3(0, 0, 0));
+            _task.DataDeclarations.Add(_wobj1);
+            _task.ActiveWorkObject = _wobj1;
+            _path = new RsPathProcedure("Path_10");
+            _task.PathProcedures.Add(_path);
+            var move = new RsProcessDefinition { Name = "Move" };
+            move.ProcessTemplates.Add(new RsProcessTemplate { Name = "MoveL", ActiveMotionType = MotionType.Linear });
+            move.ActiveProcessTemplate = move.ProcessTemplates[0];
+            _task.ActiveProcessDefinition = move;
+        }
+
+        public void Dispose() => _host.Dispose();
+
+        private T Open<T>() where T : ToolControlBase, new()
+        {
+            // tool0 is default data: the tool warns once when it fills its task.
+            ShellTaskDialog.AnswerWarning(DialogResult.OK, false);
+            var tool = new T();
+            _host.ShowTool(tool);
+            Application.DoEvents();
+            return tool;
+        }
+
+        private static T Get<T>(Control tool, string name) where T : Control => (T)tool.Controls.Find(name, true).Single();
+
+        private static IEnumerable<T> Inner<T>(Control c) => c.Controls.Cast<Control>().SelectMany(x => (x is T t ? new[] { t } : new T[0]).Concat(Inner<T>(x)));
+
+        private static void Enter(Control tool, double x, double y, double z)
+        {
+            NumericUpDown[] boxes = Inner<NumericUpDown>(Get<PositionControl>(tool, "positionControl")).ToArray();
+            boxes[0].Value = (decimal)x; boxes[1].Value = (decimal)y; boxes[2].Value = (decimal)z;
+        }
+
+        private void Add(Control tool, double x, double y, double z)
+        {
+            Enter(tool, x, y, z);
+            Get<Button>(tool, "addCoordinatesButton").PerformClick();
+            _host.UpdateCommands(); // the host is idle again
+        }
+
+        private static string[] Listed(Control tool) => Get<ListBox>(tool, "listBoxCoordinates").Items.Cast<object>().Select(o => o.ToString()).ToArray();
+
+        private RsTarget[] NewTargets => _task.Targets.ToArray();
+
+        [Fact]
+        public void CreateTargetMakesTargetsInTheWorkObjectAtTheWorldPositions()
+        {
+            var tool = Open<CreateTargetTool>();
+            Assert.Equal("Create Target", tool.Caption);
+            Assert.False(tool.CreateButton.Enabled);
+            Add(tool, 100, 0, 0);
+            Add(tool, 200, 0, 0);
+            Assert.True(tool.CreateButton.Enabled);
+            tool.CreateButton.PerformClick();
+
+            Assert.Equal(new[] { "Target_10", "Target_20" }, NewTargets.Select(t => t.Name));
+            Assert.All(NewTargets, t => Assert.Same(_wobj1, t.WorkObject));
+            Assert.Equal(-0.9, NewTargets[0].Frame.Matrix.Translation.x, 6);
+            Assert.Equal(-0.8, NewTargets[1].Frame.Matrix.Translation.x, 6);
+            Assert.Equal(0.2, (_wobj1.ObjectFrame.GlobalMatrix * NewTargets[1].Frame.Matrix).Translation.x, 6);
+            Assert.Empty(_path.Instructions);
+            // The list is cleared and the next free name offered.
+            Assert.Single(Listed(tool));
+            Assert.Equal("Target_30", Get<TextBox>(tool, "textBoxTargetName").Text);
+            _host.UpdateCommands();
+            Assert.False(tool.CreateButton.Enabled);
+        }
+
+        [Fact]
+        public void InsertMoveInstructionAppendsAMovePerTargetToThePath()
+        {
+            _path.Instructions.Add(new RsMoveInstruction { Name = "MoveJ" });
+            var tool = Open<InsertMoveInstructionTool>();
+            Assert.Same(_path, Get<ComboBox>(tool, "comboBoxPathProcedure").SelectedItem);
+            Add(tool, 100, 0, 0);
+            Add(tool, 200, 0, 0);
+            tool.CreateButton.PerformClick();
+
+            Assert.Equal(2, NewTargets.Length);
+            RsMoveInstruction[] moves = _path.Instructions.Skip(1).Cast<RsMoveInstruction>().ToArray();
+            Assert.Equal(2, moves.Length);
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal("MoveL", moves[i].Name);
+                Assert.Equal(NewTargets[i].Name, moves[i].GetToPointArgument().Value);
+                Assert.Equal("tool0", moves[i].GetArgumentByName("Tool").Value);
+                Assert.Equal("wobj1", moves[i].GetArgumentByName("WObj").Value);
+            }
+        }
+
+        [Fact]
+        public void ReferenceConversionAndWorkObjectChange()
+        {
+            var tool = Open<CreateTargetTool>();
+            var reference = Get<ReferenceComboBox>(tool, "referenceComboBox");
+            // World: 100 mm in world is -900 mm in wobj1.
+            Add(tool, 100, 0, 0);
+            Assert.Equal("-900.00, 0.00, 0.00", Listed(tool)[0]);
+            // Work object reference: the values are in wobj1.
+            reference.SelectedIndex = 1;
+            Add(tool, 50, 0, 0);
+            Assert.Equal("50.00, 0.00, 0.00", Listed(tool)[1]);
+            // UCS turned 90 deg about Z at 0, 500, 0 mm: its X is world Y.
+            var ucs = (RefCoordSysItem)reference.Items[2];
+            ucs.Transform.Matrix = new Matrix4(new Vector3(0, 0.5, 0), new Vector3(0, 0, System.Math.PI / 2));
+            reference.SelectedIndex = 2;
+            Add(tool, 100, 0, 0);
+            Assert.Equal("-1000.00, 600.00, 0.00", Listed(tool)[2]);
+
+            // Selecting a position shows it in the current reference (UCS).
+            var list = Get<ListBox>(tool, "listBoxCoordinates");
+            list.SelectedIndex = 0;
+            Vector3 shown = Get<PositionControl>(tool, "positionControl").Value;
+            Assert.Equal(-0.5, shown.x, 6);
+            Assert.Equal(-0.1, shown.y, 6);
+
+            // Another work object: the positions keep their world place.
+            var combo = Get<ComboBox>(tool, "comboBoxWorkObject");
+            combo.SelectedItem = _task.DataDeclarations["wobj0"];
+            Assert.Equal(new[] { "100.00, 0.00, 0.00", "1050.00, 0.00, 0.00", "0.00, 600.00, 0.00" }, Listed(tool).Take(3));
+            tool.CreateButton.PerformClick();
+            Assert.All(NewTargets, t => Assert.Equal("wobj0", t.WorkObject.Name));
+        }
+
+        [Fact]
+        public void ListEditsModifyAndRemovePositions()
+        {
+            var tool = Open<CreateTargetTool>();
+            var list = Get<ListBox>(tool, "listBoxCoordinates");
+            var add = Get<Button>(tool, "addCoordinatesButton");
+            Add(tool, 100, 0, 0);
+            Add(tool, 200, 0, 0);
+            Assert.Equal(3, list.Items.Count);
+            Assert.Equal("Add", add.Text);
+
+            // An earlier position selected: the button modifies it.
+            list.SelectedIndex = 0;
+            Assert.Equal("Modify", add.Text);
+            Add(tool, 300, 0, 0);
+            Assert.Equal("-700.00, 0.00, 0.00", Listed(tool)[0]);
+            Assert.Equal(3, list.Items.Count);
+
+            // Delete removes the selected position, never the new entry.
+            var keyDown = typeof(InsertMoveInstructionTool).GetMethod("listBoxCoordinates_KeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            keyDown.Invoke(tool, new object[] { list, new KeyEventArgs(Keys.Delete) });
+            Assert.Equal(new[] { "-800.00, 0.00, 0.00", "<New>" }, Listed(tool));
+            list.SelectedIndex = 1;
+            keyDown.Invoke(tool, new object[] { list, new KeyEventArgs(Keys.Delete) });
+            Assert.Equal(2, list.Items.Count);
+
+            // Clear empties the list.
+            tool.ClearButton.PerformClick();
+            Assert.Equal(new[] { "<New>" }, Listed(tool));
+            Assert.False(tool.CreateButton.Enabled);
+        }
+
+        [Fact]
+        public void TargetNamesComeFromTheNamingService()
+        {
+            _task.DataDeclarations.Add(new RsRobTarget { Name = "Target_10" });
+            var tool = Open<CreateTargetTool>();
+            var name = Get<TextBox>(tool, "textBoxTargetName");
+            Assert.Equal("Target_20", name.Text);
+
+            // A taken or invalid name is replaced on leaving the box; a free valid one is kept.
+            var leave = typeof(InsertMoveInstructionTool).GetMethod("textBoxTargetName_Leave", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            name.Text = "Target_10";
+            leave.Invoke(tool, new object[] { name, System.EventArgs.Empty });
+            Assert.Equal("Target_20", name.Text);
+            name.Text = "1st";
+            leave.Invoke(tool, new object[] { name, System.EventArgs.Empty });
+            Assert.Equal("Target_20", name.Text);
+            name.Text = "Pick_A";
+            leave.Invoke(tool, new object[] { name, System.EventArgs.Empty });
+            Assert.Equal("Pick_A", name.Text);
+
+            Add(tool, 0, 0, 0);
+            Add(tool, 0, 0, 100);
+            tool.CreateButton.PerformClick();
+            Assert.Equal(new[] { "Pick_A", "Target_20" }, NewTargets.Select(t => t.Name));
+        }
+
+        [Fact]
+        public void DefaultDataWarningIsSuspendedOrStopped()
+        {
+            ShellTaskDialog.Warnings.Clear();
+            _task.ActiveWorkObject = (RsWorkObject)_task.DataDeclarations["wobj0"];
+            var tool = Open<InsertMoveInstructionTool>();
+            Assert.Contains("tool0, wobj0", ShellTaskDialog.Warnings.Single());
+            // Answered: suspended for the tool, so another task fill does not ask again.
+            Assert.True(Notifications.IsSuspended("InsertMoveInstructionTool"));
+            typeof(InsertMoveInstructionTool).GetMethod("comboBoxTask_SelectedIndexChanged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(tool, new object[] { tool, System.EventArgs.Empty });
+            Assert.Single(ShellTaskDialog.Warnings);
+            // Closing without Create resumes it.
+            tool.CloseTool();
+            Assert.False(Notifications.IsSuspended("InsertMoveInstructionTool"));
+
+            // "Do not warn me again" turns the warning off through the option.
+            ShellTaskDialog.AnswerWarning(DialogResult.OK, true);
+            new InsertMoveInstructionTool().Dispose();
+            Assert.False((bool)Options.GetValue("RobotStudio", "Rapid.NotificationDefaultDataUsage"));
+            Assert.Equal(2, ShellTaskDialog.Warnings.Count);
+            new InsertMoveInstructionTool().Dispose();
+            Assert.Equal(2, ShellTaskDialog.Warnings.Count);
+        }
+    }
+}
