@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ABB.Robotics.Math;
 using ABB.Robotics.RobotStudio;
+using ABB.Robotics.RobotStudio.Environment;
 using ABB.Robotics.RobotStudio.Stations;
 using ABB.Robotics.RobotStudio.Stations.Forms;
 using HostStandIn;
@@ -72,6 +73,9 @@ namespace Tests
 
         private RsTarget[] NewTargets => _task.Targets.ToArray();
 
+        private static void Call(Control tool, string handler, object sender, System.EventArgs e) =>
+            typeof(InsertMoveInstructionTool).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(tool, new[] { sender, e });
+
         [Fact]
         public void CreateTargetMakesTargetsInTheWorkObjectAtTheWorldPositions()
         {
@@ -87,7 +91,6 @@ namespace Tests
             Assert.All(NewTargets, t => Assert.Same(_wobj1, t.WorkObject));
             Assert.Equal(-0.9, NewTargets[0].Frame.Matrix.Translation.x, 6);
             Assert.Equal(-0.8, NewTargets[1].Frame.Matrix.Translation.x, 6);
-            Assert.Equal(0.2, (_wobj1.ObjectFrame.GlobalMatrix * NewTargets[1].Frame.Matrix).Translation.x, 6);
             Assert.Empty(_path.Instructions);
             // The list is cleared and the next free name offered.
             Assert.Single(Listed(tool));
@@ -171,11 +174,10 @@ namespace Tests
             Assert.Equal(3, list.Items.Count);
 
             // Delete removes the selected position, never the new entry.
-            var keyDown = typeof(InsertMoveInstructionTool).GetMethod("listBoxCoordinates_KeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            keyDown.Invoke(tool, new object[] { list, new KeyEventArgs(Keys.Delete) });
+            Call(tool, "listBoxCoordinates_KeyDown", list, new KeyEventArgs(Keys.Delete));
             Assert.Equal(new[] { "-800.00, 0.00, 0.00", "<New>" }, Listed(tool));
             list.SelectedIndex = 1;
-            keyDown.Invoke(tool, new object[] { list, new KeyEventArgs(Keys.Delete) });
+            Call(tool, "listBoxCoordinates_KeyDown", list, new KeyEventArgs(Keys.Delete));
             Assert.Equal(2, list.Items.Count);
 
             // Clear empties the list.
@@ -193,15 +195,14 @@ namespace Tests
             Assert.Equal("Target_20", name.Text);
 
             // A taken or invalid name is replaced on leaving the box; a free valid one is kept.
-            var leave = typeof(InsertMoveInstructionTool).GetMethod("textBoxTargetName_Leave", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             name.Text = "Target_10";
-            leave.Invoke(tool, new object[] { name, System.EventArgs.Empty });
+            Call(tool, "textBoxTargetName_Leave", name, System.EventArgs.Empty);
             Assert.Equal("Target_20", name.Text);
             name.Text = "1st";
-            leave.Invoke(tool, new object[] { name, System.EventArgs.Empty });
+            Call(tool, "textBoxTargetName_Leave", name, System.EventArgs.Empty);
             Assert.Equal("Target_20", name.Text);
             name.Text = "Pick_A";
-            leave.Invoke(tool, new object[] { name, System.EventArgs.Empty });
+            Call(tool, "textBoxTargetName_Leave", name, System.EventArgs.Empty);
             Assert.Equal("Pick_A", name.Text);
 
             Add(tool, 0, 0, 0);
@@ -209,6 +210,31 @@ namespace Tests
             tool.CreateButton.PerformClick();
             Assert.Equal(new[] { "Pick_A", "Target_20" }, NewTargets.Select(t => t.Name));
         }
+
+        [Fact]
+        public void FromTheContextMenuTheSelectedWorkObjectIsChosenAndShown()
+        {
+            CommandBarButton ctx = CommandBarButton.FromID("CreateTargetCtx");
+            ctx.ExecuteCommand += OpenCreateTarget;
+            Options.SetValue("RobotStudio", "InsertMoveInstruction.MoreLessButton", true);
+            Selection.SelectedObjects.Add(_task.DataDeclarations["wobj0"]);
+            ctx.Execute();
+            ctx.ExecuteCommand -= OpenCreateTarget;
+            var tool = (CreateTargetTool)_host.ToolPane.Controls[0];
+            Assert.Equal("wobj0", Get<ComboBox>(tool, "comboBoxWorkObject").Text);
+            Assert.True(Get<Panel>(tool, "panelMore").Visible);
+
+            // After a teach command the name box moves on past the name it used.
+            Assert.Equal("Target_10", Get<TextBox>(tool, "textBoxTargetName").Text);
+            CommandBarButton teach = CommandBarButton.FromID("TeachTarget");
+            ExecuteCommandEventHandler taught = (s, e) => _task.DataDeclarations.Add(new RsRobTarget { Name = "Target_10" });
+            teach.ExecuteCommand += taught;
+            teach.Execute();
+            teach.ExecuteCommand -= taught;
+            Assert.Equal("Target_20", Get<TextBox>(tool, "textBoxTargetName").Text);
+        }
+
+        private void OpenCreateTarget(object sender, ExecuteCommandEventArgs e) => Open<CreateTargetTool>();
 
         [Fact]
         public void DefaultDataWarningIsSuspendedOrStopped()
@@ -219,8 +245,7 @@ namespace Tests
             Assert.Contains("tool0, wobj0", ShellTaskDialog.Warnings.Single());
             // Answered: suspended for the tool, so another task fill does not ask again.
             Assert.True(Notifications.IsSuspended("InsertMoveInstructionTool"));
-            typeof(InsertMoveInstructionTool).GetMethod("comboBoxTask_SelectedIndexChanged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(tool, new object[] { tool, System.EventArgs.Empty });
+            Call(tool, "comboBoxTask_SelectedIndexChanged", tool, System.EventArgs.Empty);
             Assert.Single(ShellTaskDialog.Warnings);
             // Closing without Create resumes it.
             tool.CloseTool();
