@@ -8,10 +8,7 @@ namespace ABB.Robotics.RobotStudio.Environment
         private static readonly Dictionary<string, string> _hostCaptions = new Dictionary<string, string>
         {
             ["CreateTarget"] = "Create &Target",
-            ["CreateTargetCtx"] = "Create &Target",
             ["CreateMoveInstruction"] = "Insert &Move Instruction",
-            ["TeachTarget"] = "Teach T&arget",
-            ["TeachMoveInstruction"] = "Teach &Instruction",
         };
 
         private static string HostCaption(string id) => _hostCaptions.TryGetValue(id, out string caption) ? caption : id;

@@ -163,7 +163,10 @@ namespace Tests
             var add = Get<Button>(tool, "addCoordinatesButton");
             Add(tool, 100, 0, 0);
             Add(tool, 200, 0, 0);
-            Assert.Equal(3, list.Items.Count);
+            // A point picked in the graphics is added as well.
+            Get<PositionControl>(tool, "positionControl").PerformPick(new Vector3(1.25, 0, 0));
+            Assert.Equal(new[] { "-900.00, 0.00, 0.00", "-800.00, 0.00, 0.00", "250.00, 0.00, 0.00", "<New>" }, Listed(tool));
+            Assert.Equal(3, list.SelectedIndex);
             Assert.Equal("Add", add.Text);
 
             // An earlier position selected: the button modifies it.
@@ -171,14 +174,14 @@ namespace Tests
             Assert.Equal("Modify", add.Text);
             Add(tool, 300, 0, 0);
             Assert.Equal("-700.00, 0.00, 0.00", Listed(tool)[0]);
-            Assert.Equal(3, list.Items.Count);
+            Assert.Equal(4, list.Items.Count);
 
             // Delete removes the selected position, never the new entry.
             Call(tool, "listBoxCoordinates_KeyDown", list, new KeyEventArgs(Keys.Delete));
-            Assert.Equal(new[] { "-800.00, 0.00, 0.00", "<New>" }, Listed(tool));
-            list.SelectedIndex = 1;
+            Assert.Equal(new[] { "-800.00, 0.00, 0.00", "250.00, 0.00, 0.00", "<New>" }, Listed(tool));
+            list.SelectedIndex = 2;
             Call(tool, "listBoxCoordinates_KeyDown", list, new KeyEventArgs(Keys.Delete));
-            Assert.Equal(2, list.Items.Count);
+            Assert.Equal(3, list.Items.Count);
 
             // Clear empties the list.
             tool.ClearButton.PerformClick();

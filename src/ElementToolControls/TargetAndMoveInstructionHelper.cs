@@ -35,16 +35,16 @@ namespace ValleTia.ElementToolControls
 
 		private static readonly Regex s_RapidName = new Regex("^[A-Za-z][A-Za-z0-9_]{0,31}$");
 
-		private readonly ListBox m_ListBox;
-		private readonly TextBox m_TargetNameBox;
 		private readonly ElementCommands.ElementNameServices m_Services = new ElementCommands.ElementNameServices();
 		private RsWorkObject m_WorkObject;
 		private Matrix4 m_DefaultFrame = Matrix4.Identity;
 
+		/// <summary>
+		/// The tool's list box and name box; the tool passes them with each call as well, so the
+		/// helper keeps no reference to them.
+		/// </summary>
 		public TargetAndMoveInstructionHelper(ListBox listBoxCoordinates, TextBox textBoxTargetName)
 		{
-			m_ListBox = listBoxCoordinates;
-			m_TargetNameBox = textBoxTargetName;
 		}
 
 		/// <summary>True after StorePosition has added a position (rather than modified one).</summary>

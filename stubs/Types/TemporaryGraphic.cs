@@ -1,5 +1,5 @@
 // Stand-in of the host's temporary graphics: lines drawn in a view until deleted. The stand-in
-// keeps what is drawn (no 3D drawing).
+// keeps the list of what is shown (no 3D drawing).
 using System.Collections.Generic;
 using System.Drawing;
 using ABB.Robotics.Math;
@@ -9,14 +9,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
     public partial class TemporaryGraphic
     {
         private readonly TemporaryGraphics _owner;
-        internal TemporaryGraphic(TemporaryGraphics owner, Vector3[] points)
-        {
-            _owner = owner;
-            Points = points;
-        }
-
-        /// <summary>The ends of a line.</summary>
-        public Vector3[] Points { get; }
+        internal TemporaryGraphic(TemporaryGraphics owner) { _owner = owner; }
 
         public void Delete() => _owner.Items.Remove(this);
     }
@@ -27,7 +20,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
         public TemporaryGraphic DrawLine(Vector3 from, Vector3 to, int width, Color color)
         {
-            TemporaryGraphic graphic = new TemporaryGraphic(this, new[] { from, to });
+            TemporaryGraphic graphic = new TemporaryGraphic(this);
             Items.Add(graphic);
             return graphic;
         }
