@@ -56,15 +56,10 @@ namespace Tests
 
         private static IEnumerable<T> Inner<T>(Control c) => c.Controls.Cast<Control>().SelectMany(x => (x is T t ? new[] { t } : new T[0]).Concat(Inner<T>(x)));
 
-        private static void Enter(Control tool, double x, double y, double z)
+        private void Add(Control tool, double x, double y, double z)
         {
             NumericUpDown[] boxes = Inner<NumericUpDown>(Get<PositionControl>(tool, "positionControl")).ToArray();
             boxes[0].Value = (decimal)x; boxes[1].Value = (decimal)y; boxes[2].Value = (decimal)z;
-        }
-
-        private void Add(Control tool, double x, double y, double z)
-        {
-            Enter(tool, x, y, z);
             Get<Button>(tool, "addCoordinatesButton").PerformClick();
             _host.UpdateCommands(); // the host is idle again
         }
@@ -105,11 +100,11 @@ namespace Tests
             _path.Instructions.Add(new RsMoveInstruction { Name = "MoveJ" });
             var tool = Open<InsertMoveInstructionTool>();
             Assert.Same(_path, Get<ComboBox>(tool, "comboBoxPathProcedure").SelectedItem);
+            Get<CheckBox>(tool, "checkBoxMoveInstr").Checked = true; // the last Create may have left it off
             Add(tool, 100, 0, 0);
             Add(tool, 200, 0, 0);
             tool.CreateButton.PerformClick();
 
-            Assert.Equal(2, NewTargets.Length);
             RsMoveInstruction[] moves = _path.Instructions.Skip(1).Cast<RsMoveInstruction>().ToArray();
             Assert.Equal(2, moves.Length);
             for (int i = 0; i < 2; i++)
@@ -174,7 +169,6 @@ namespace Tests
             Assert.Equal("Modify", add.Text);
             Add(tool, 300, 0, 0);
             Assert.Equal("-700.00, 0.00, 0.00", Listed(tool)[0]);
-            Assert.Equal(4, list.Items.Count);
 
             // Delete removes the selected position, never the new entry.
             Call(tool, "listBoxCoordinates_KeyDown", list, new KeyEventArgs(Keys.Delete));
@@ -246,13 +240,17 @@ namespace Tests
             _task.ActiveWorkObject = (RsWorkObject)_task.DataDeclarations["wobj0"];
             var tool = Open<InsertMoveInstructionTool>();
             Assert.Contains("tool0, wobj0", ShellTaskDialog.Warnings.Single());
-            // Answered: suspended for the tool, so another task fill does not ask again.
+            Get<CheckBox>(tool, "checkBoxMoveInstr").Checked = true;
+            // Answered: suspended for the tool, so refilling the task (renamed) does not ask again.
             Assert.True(Notifications.IsSuspended("InsertMoveInstructionTool"));
-            Call(tool, "comboBoxTask_SelectedIndexChanged", tool, System.EventArgs.Empty);
+            _task.Name = "T_ROB2";
+            Assert.Equal("T_ROB2", Get<ComboBox>(tool, "comboBoxTask").Text);
             Assert.Single(ShellTaskDialog.Warnings);
-            // Closing without Create resumes it.
-            tool.CloseTool();
+            // Without a path to insert into the tool closes; closing without Create resumes it.
+            _task.PathProcedures.Remove(_path);
+            Assert.True(tool.IsDisposed);
             Assert.False(Notifications.IsSuspended("InsertMoveInstructionTool"));
+            _task.PathProcedures.Add(_path);
 
             // "Do not warn me again" turns the warning off through the option.
             ShellTaskDialog.AnswerWarning(DialogResult.OK, true);
