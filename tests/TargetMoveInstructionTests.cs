@@ -156,12 +156,15 @@ namespace Tests
             var tool = Open<CreateTargetTool>();
             var list = Get<ListBox>(tool, "listBoxCoordinates");
             var add = Get<Button>(tool, "addCoordinatesButton");
+            var markers = GraphicControl.ActiveGraphicControl.TemporaryGraphics.Items;
+            int before = markers.Count;
             Add(tool, 100, 0, 0);
             Add(tool, 200, 0, 0);
             // A point picked in the graphics is added as well.
             Get<PositionControl>(tool, "positionControl").PerformPick(new Vector3(1.25, 0, 0));
             Assert.Equal(new[] { "-900.00, 0.00, 0.00", "-800.00, 0.00, 0.00", "250.00, 0.00, 0.00", "<New>" }, Listed(tool));
             Assert.Equal(3, list.SelectedIndex);
+            Assert.Equal(before + 9, markers.Count); // a frame of three lines per position
             Assert.Equal("Add", add.Text);
 
             // An earlier position selected: the button modifies it.
@@ -177,9 +180,10 @@ namespace Tests
             Call(tool, "listBoxCoordinates_KeyDown", list, new KeyEventArgs(Keys.Delete));
             Assert.Equal(3, list.Items.Count);
 
-            // Clear empties the list.
+            // Clear empties the list and removes the markers.
             tool.ClearButton.PerformClick();
             Assert.Equal(new[] { "<New>" }, Listed(tool));
+            Assert.Equal(before, markers.Count);
             Assert.False(tool.CreateButton.Enabled);
         }
 
