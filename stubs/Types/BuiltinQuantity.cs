@@ -1,5 +1,5 @@
-// Stand-in of the host's quantities: the unit a control shows its values in.
+// Stand-in of the host SDK: the quantities a numeric control can show (Length is 0, Angle is 3).
 namespace ABB.Robotics.RobotStudio
 {
-    public enum BuiltinQuantity { None = -1, Length = 0, Angle = 3 }
+    public enum BuiltinQuantity { Length = 0, Angle = 3, None = -1 }
 }
