@@ -13,7 +13,7 @@ namespace ABB.Robotics.RobotStudio.Stations
         public void SetExternalAxes(ExternalAxisValues values, bool siUnits)
         {
             _externalAxes = siUnits ? values.Convert(Parent as RsTask, false) : values;
-            RaiseChanged(this, ProjectObjectChangeType.Modified);
+            RaiseChanged(this, ProjectObjectChangeType.Modify);
         }
     }
 }

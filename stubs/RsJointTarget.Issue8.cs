@@ -10,7 +10,7 @@ namespace ABB.Robotics.RobotStudio.Stations
         public void SetRobotAxes(RobotAxisValues values, bool siUnits)
         {
             _robotAxes = values;
-            RaiseChanged(this, ProjectObjectChangeType.Modified);
+            RaiseChanged(this, ProjectObjectChangeType.Modify);
         }
 
         /// <summary>The values of the mechanism's active joints, taken from the robot axes.</summary>

@@ -11,7 +11,7 @@ namespace ABB.Robotics.RobotStudio.Stations
         public Matrix4 Frame
         {
             get { return _frame; }
-            set { _frame = value; RaiseChanged(this, ProjectObjectChangeType.Modified); }
+            set { _frame = value; RaiseChanged(this, ProjectObjectChangeType.Modify); }
         }
     }
 }

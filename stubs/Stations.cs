@@ -133,7 +133,7 @@ namespace ABB.Robotics.RobotStudio.Stations
         {
             if (values == null || values.Length != _jointValues.Length || !InsideLimits(values)) return false;
             _jointValues = (double[])values.Clone();
-            RaiseChanged(this, ProjectObjectChangeType.Modified);
+            RaiseChanged(this, ProjectObjectChangeType.Modify);
             return true;
         }
 

@@ -27,7 +27,7 @@ namespace ABB.Robotics.RobotStudio.Stations
         public Task JogConveyor(double distance)
         {
             Position += distance;
-            ProjectObject.RaiseChanged(_conveyor, ProjectObjectChangeType.Modified);
+            ProjectObject.RaiseChanged(_conveyor, ProjectObjectChangeType.Modify);
             return Task.CompletedTask;
         }
     }
