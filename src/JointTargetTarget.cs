@@ -58,11 +58,7 @@ namespace ValleTia.ElementToolControls
       return !m_ExternalAxes_Default.Equals(m_ExternalAxes.Values); }
     private bool ShouldSerializeStorageType()
     { return m_StorageType_Default != m_StorageType; }
-    /// <summary>
-    /// Named for the backing field, not the TaskContainer property, so the grid will not associate
-    /// it with that property.
-    /// </summary>
-    private bool ShouldSerializeTask()
+    private bool ShouldSerializeTaskContainer()
     { return m_Task_Default != m_Task; }
     private bool ShouldSerializeModuleName()
     { return m_ModuleName_Default != m_ModuleName; }

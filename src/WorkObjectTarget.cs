@@ -67,8 +67,7 @@ namespace ValleTia.ElementToolControls
 
     /// <summary>
     /// The property grid finds these ShouldSerialize methods by name through reflection, so each
-    /// one must match its property name exactly. ShouldSerializeTask has no TaskContainer property
-    /// to match.
+    /// one must match its property name exactly.
     /// </summary>
     private bool ShouldSerializeName()
     { return m_Name_Default != m_Name; }
@@ -120,7 +119,7 @@ namespace ValleTia.ElementToolControls
     /// Compares references, so a different TaskContainer instance for the same task still counts as
     /// changed.
     /// </summary>
-    private bool ShouldSerializeTask()
+    private bool ShouldSerializeTaskContainer()
     { return m_Task_Default != m_Task; }
 
     /// <summary>

@@ -1,0 +1,8 @@
+// Stand-in for the host SDK's tool data: its load data (issue 3).
+namespace ABB.Robotics.RobotStudio.Stations
+{
+    public partial class RsToolData
+    {
+        public RsLoadData LoadData { get; set; } = new RsLoadData();
+    }
+}
