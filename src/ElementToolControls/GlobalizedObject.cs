@@ -24,7 +24,7 @@ namespace ValleTia.ElementToolControls
     [AttributeUsage(AttributeTargets.Property)]
     internal class GlobalizedCategoryAttribute : CategoryAttribute
     {
-        private const int MaxOrder = 20;
+        private const int MaxOrder = 10;
 
         public GlobalizedCategoryAttribute(string key) : base(key) { }
         public int DisplayOrder { get; set; }
