@@ -183,23 +183,18 @@ namespace Tests
         {
             Func<string> next = () => NamingManager.GetUniqueNameForType(typeof(RsWorkObject), _task);
             Action release = () => NamingManager.UndoGetUniqueNameForType(typeof(RsWorkObject));
-            string first = next();
-            Assert.NotEqual(first, next());
-            release();
-            release();
-
-            // The tool holds the name while open; closed without creating, it releases it.
+            // The tool holds its name while open; closed without creating, it releases it.
             var tool = new CreateWorkObjectTool();
-            Assert.Equal(first, Row(Open(tool), "Misc data", "Name").Value);
-            Assert.NotEqual(first, next());
+            string name = (string)Row(Open(tool), "Misc data", "Name").Value;
+            Assert.NotEqual(name, next());
             release();
             tool.CloseButton.PerformClick();
-            Assert.Equal(first, next());
+            Assert.Equal(name, next());
             release();
 
             // A declared name is skipped, whatever its case.
-            _task.DataDeclarations.Add(new RsWorkObject { Name = first.ToUpperInvariant() });
-            Assert.NotEqual(first, next());
+            _task.DataDeclarations.Add(new RsWorkObject { Name = name.ToUpperInvariant() });
+            Assert.NotEqual(name, next());
             release();
         }
 

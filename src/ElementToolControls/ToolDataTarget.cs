@@ -70,14 +70,7 @@ namespace ValleTia.ElementToolControls
     public override string Name
     {
       get { return m_Name; }
-      set
-      {
-        m_Name = value;
-        if (m_DefaultValuesSetupModeActive)
-        {
-          m_Name_Default = value;
-        }
-      }
+      set { m_Name = value; if (m_DefaultValuesSetupModeActive) m_Name_Default = value; }
     }
 
     [GlobalizedProperty("ToolDataRobotHold", DisplayOrder = 2)]
@@ -85,14 +78,7 @@ namespace ValleTia.ElementToolControls
     public bool RobotHold
     {
       get { return m_RobotHold; }
-      set
-      {
-        m_RobotHold = value;
-        if (m_DefaultValuesSetupModeActive)
-        {
-          m_RobotHold_Default = value;
-        }
-      }
+      set { m_RobotHold = value; if (m_DefaultValuesSetupModeActive) m_RobotHold_Default = value; }
     }
 
     [GlobalizedProperty("ToolDataToolFramePosition", DisplayOrder = 3)]
@@ -100,14 +86,7 @@ namespace ValleTia.ElementToolControls
     public PositionWrapper ToolFramePosition
     {
       get { return m_ToolFramePos; }
-      set
-      {
-        m_ToolFramePos = value;
-        if (m_DefaultValuesSetupModeActive)
-        {
-          m_ToolFramePos_Default = m_ToolFramePos.Position.ToString();
-        }
-      }
+      set { m_ToolFramePos = value; if (m_DefaultValuesSetupModeActive) m_ToolFramePos_Default = m_ToolFramePos.Position.ToString(); }
     }
 
     [GlobalizedProperty("ToolDataToolFrameRotation", DisplayOrder = 4)]
@@ -115,14 +94,7 @@ namespace ValleTia.ElementToolControls
     public OrientationWrapper ToolFrameRotation
     {
       get { return m_ToolFrameRot; }
-      set
-      {
-        m_ToolFrameRot = value;
-        if (m_DefaultValuesSetupModeActive)
-        {
-          m_ToolFrameRot_Default = m_ToolFrameRot.Orientation.ToString();
-        }
-      }
+      set { m_ToolFrameRot = value; if (m_DefaultValuesSetupModeActive) m_ToolFrameRot_Default = m_ToolFrameRot.Orientation.ToString(); }
     }
 
     [GlobalizedProperty("ToolDataToolMass", DisplayOrder = 5)]
@@ -130,14 +102,7 @@ namespace ValleTia.ElementToolControls
     public double ToolMass
     {
       get { return m_ToolMass; }
-      set
-      {
-        m_ToolMass = value;
-        if (m_DefaultValuesSetupModeActive)
-        {
-          m_ToolMass_Default = value;
-        }
-      }
+      set { m_ToolMass = value; if (m_DefaultValuesSetupModeActive) m_ToolMass_Default = value; }
     }
 
     [GlobalizedProperty("ToolDataLoadDataPosition", DisplayOrder = 6)]
@@ -145,14 +110,7 @@ namespace ValleTia.ElementToolControls
     public PositionWrapper LoadDataPosition
     {
       get { return m_LoadDataPos; }
-      set
-      {
-        m_LoadDataPos = value;
-        if (m_DefaultValuesSetupModeActive)
-        {
-          m_LoadDataPos_Default = m_LoadDataPos.Position.ToString();
-        }
-      }
+      set { m_LoadDataPos = value; if (m_DefaultValuesSetupModeActive) m_LoadDataPos_Default = m_LoadDataPos.Position.ToString(); }
     }
 
     [GlobalizedProperty("ToolDataLoadDataMomentsOfInertia", DisplayOrder = 7)]
@@ -160,14 +118,7 @@ namespace ValleTia.ElementToolControls
     public InertiaWrapper LoadDataMomentsOfInertia
     {
       get { return m_LoadDataInertia; }
-      set
-      {
-        m_LoadDataInertia = value;
-        if (m_DefaultValuesSetupModeActive)
-        {
-          m_LoadDataInertia_Default = m_LoadDataInertia.Inertia.ToString();
-        }
-      }
+      set { m_LoadDataInertia = value; if (m_DefaultValuesSetupModeActive) m_LoadDataInertia_Default = m_LoadDataInertia.Inertia.ToString(); }
     }
 
     [GlobalizedProperty("ToolDataStorageType", DisplayOrder = 8)]
@@ -176,14 +127,7 @@ namespace ValleTia.ElementToolControls
     public RapidStorageType StorageType
     {
       get { return m_StorageType; }
-      set
-      {
-        m_StorageType = value;
-        if (m_DefaultValuesSetupModeActive)
-        {
-          m_StorageType_Default = value;
-        }
-      }
+      set { m_StorageType = value; if (m_DefaultValuesSetupModeActive) m_StorageType_Default = value; }
     }
 
     [GlobalizedProperty("ToolDataTask", DisplayOrder = 9)]
@@ -192,14 +136,7 @@ namespace ValleTia.ElementToolControls
     public TaskContainer TaskContainer
     {
       get { return m_Task; }
-      set
-      {
-        m_Task = value;
-        if (m_DefaultValuesSetupModeActive)
-        {
-          m_Task_Default = value;
-        }
-      }
+      set { m_Task = value; if (m_DefaultValuesSetupModeActive) m_Task_Default = value; }
     }
 
     [GlobalizedProperty("ToolDataModuleName", DisplayOrder = 10)]
@@ -208,14 +145,7 @@ namespace ValleTia.ElementToolControls
     public string ModuleName
     {
       get { return m_ModuleName; }
-      set
-      {
-        m_ModuleName = value;
-        if (m_DefaultValuesSetupModeActive)
-        {
-          m_ModuleName_Default = value;
-        }
-      }
+      set { m_ModuleName = value; if (m_DefaultValuesSetupModeActive) m_ModuleName_Default = value; }
     }
 
     #region IUserInputValidate Members

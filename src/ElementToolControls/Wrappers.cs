@@ -25,10 +25,7 @@ namespace ValleTia.ElementToolControls
         public override string ToString() => ToString(CultureInfo.CurrentCulture);
     }
 
-    /// <summary>
-    /// Shows a wrapper as its numbers in display units, separated by the list separator; text the
-    /// user enters is written into the wrapper the grid row holds.
-    /// </summary>
+    /// <summary>Shows a wrapper as its numbers; text the user enters goes into the row's wrapper.</summary>
     public class DisplayValuesConverter : TypeConverter
     {
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
@@ -117,11 +114,7 @@ namespace ValleTia.ElementToolControls
 
         internal override double[] DisplayValues
         {
-            get
-            {
-                RobotAxisValues v = Values;
-                return new[] { v.Rax_1, v.Rax_2, v.Rax_3, v.Rax_4, v.Rax_5, v.Rax_6 }.Select(a => a * 180 / Math.PI).ToArray();
-            }
+            get { RobotAxisValues v = Values; return new[] { v.Rax_1, v.Rax_2, v.Rax_3, v.Rax_4, v.Rax_5, v.Rax_6 }.Select(a => a * 180 / Math.PI).ToArray(); }
             set
             {
                 double[] a = value.Select(d => d * Math.PI / 180).ToArray();
@@ -130,7 +123,7 @@ namespace ValleTia.ElementToolControls
         }
     }
 
-    /// <summary>The six external axes a to f of a target, shown as stored (each axis in its own unit).</summary>
+    /// <summary>The six external axes a to f of a target, shown as stored.</summary>
     public class ExternalAxesWrapper : DisplayValuesWrapper
     {
         public ExternalAxesWrapper(ExternalAxisValues values) { Values = values; }
