@@ -1,78 +1,44 @@
-// Stand-in of the host's orientation entry: three boxes showing the rotations about X, Y and Z (Value,
-// radians, as Matrix4.EulerZYX gives them) in degrees (Angle). ValueChanged is raised for the user's edits.
-using System;
-using System.Windows.Forms;
+// Stand-in of the host's orientation entry: boxes showing an orientation (Value: the rotations about
+// X, Y and Z in radians, as Matrix4.EulerZYX gives them) as three angles in degrees or, in
+// quaternion mode, as the four quaternion components.
 using ABB.Robotics.Math;
 
 namespace ABB.Robotics.RobotStudio.Stations.Forms
 {
-    public partial class OrientationControl : UserControl
+    public partial class OrientationControl : CoordinateControl
     {
-        private readonly Label _label = new Label { AutoSize = true };
-        private readonly NumericUpDown[] _boxes = new NumericUpDown[3];
-        private readonly FlowLayoutPanel _panel = new FlowLayoutPanel { Dock = DockStyle.Fill };
-        private BuiltinQuantity _quantity = BuiltinQuantity.Angle;
-        private Vector3 _value;
-        private bool _updating;
+        private bool _quaternionMode;
 
-        public OrientationControl()
-        {
-            _panel.Controls.Add(_label);
-            _panel.SetFlowBreak(_label, true);
-            for (int i = 0; i < 3; i++)
-            {
-                int axis = i;
-                _boxes[i] = new NumericUpDown { Width = 90, DecimalPlaces = 2, Minimum = -1000000, Maximum = 1000000 };
-                _boxes[i].ValueChanged += (s, e) => OnBoxChanged(axis);
-                _panel.Controls.Add(_boxes[i]);
-            }
-            Controls.Add(_panel);
-            UpdateLabel();
-        }
+        public OrientationControl() : base("Orientation", BuiltinQuantity.Angle) { }
 
-        public ErrorProvider ErrorProviderControl { get; set; }
-        public bool EnableModeChange { get; set; }
-        /// <summary>Shown as Euler angles; the quaternion form is not offered by the stand-in.</summary>
-        public bool QuaternionMode { get; set; }
-        public int NumTextBoxes { get { return 3; } set { for (int i = 0; i < 3; i++) _boxes[i].Visible = i < value; } }
-        public bool ReadOnly { get { return _boxes[0].ReadOnly; } set { foreach (var b in _boxes) b.ReadOnly = value; } }
-        public bool ShowLabel { get { return _label.Visible; } set { _label.Visible = value; } }
-        public bool VerticalLayout
-        {
-            get { return _panel.FlowDirection == FlowDirection.TopDown; }
-            set { _panel.FlowDirection = value ? FlowDirection.TopDown : FlowDirection.LeftToRight; }
-        }
-        public BuiltinQuantity LabelQuantity { get { return _quantity; } set { _quantity = value; UpdateLabel(); Value = _value; } }
+        public bool EnableModeChange { get; set; } = true;
 
-        /// <summary>The Euler angles x, y, z (radians).</summary>
-        public Vector3 Value
+        /// <summary>Switching the mode keeps the orientation and shows it the other way.</summary>
+        public bool QuaternionMode
         {
-            get { return _value; }
+            get { return _quaternionMode; }
             set
             {
-                _value = value;
-                _updating = true;
-                Show(0, value.x); Show(1, value.y); Show(2, value.z);
-                _updating = false;
+                _quaternionMode = value;
+                foreach (var box in Boxes) box.DecimalPlaces = value ? 6 : 2;
+                NumTextBoxes = value ? 4 : 3;
+                ShowValue();
             }
         }
 
-        public event EventHandler ValueChanged;
-
-        private double Factor => _quantity == BuiltinQuantity.Length ? 1000.0 : _quantity == BuiltinQuantity.Angle ? 180.0 / System.Math.PI : 1.0;
-
-        private void UpdateLabel() =>
-            _label.Text = "Orientation" + (_quantity == BuiltinQuantity.Length ? " (mm)" : _quantity == BuiltinQuantity.Angle ? " (deg)" : "");
-
-        private void Show(int i, double v) =>
-            _boxes[i].Value = (decimal)System.Math.Max(-1000000, System.Math.Min(1000000, v * Factor));
-
-        private void OnBoxChanged(int i)
+        protected override double[] ToShown(Vector3 v)
         {
-            if (_updating) return;
-            double v = (double)_boxes[i].Value / Factor;
-            if (i == 0) _value.x = v; else if (i == 1) _value.y = v; else _value.z = v;
-            ValueChanged?.Invoke(this, EventArgs.Empty);
+            if (!_quaternionMode) return base.ToShown(v);
+            Quaternion q = new Matrix4(new Vector3(), v).Quaternion;
+            return new[] { q.q1, q.q2, q.q3, q.q4 };
+        }
+
+        protected override Vector3 FromShown(double[] shown)
+        {
+            if (!_quaternionMode) return base.FromShown(shown);
+            Matrix4 m = Matrix4.Identity;
+            m.Quaternion = new Quaternion(shown[0], shown[1], shown[2], shown[3]);
+            return m.EulerZYX;
         }
     }
 }
