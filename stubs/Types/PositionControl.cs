@@ -1,5 +1,10 @@
 // Stand-in of the host's position entry: three boxes showing a position (Value, in metres) in the
 // unit of its quantity (millimetres for Length), relative to its reference.
+// Stand-in of the host's position entry: a point picked in the graphics. The host calls
+// PerformPick with the picked world point; the control shows it in its current reference.
+using System;
+using ABB.Robotics.Math;
+
 namespace ABB.Robotics.RobotStudio.Stations.Forms
 {
     public partial class PositionControl : CoordinateControl
@@ -7,5 +12,21 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         public PositionControl() : base("Position", BuiltinQuantity.Length) { }
 
         public RefCoordSys RefCoordSys { get; set; }
+    }
+}
+
+namespace ABB.Robotics.RobotStudio.Stations.Forms
+{
+    public partial class PositionControl
+    {
+        /// <summary>Raised after a picked point has been taken into Value.</summary>
+        public event EventHandler Pick;
+
+        public void PerformPick(Vector3 worldPoint)
+        {
+            Matrix4 reference = RefCoordSys?.Current?.Transform.GlobalMatrix ?? Matrix4.Identity;
+            Value = reference.Inverse().MultiplyPoint(worldPoint);
+            Pick?.Invoke(this, EventArgs.Empty);
+        }
     }
 }

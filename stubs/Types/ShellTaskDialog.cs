@@ -1,7 +1,11 @@
 // Stand-in for the host program's message dialog. Each message is kept (Messages); a test answers
 // the next dialog beforehand (Answer), otherwise a real modal message box is shown.
+// Stand-in for the host program's message dialog: a warning that asks the user to confirm, with a
+// "do not warn again" check box. A test answers the next one beforehand (AnswerWarning); otherwise
+// a real modal dialog is shown.
 using System.Collections.Generic;
 using System.Windows.Forms;
+using System.Drawing;
 
 namespace ABB.Robotics.RobotStudio
 {
@@ -21,6 +25,44 @@ namespace ABB.Robotics.RobotStudio
             Messages.Add(message);
             if (_answers.Count > 0) return _answers.Dequeue();
             return MessageBox.Show(Form.ActiveForm, message, "Robot station", buttons, icon);
+        }
+    }
+}
+
+namespace ABB.Robotics.RobotStudio
+{
+    public static partial class ShellTaskDialog
+    {
+        private static readonly Queue<KeyValuePair<DialogResult, bool>> _warningAnswers = new Queue<KeyValuePair<DialogResult, bool>>();
+
+        /// <summary>The warnings shown so far.</summary>
+        public static List<string> Warnings { get; } = new List<string>();
+
+        /// <summary>Answers the next warning without showing it, with the check box set or not.</summary>
+        public static void AnswerWarning(DialogResult result, bool verificationChecked) =>
+            _warningAnswers.Enqueue(new KeyValuePair<DialogResult, bool>(result, verificationChecked));
+
+        /// <summary>Shows the warning with OK and Cancel; verificationChecked returns the check box state.</summary>
+        public static DialogResult ShowWarning(string caption, string message, string verificationText, ref bool verificationChecked)
+        {
+            Warnings.Add(message);
+            if (_warningAnswers.Count > 0)
+            {
+                KeyValuePair<DialogResult, bool> answer = _warningAnswers.Dequeue();
+                verificationChecked = answer.Value;
+                return answer.Key;
+            }
+            using (Form form = new Form { Text = caption, Size = new Size(440, 200), FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent })
+            {
+                CheckBox check = new CheckBox { Text = verificationText, Checked = verificationChecked, AutoSize = true, Location = new Point(12, 100) };
+                form.Controls.Add(new Label { Text = message, Location = new Point(12, 12), Size = new Size(400, 80) });
+                form.Controls.Add(check);
+                form.Controls.Add(new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(250, 130) });
+                form.Controls.Add(new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(335, 130) });
+                DialogResult result = form.ShowDialog(Form.ActiveForm);
+                verificationChecked = check.Checked;
+                return result;
+            }
         }
     }
 }

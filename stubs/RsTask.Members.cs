@@ -1,8 +1,51 @@
+// Stand-in of the host SDK: the task frame of a controller task (in station world).
+// Stand-in for the host SDK: a task's data looked up by name from a module's scope, by type and by
+// the targets that show a robtarget, and the instruction descriptions the task knows.
 // Stand-in of the host SDK: a task's targets of a work object, the change of its active tool, and
 // the joint values of its external axes (the joints of its units other than robots, in the order
 // of the controller's units, as eax_a to eax_f; metres and radians).
 using System.Collections.Generic;
 using System.Linq;
+using System;
+using ABB.Robotics.Math;
+
+namespace ABB.Robotics.RobotStudio.Stations
+{
+    public partial class RsTask
+    {
+        private Matrix4 _frame = Matrix4.Identity;
+
+        /// <summary>The task frame in the station's world.</summary>
+        public Matrix4 Frame
+        {
+            get { return _frame; }
+            set { _frame = value; RaiseChanged(this, ProjectObjectChangeType.Modify); }
+        }
+    }
+}
+
+namespace ABB.Robotics.RobotStudio.Stations
+{
+    public partial class RsTask
+    {
+        public List<RsInstructionDescription> InstructionDescriptions { get; } = new List<RsInstructionDescription>();
+
+        /// <summary>
+        /// The data a name means in the module (RAPID names ignore case): the module's own
+        /// declaration first, else a declaration of another module that is not local.
+        /// </summary>
+        public RsDataDeclaration FindDataDeclarationFromModuleScope(string name, string moduleName)
+        {
+            Func<string, string, bool> same = (a, b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+            return DataDeclarations.FirstOrDefault(d => same(d.Name, name) && same(d.ModuleName, moduleName))
+                ?? DataDeclarations.FirstOrDefault(d => same(d.Name, name) && !d.Local);
+        }
+
+        public RsDataDeclaration[] FindDataDeclarationsByType(Type type) => DataDeclarations.Where(type.IsInstanceOfType).ToArray();
+
+        public RsTarget[] FindTargetsByRobTarget(RsRobTarget robTarget) => Targets.Where(t => t.RobTarget == robTarget).ToArray();
+    }
+}
 
 namespace ABB.Robotics.RobotStudio.Stations
 {

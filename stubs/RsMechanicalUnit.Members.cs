@@ -1,7 +1,11 @@
-// Stand-in of the host SDK (issue 6): activation of a mechanical unit, its logical axes and the
+// Stand-in of the host SDK: activation of a mechanical unit, its logical axes and the
 // joints of its mechanism they drive, and the units of a task.
-using System;
+// Stand-in of the host SDK: the controller configuration's "base frame moved by" of a mechanical
+// unit (a robot on a track has its base, and so its task frame, moved by the track's unit).
+// Stand-in of the host SDK: the controller configuration's permissions to activate and deactivate
+// a mechanical unit.
 using System.Linq;
+using System;
 using RobotStudio.API.Internal;
 
 namespace ABB.Robotics.RobotStudio.Stations
@@ -61,5 +65,23 @@ namespace ABB.Robotics.RobotStudio.Stations
             if (controller == null) return new RsMechanicalUnit[0];
             return controller.MechanicalUnits.Where(mu => mu.Mechanism != null && mu.Mechanism.Task == task).ToArray();
         }
+    }
+}
+
+namespace ABB.Robotics.RobotStudio.Stations
+{
+    public partial class RsMechanicalUnit
+    {
+        /// <summary>The unit whose motion moves this unit's base frame, or null.</summary>
+        public RsMechanicalUnit BaseFrameMovedBy { get; set; }
+    }
+}
+
+namespace ABB.Robotics.RobotStudio.Stations
+{
+    public partial class RsMechanicalUnit
+    {
+        public bool ActivationAllowed { get; set; } = true;
+        public bool DeactivationAllowed { get; set; } = true;
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in of the host SDK (issue 6): the project's undo context, the same one as
+// Stand-in of the host SDK: the project's undo context, the same one as
 // ABB.Robotics.RobotStudio.Project.UndoContext.
+
 namespace ABB.Robotics.RobotStudio.Stations
 {
     public partial class Project

@@ -1,5 +1,6 @@
 // Stand-in of the host's virtual controller configuration: the MultiMove mode of a controller's
 // system, which decides how its task frames are set.
+
 namespace RobotStudio.Services.Controller
 {
     public partial class VcConfigurationData

@@ -1,4 +1,6 @@
-// Stand-in of the host's math library (issue 5): rigid-frame checks and clean-up.
+// Stand-in of the host's math library: rigid-frame checks and clean-up.
+// Stand-in of the host's math library: comparing two frames within rounding.
+
 namespace ABB.Robotics.Math
 {
     public partial struct Matrix4
@@ -24,6 +26,21 @@ namespace ABB.Robotics.Math
             y = new Vector4(ay, 0);
             z = new Vector4(az, 0);
             t.w = 1;
+        }
+    }
+}
+
+namespace ABB.Robotics.Math
+{
+    public partial struct Matrix4
+    {
+        /// <summary>True when every element differs by at most 1e-6.</summary>
+        public bool AlmostEquals(Matrix4 other)
+        {
+            for (int r = 0; r < 4; r++)
+                for (int c = 0; c < 4; c++)
+                    if (System.Math.Abs(Get(r, c) - other.Get(r, c)) > 1e-6) return false;
+            return true;
         }
     }
 }

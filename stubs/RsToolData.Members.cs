@@ -1,4 +1,5 @@
-// Stand-in for the host SDK's tool data: its load data (issue 3).
+// Stand-in for the host SDK's tool data: its load data.
+
 namespace ABB.Robotics.RobotStudio.Stations
 {
     public partial class RsToolData
