@@ -9,6 +9,8 @@ namespace ABB.Robotics.RobotStudio.Environment
         {
             ["CreateTarget"] = "Create &Target",
             ["CreateMoveInstruction"] = "Insert &Move Instruction",
+            ["ToolMechanismJointJog2"] = "Mechanism &Joint Jog",
+            ["ToolMechanismLinearJog2"] = "Mechanism &Linear Jog",
         };
 
         private static string HostCaption(string id) => _hostCaptions.TryGetValue(id, out string caption) ? caption : id;

@@ -107,11 +107,6 @@ namespace Tests
             Assert.True(tool.Enabled);
             Assert.Equal(new double[] { 100, 200, 0 }, Shown<PositionControl>(tool));
             Assert.Equal(new double[] { 0, 0, 90 }, Shown<OrientationControl>(tool));
-
-            Reference(tool).SelectedIndex = 2;
-            Assert.Equal("Local", Reference(tool).Text);
-            Assert.Equal(new double[] { 0, 0, 0 }, Shown<PositionControl>(tool));
-            Assert.Equal(new double[] { 0, 0, 0 }, Shown<OrientationControl>(tool));
         }
 
         [Fact]

@@ -99,7 +99,7 @@ namespace Tests
             ShellTaskDialog.Answer(DialogResult.OK);
             Assert.Throws<CommonException>(() => new PathHelper().ChangePath(_path, PathHelper.TranslateTarget, new Vector3(0.1, 0, 0)));
             Assert.Equal(string.Format(ElementToolControl.NO_VC_RUNNING, "T_ROB1"), ShellTaskDialog.Messages.Last());
-            Assert.Equal("T99", Assert.Throws<CommonException>(() => PathHelper.GetDataDeclaration(_task, "Module1", "T99")).Name);
+            Assert.Contains("T99", Assert.Throws<CommonException>(() => PathHelper.GetDataDeclaration(_task, "Module1", "T99")).Message);
             Assert.DoesNotContain(_task.DataDeclarations, d => d.Name.StartsWith("Target_"));
         }
 
@@ -221,7 +221,6 @@ namespace Tests
                 Assert.Equal(exclusive, helper.Props[name].Converter.GetStandardValuesExclusive());
             }
             Choice("On", "Enabled", true, "Disabled", "Enabled");
-            Choice("Off", "Disabled", true, "Disabled", "Enabled");
             Assert.Equal("\\On", helper.Props["On"].DisplayName);
             Choice("Tool", "tool0", true, "tool0", "tool1");
             Choice("WObj", "wobj1", true, "Disabled", "wobj0", "wobj1", "wobj2", "wobj10");

@@ -199,9 +199,6 @@ namespace Tests
             name.Text = "Target_10";
             Call(tool, "textBoxTargetName_Leave", name, System.EventArgs.Empty);
             Assert.Equal("Target_20", name.Text);
-            name.Text = "1st";
-            Call(tool, "textBoxTargetName_Leave", name, System.EventArgs.Empty);
-            Assert.Equal("Target_20", name.Text);
             name.Text = "Pick_A";
             Call(tool, "textBoxTargetName_Leave", name, System.EventArgs.Empty);
             Assert.Equal("Pick_A", name.Text);

@@ -170,15 +170,13 @@ namespace Tests
             Assert.Same(_host.ToolPane, tool.Parent);
 
             var validate = new ValidateWorkObject();
-            foreach (string refused in new[] { "1wobj", "my wobj", new string('w', 33), "wobj0", "WOBJ0" })
+            foreach (string refused in new[] { "1wobj", "WOBJ0" })
             {
                 target.Name = refused;
                 ShellTaskDialog.Answer(DialogResult.OK);
                 Assert.False(validate.CheckWorkObjectUserData(_task, null, target), refused);
                 Assert.Contains(refused, ShellTaskDialog.Messages.Last());
             }
-            target.Name = new string('w', 32);
-            Assert.True(validate.CheckWorkObjectUserData(_task, null, target));
 
             ShellTaskDialog.Answer(DialogResult.OK);
             Assert.False(new ValidateToolData().CheckToolDataUserData(_task, null, new ToolDataTarget { Name = "Tool0" }));

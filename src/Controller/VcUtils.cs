@@ -9,11 +9,12 @@ namespace ValleTia.Controller
     public static class VcUtils
     {
         /// <summary>
-        /// The controller that is the single selected object, or null.
+        /// The controller that is the single selected object or that holds it, or null.
         /// </summary>
         public static RsIrc5Controller GetSelectedController()
         {
-            return Selection.SelectedObjects.SingleSelectedObject as RsIrc5Controller;
+            ProjectObject selected = Selection.SelectedObjects.SingleSelectedObject as ProjectObject;
+            return selected as RsIrc5Controller ?? selected?.GetInternalParentOfType<RsIrc5Controller>();
         }
 
         public static bool IsControllerInSysFail(RsIrc5Controller ctrl)

@@ -57,14 +57,22 @@ namespace ValleTia.ElementCommands
         }
 
         /// <summary>
-        /// The task's current external axis values: the joint values of the external axis mechanisms
-        /// the task drives, in the controller's order from eax_a on; the rest unused (9E9).
+        /// The task's current external axis values (m, rad): the joint values of the units of the
+        /// task's controller that are driven by the task, each on its logical axis (7 is eax_a);
+        /// the rest unused (9E9).
         /// </summary>
         public static ExternalAxisValues GetExternalAxisValues(RsTask task, RsWorkObject workObject)
         {
-            double[] values = ((task?.Parent as RsIrc5Controller)?.MechanicalUnits.Select(u => u.Mechanism) ?? Enumerable.Empty<Mechanism>())
-                .Where(m => m != null && m.MechanismType == MechanismType.ExternalAxis && m.Task == task)
-                .SelectMany(m => m.GetJointValues()).Concat(Enumerable.Repeat(9E9, 6)).ToArray();
+            double[] values = Enumerable.Repeat(9E9, 6).ToArray();
+            foreach (RsMechanicalUnit unit in RsIrc5Controller.FindMechanicalUnitsByTask(task))
+            {
+                int[] logicalAxes = unit.GetLogicalAxis();
+                double[] jointValues = unit.Mechanism.GetJointValues();
+                for (int i = 0; i < logicalAxes.Length && i < jointValues.Length; i++)
+                {
+                    if (logicalAxes[i] >= 7 && logicalAxes[i] <= 12) values[logicalAxes[i] - 7] = jointValues[i];
+                }
+            }
             return new ExternalAxisValues { Eax_a = values[0], Eax_b = values[1], Eax_c = values[2], Eax_d = values[3], Eax_e = values[4], Eax_f = values[5] };
         }
 

@@ -15,15 +15,12 @@ namespace ValleTia.ElementToolControls
         internal const string MODIFY_TASK_FRAMES_RELATIVE_STATION_WORLD = "The task frame is relative to the station world";
         internal const string MORE_LESS_BUTTON_LESS = "Less";
         internal const string MORE_LESS_BUTTON_MORE = "More";
-        internal const string MOVE_INSTRUCTION_CREATED_MESSAGE = "{0} {1} added to {2}";
         internal const string NAME_EMPTY_MESSAGE = "Enter a name.";
         internal const string NAME_EXISTS_MESSAGE = "The name {0} is already used in task {1}.";
         internal const string NAME_INVALID_MESSAGE = "{0} is not a valid name: begin with a letter and use only letters, digits and underscores (at most 32 characters).";
         internal const string NEW_POSITION_ITEM = "<New>";
-        internal const string NO_ACTIVE_PROCESS_TEMPLATE = "The task {0} has no active process template, so no move instruction was created.";
         internal const string NO_MECHANICAL_UNIT = "No mechanical unit";
         internal const string NO_VC_RUNNING = "The virtual controller of task {0} is not running.";
-        internal const string TARGET_CREATED_MESSAGE = "Target {0} created in {1}";
         internal const string TASK_FRAMES = "Task frames";
         internal const string TASK_FRAMES_UPDATED = "Task frames updated";
         internal const string TASK_FRAMES_UPDATE_FAILED = "Failed to update the task frames";

@@ -8,6 +8,7 @@ using ABB.Robotics.Math;
 using ABB.Robotics.RobotStudio;
 using ABB.Robotics.RobotStudio.Stations;
 using ABB.Robotics.RobotStudio.Stations.Forms;
+using ValleTia.ElementCommands;
 
 namespace ValleTia.ElementToolControls
 {
@@ -342,11 +343,8 @@ namespace ValleTia.ElementToolControls
 			RsWorkObject workObject = comboBoxWorkObject.SelectedItem as RsWorkObject ?? task.ActiveWorkObject;
 			RsPathProcedure path = createMoveInstructions ? comboBoxPathProcedure.SelectedItem as RsPathProcedure : null;
 			RsProcessTemplate template = task.ActiveProcessDefinition?.ActiveProcessTemplate;
-			if (path != null && template == null)
-			{
-				Logger.AddMessage(new LogMessage(string.Format(ElementToolControl.NO_ACTIVE_PROCESS_TEMPLATE, task.Name), LogMessageSeverity.Error));
-				return true;
-			}
+			// One point makes no circle: a template's circular motion gives a linear move.
+			MotionType motionType = template != null && template.ActiveMotionType == MotionType.Joint ? MotionType.Joint : MotionType.Linear;
 
 			int insertIndex = path == null ? 0 : path.Instructions.Count;
 			if (path != null && insertAfterSelection && selectedInstruction != null && selectedInstruction.Parent == path)
@@ -362,36 +360,18 @@ namespace ValleTia.ElementToolControls
 				{
 					name = m_Services.UpdateTargetName(name);
 				}
-				RsRobTarget robTarget = new RsRobTarget { Name = name };
+				RsRobTarget robTarget = new RsRobTarget();
 				robTarget.Frame.Matrix = toWorkObject * entry.Frame;
-				task.DataDeclarations.Add(robTarget);
-				task.Targets.Add(new RsTarget(workObject, robTarget));
-				Logger.AddMessage(new LogMessage(string.Format(ElementToolControl.TARGET_CREATED_MESSAGE, name, workObject?.Name)));
+				RsTarget target = ElementCommandServices.CreateTarget(workObject, robTarget, name);
 
 				if (path != null)
 				{
-					RsMoveInstruction move = CreateMoveInstruction(template, name, task.ActiveTool, workObject);
-					path.Instructions.Insert(insertIndex++, move);
-					Logger.AddMessage(new LogMessage(string.Format(ElementToolControl.MOVE_INSTRUCTION_CREATED_MESSAGE, move.Name, name, path.Name)));
+					path.Instructions.Insert(insertIndex++, ElementCommandServices.CreateMoveInstruction(workObject, target, task.ActiveTool, motionType));
 				}
 			}
 
 			ClearValues(listBox, positionControl, orientationControl, referenceComboBox, comboBoxWorkObject, textBoxTargetName, textBoxNormalToSurfacePart);
 			return !closeAfterCreate;
-		}
-
-		/// <summary>
-		/// A move of the template's motion type (MoveJ for joint, else MoveL: one point gives no
-		/// circle) to the target with the tool and work object.
-		/// </summary>
-		private static RsMoveInstruction CreateMoveInstruction(RsProcessTemplate template, string targetName, RsToolData tool, RsWorkObject workObject)
-		{
-			MotionType motionType = template.ActiveMotionType == MotionType.Joint ? MotionType.Joint : MotionType.Linear;
-			RsMoveInstruction move = new RsMoveInstruction { Name = motionType == MotionType.Joint ? "MoveJ" : "MoveL", MotionType = motionType };
-			move.InstructionArguments.Add(new RsInstructionArgument("ToPoint", targetName));
-			move.InstructionArguments.Add(new RsInstructionArgument("Tool", tool != null ? tool.Name : "tool0"));
-			move.InstructionArguments.Add(new RsInstructionArgument("WObj", workObject != null ? workObject.Name : "wobj0"));
-			return move;
 		}
 
 		#endregion

@@ -9,8 +9,9 @@ using ValleTia.ElementToolControls;
 namespace ValleTia.ObjectToolControls
 {
     /// <summary>
-    /// Jogs the joints of the mechanism of the selection, one control per active joint. Linear
-    /// joints are shown in mm, revolute joints in degrees.
+    /// Jogs the joints of the mechanism of the selection, one control per active joint (the
+    /// mechanism's joint values and types are listed per active joint). Linear joints are shown in
+    /// mm, revolute joints in degrees.
     /// </summary>
     public class MechanismJointJogTool : ToolControlBase
     {
@@ -42,19 +43,18 @@ namespace ValleTia.ObjectToolControls
             _updating = true;
             for (int i = activeJoints.Length - 1; i >= 0; i--)
             {
-                int joint = activeJoints[i] - 1;
-                bool linear = jointTypes[joint] == JointType.Linear;
-                double[] limits = _mechanism.Limits[joint];
+                bool linear = jointTypes[i] == JointType.Linear;
+                double[] limits = _mechanism.Limits[i];
                 NumericUpDown ctl = new NumericUpDown
                 {
                     DecimalPlaces = 2,
                     Minimum = (decimal)ToDisplay(limits[0], linear),
                     Maximum = (decimal)ToDisplay(limits[1], linear),
-                    Value = (decimal)ToDisplay(jointValues[joint], linear),
+                    Value = (decimal)ToDisplay(jointValues[i], linear),
                     Increment = 1,
                     Left = 90,
                     Width = 120,
-                    Tag = joint,
+                    Tag = i,
                 };
                 ctl.ValueChanged += new EventHandler(JointControl_ValueChanged);
                 Panel row = new Panel { Dock = DockStyle.Top, Height = 28 };

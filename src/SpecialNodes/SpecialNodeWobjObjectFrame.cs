@@ -1,5 +1,3 @@
-using ABB.Robotics.RobotStudio.Stations;
-
 namespace ValleTia.SpecialNodes
 {
     /// <summary>
@@ -7,11 +5,5 @@ namespace ValleTia.SpecialNodes
     /// </summary>
     public class SpecialNodeWobjObjectFrame
     {
-        public SpecialNodeWobjObjectFrame(RsWorkObject workObject)
-        {
-            WorkObject = workObject;
-        }
-
-        public RsWorkObject WorkObject { get; }
     }
 }

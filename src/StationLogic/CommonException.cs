@@ -16,10 +16,6 @@ namespace ValleTia.StationLogic
         public CommonException(string message, string name)
             : base(string.Format("{0}: {1}", message, name))
         {
-            Name = name;
         }
-
-        /// <summary>The name of the data the error concerns, or null.</summary>
-        public string Name { get; }
     }
 }
