@@ -30,8 +30,6 @@ namespace ABB.Robotics.RobotStudio.Environment
 
         public CommandBarButton(string id, string caption) { Id = id; Caption = caption; }
 
-        public static IEnumerable<CommandBarButton> All => _commands.Values;
-
         /// <summary>The command with this id; the host makes it on first use, captioned by its own caption or its id.</summary>
         public static CommandBarButton FromID(string id)
         {

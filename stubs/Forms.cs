@@ -18,10 +18,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
     public static partial class ToolControlManager
     {
-        private static readonly List<ToolControlBase> _openTools = new List<ToolControlBase>();
         private static Control _host;
-
-        public static IEnumerable<ToolControlBase> OpenTools => _openTools;
 
         /// <summary>Adds the command to the host window's command bar.</summary>
         public static void RegisterToolCommand(string commandId, Control host)
@@ -34,9 +31,6 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         public static ToolControlBase ShowTool(Type toolType, string commandId)
         {
             var tool = (ToolControlBase)Activator.CreateInstance(toolType);
-            tool.CommandId = commandId;
-            _openTools.Add(tool);
-            tool.Disposed += (s, e) => _openTools.Remove(tool);
             (_host as IToolHost)?.ShowTool(tool);
             return tool;
         }
@@ -65,7 +59,6 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             _selection = new Selection(ABB.Robotics.RobotStudio.Selection.SelectedObjects.ToArray());
         }
 
-        public string CommandId { get; set; }
         public string Caption { get; set; }
         public bool AppendSelectionNameToCaption { get; set; } = true;
         public bool AdjustableHeight { get; set; }

@@ -39,7 +39,6 @@ namespace HostStandIn
 
         public IEnumerable<ToolStripButton> CommandButtons => _buttons.Values;
         public ListBox ObjectList => _objects;
-        public ListBox Log => _log;
         public Panel ToolPane => _toolPane;
 
         public void AddCommand(CommandBarButton command)
@@ -53,7 +52,7 @@ namespace HostStandIn
 
         public void ShowTool(ToolControlBase tool)
         {
-            foreach (Control old in _toolPane.Controls.Cast<Control>().ToList()) old.Dispose();
+            foreach (ToolControlBase old in _toolPane.Controls.OfType<ToolControlBase>().ToList()) old.CloseTool();
             tool.Dock = DockStyle.Fill;
             _toolPane.Controls.Add(tool);
         }

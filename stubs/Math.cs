@@ -32,7 +32,6 @@ namespace ABB.Robotics.Math
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, double s) => new Vector3(a.x * s, a.y * s, a.z * s);
-        public static Vector3 operator *(double s, Vector3 a) => a * s;
         public static Vector3 operator /(Vector3 a, double s) => new Vector3(a.x / s, a.y / s, a.z / s);
 
         public override string ToString() => string.Format("[{0},{1},{2}]", x, y, z);
@@ -98,12 +97,6 @@ namespace ABB.Robotics.Math
             Translation = pos;
         }
 
-        public Matrix4(Vector3 pos, Quaternion q) : this()
-        {
-            Quaternion = q;
-            Translation = pos;
-        }
-
         public static Matrix4 Identity =>
             new Matrix4(new Vector4(1, 0, 0, 0), new Vector4(0, 1, 0, 0), new Vector4(0, 0, 1, 0), new Vector4(0, 0, 0, 1));
 
@@ -130,10 +123,10 @@ namespace ABB.Robotics.Math
         {
             get
             {
-                double sy = -x.z;
-                double ry = System.Math.Asin(System.Math.Max(-1, System.Math.Min(1, sy)));
+                double cy = System.Math.Sqrt(x.x * x.x + x.y * x.y);
+                double ry = System.Math.Atan2(-x.z, cy);
                 double rz, rx;
-                if (System.Math.Abs(sy) < 0.9999999)
+                if (cy > 1e-12)
                 {
                     rz = System.Math.Atan2(x.y, x.x);
                     rx = System.Math.Atan2(y.z, z.z);
@@ -201,8 +194,6 @@ namespace ABB.Robotics.Math
         public static Matrix4 operator *(Matrix4 a, Matrix4 b) =>
             FromRows((r, c) => a.Get(r, 0) * b.Get(0, c) + a.Get(r, 1) * b.Get(1, c) + a.Get(r, 2) * b.Get(2, c) + a.Get(r, 3) * b.Get(3, c));
 
-        public static Vector3 operator *(Matrix4 m, Vector3 p) => m.MultiplyPoint(p);
-
         public Vector3 MultiplyPoint(Vector3 p) =>
             new Vector3(x.x * p.x + y.x * p.y + z.x * p.z + t.x, x.y * p.x + y.y * p.y + z.y * p.z + t.y, x.z * p.x + y.z * p.y + z.z * p.z + t.z);
 
@@ -230,7 +221,7 @@ namespace ABB.Robotics.Math
         public void Rotate(Vector3 point, Vector3 axis, double angle)
         {
             Vector3 a = axis.Normalized();
-            double c = System.Math.Cos(angle), s = System.Math.Sin(angle), h = System.Math.Sin(angle / 2);
+            double h = System.Math.Sin(angle / 2);
             Matrix4 rot = Identity;
             rot.Quaternion = new Quaternion(System.Math.Cos(angle / 2), a.x * h, a.y * h, a.z * h);
             Matrix4 toPoint = Identity; toPoint.Translation = point;
@@ -240,7 +231,6 @@ namespace ABB.Robotics.Math
 
         /// <summary>Moves the frame by a world vector.</summary>
         public void Translate(Vector3 v) => Translation = Translation + v;
-        public void Translate(double dx, double dy, double dz) => Translate(new Vector3(dx, dy, dz));
 
         /// <summary>Moves the frame along its own axes.</summary>
         public void TranslateLocal(Vector3 v) => Translation = MultiplyPoint(v);

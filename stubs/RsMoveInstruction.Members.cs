@@ -4,9 +4,9 @@ namespace ABB.Robotics.RobotStudio.Stations
 {
     public partial class RsMoveInstruction
     {
-        public RsInstructionArgument GetToJointPosArgument() => GetArgumentByName("ToJointPos");
-        public RsInstructionArgument GetToolArgument() => GetArgumentByName("Tool");
-        public RsInstructionArgument GetWObjArgument() => GetArgumentByName("WObj");
+        public RsInstructionArgument GetToJointPosArgument() => InstructionArguments["ToJointPos"];
+        public RsInstructionArgument GetToolArgument() => InstructionArguments["Tool"];
+        public RsInstructionArgument GetWObjArgument() => InstructionArguments["WObj"];
     }
 
 }

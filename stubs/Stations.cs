@@ -53,10 +53,9 @@ namespace ABB.Robotics.RobotStudio.Stations
     /// <summary>A frame in the station.</summary>
     public partial class Frame : ProjectObject
     {
-        public Frame() { Transform = new Transform(() => Matrix4.Identity); }
+        public Frame(Transform transform) { Transform = transform; }
         public Transform Transform { get; }
         public Matrix4 Matrix { get { return Transform.Matrix; } set { Transform.Matrix = value; } }
-        public Matrix4 GlobalMatrix => Transform.GlobalMatrix;
     }
 
     public enum SystemState { Unknown, Starting, RapidRunning, SysFail, Stopped, Executing_Rapid, Started }
@@ -87,10 +86,10 @@ namespace ABB.Robotics.RobotStudio.Stations
 
     public partial class RsMechanicalUnit : ProjectObject
     {
-        public RsMechanicalUnit() { BaseFrame = new Frame(); }
         public Mechanism Mechanism { get; set; }
         public MechanicalUnitType MechanicalUnitType { get; set; }
-        public Frame BaseFrame { get; }
+        /// <summary>The base frame of the unit's mechanism.</summary>
+        public Frame BaseFrame => new Frame(Mechanism.Transform);
     }
 
     /// <summary>
@@ -234,7 +233,6 @@ namespace ABB.Robotics.RobotStudio.Stations
     /// <summary>A robtarget shown in a work object.</summary>
     public partial class RsTarget : ProjectObject
     {
-        public RsTarget() { }
         public RsTarget(RsWorkObject workObject, RsRobTarget robTarget)
         {
             WorkObject = workObject;
@@ -267,15 +265,14 @@ namespace ABB.Robotics.RobotStudio.Stations
     {
         public RsInstructionArgumentCollection InstructionArguments { get; } = new RsInstructionArgumentCollection();
 
-        public RsInstructionArgument GetArgumentByName(string name) => InstructionArguments.FirstOrDefault(a => a.Name == name);
     }
 
     public partial class RsMoveInstruction : RsInstruction
     {
         public MotionType MotionType { get; set; }
-        public RsInstructionArgument GetToPointArgument() => GetArgumentByName("ToPoint");
-        public RsInstructionArgument GetCirPointArgument() => GetArgumentByName("CirPoint");
-        public RsInstructionArgument GetViaPointArgument() => GetArgumentByName("ViaPoint");
+        public RsInstructionArgument GetToPointArgument() => InstructionArguments["ToPoint"];
+        public RsInstructionArgument GetCirPointArgument() => InstructionArguments["CirPoint"];
+        public RsInstructionArgument GetViaPointArgument() => InstructionArguments["ViaPoint"];
     }
 }
 

@@ -78,7 +78,7 @@ namespace Tests
         /// <summary>A target's frame in world coordinates.</summary>
         private Matrix4 World(RsMoveInstruction move, string argument = "ToPoint")
         {
-            RsTarget target = _task.Targets[move.GetArgumentByName(argument).Value];
+            RsTarget target = _task.Targets[move.InstructionArguments[argument].Value];
             Assert.Same(_wobj, target.WorkObject);
             return _wobj.ObjectFrame.GlobalMatrix * target.Frame.Matrix;
         }
@@ -105,7 +105,7 @@ namespace Tests
             // The line's two ends and the arc cut into three chords (chord deviation 5 mm).
             Assert.Equal(5, moves.Length);
             Assert.All(moves, m => Assert.Equal("MoveL", m.Name));
-            Assert.All(moves, m => Assert.Equal("wobj1", m.GetArgumentByName("WObj").Value));
+            Assert.All(moves, m => Assert.Equal("wobj1", m.InstructionArguments["WObj"].Value));
             Assert.All(moves, m => Assert.True(OffCurve(World(m).Translation) < 1e-6));
             Near(PartAt, World(moves[0]).Translation);
             Near(PartAt + new Vector3(0.3, 0.1, 0), World(moves[4]).Translation);
@@ -131,7 +131,7 @@ namespace Tests
             double h = 0.1 * Math.Sqrt(0.5);
             Near(PartAt + new Vector3(0.2 + h, 0.1 - h, 0), World(moves[3], "CirPoint").Translation);
             Near(PartAt + new Vector3(0.3, 0.1, 0), World(moves[3]).Translation);
-            Assert.Equal("tool0", moves[3].GetArgumentByName("Tool").Value);
+            Assert.Equal("tool0", moves[3].InstructionArguments["Tool"].Value);
             Near(PartAt + new Vector3(0, 0, 0.05), World(moves[0]).Translation);
             Near(PartAt + new Vector3(0.3, 0.1, 0.03), World(moves[4]).Translation);
             // Off the curve along the target's own -Z (its approach axis), orientation kept.

@@ -111,8 +111,8 @@ namespace Tests
             {
                 Assert.Equal("MoveL", moves[i].Name);
                 Assert.Equal(NewTargets[i].Name, moves[i].GetToPointArgument().Value);
-                Assert.Equal("tool0", moves[i].GetArgumentByName("Tool").Value);
-                Assert.Equal("wobj1", moves[i].GetArgumentByName("WObj").Value);
+                Assert.Equal("tool0", moves[i].GetToolArgument().Value);
+                Assert.Equal("wobj1", moves[i].InstructionArguments["WObj"].Value);
             }
         }
 

@@ -14,7 +14,7 @@ namespace RobotStudio.API.Internal
         {
             return task.DataDeclarations.OfType<RsGenericDataDeclaration>()
                 .Where(d => string.Equals(d.DataType, dataType, StringComparison.OrdinalIgnoreCase))
-                .Where(d => d.ModuleName == moduleName || (includeGlobal && !d.Local))
+                .Where(d => string.Equals(d.ModuleName, moduleName, StringComparison.OrdinalIgnoreCase) || (includeGlobal && !d.Local))
                 .Select(d => d.Name).ToArray();
         }
 

@@ -12,6 +12,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
     {
         private readonly Label _label = new Label { Dock = DockStyle.Top, Height = 16, Visible = false };
         private double _value;
+        private string _shownText;
         private BuiltinQuantity _quantity = BuiltinQuantity.None;
 
         public NumericTextBox()
@@ -59,20 +60,23 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             _quantity == BuiltinQuantity.Length ? ABB.Robotics.RobotStudio.Quantity.Length.ActiveMeasuringUnit :
             _quantity == BuiltinQuantity.Angle ? ABB.Robotics.RobotStudio.Quantity.Angle.ActiveMeasuringUnit : null;
 
-        /// <summary>The number the text shows; the last value set while the text is no number.</summary>
+        /// <summary>
+        /// The value last set, or the number the user has typed since; the last value set while
+        /// the text is no number.
+        /// </summary>
         public double Value
         {
             get
             {
                 double shown;
-                if (!double.TryParse(InnerTextBox.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out shown)) return _value;
+                if (InnerTextBox.Text == _shownText || !double.TryParse(InnerTextBox.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out shown)) return _value;
                 return Unit == null ? shown : Unit.ConvertToSIFromDisplayString(InnerTextBox.Text);
             }
             set
             {
                 bool changed = value != _value;
                 _value = value;
-                InnerTextBox.Text = Unit == null ? value.ToString(CultureInfo.CurrentCulture) : Unit.ConvertFromSIToDisplayString(value, Unit.DisplayDecimals);
+                InnerTextBox.Text = _shownText = Unit == null ? value.ToString(CultureInfo.CurrentCulture) : Unit.ConvertFromSIToDisplayString(value, Unit.DisplayDecimals);
                 if (changed) ValueChanged?.Invoke(this, EventArgs.Empty);
             }
         }
