@@ -98,6 +98,10 @@ namespace Tests
         [Fact]
         public void SelectedCurveBecomesLinearPathOnTheCurveInWorld()
         {
+            // A track of the task, at 0.5 m: its logical axis 7 is every target's eax_a (mm).
+            var track = new Mechanism(MechanismType.ExternalAxis, JointType.Linear) { Name = "Track", Task = _task };
+            track.SetJointValues(new[] { 0.5 }, false);
+            ((RsIrc5Controller)_task.Parent).MechanicalUnits.Add(new RsMechanicalUnit { Name = "TRACK", Mechanism = track, MechanicalUnitType = MechanicalUnitType.Single });
             Open(_wire);
             Assert.Equal(new[] { "Edge_1 (From curve)", "Edge_2 (From curve)" }, Edges.Items.Cast<string>());
 
@@ -107,6 +111,7 @@ namespace Tests
             Assert.All(moves, m => Assert.Equal("MoveL", m.Name));
             Assert.All(moves, m => Assert.Equal("wobj1", m.InstructionArguments["WObj"].Value));
             Assert.All(moves, m => Assert.True(OffCurve(World(m).Translation) < 1e-6));
+            Assert.All(moves, m => Assert.Equal(500, _task.Targets[m.InstructionArguments["ToPoint"].Value].RobTarget.GetExternalAxes(false).Eax_a, 6));
             Near(PartAt, World(moves[0]).Translation);
             Near(PartAt + new Vector3(0.3, 0.1, 0), World(moves[4]).Translation);
             // Tool Z into the part, X along the travel.
