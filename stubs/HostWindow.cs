@@ -32,9 +32,33 @@ namespace HostStandIn
             Controls.Add(_commandBar);
             _objects.SelectionMode = SelectionMode.MultiExtended;
             _objects.SelectedIndexChanged += (s, e) => SelectFromList();
-            Logger.MessageAdded += (s, m) => _log.Items.Add(m);
-            ProjectObject.ProjectObjectChanged += (s, e) => { if (e.ChangeType != ProjectObjectChangeType.Modify) FillObjects(); };
-            Application.Idle += (s, e) => { UpdateCommands(); UIEnvironment.RaiseIdle(); };
+            Logger.MessageAdded += OnMessageAdded;
+            ProjectObject.ProjectObjectChanged += OnProjectObjectChanged;
+            Application.Idle += OnIdle;
+        }
+
+        private void OnMessageAdded(object sender, LogMessage message) => _log.Items.Add(message);
+
+        private void OnProjectObjectChanged(object sender, ProjectObjectChangedEventArgs e)
+        {
+            if (e.ChangeType != ProjectObjectChangeType.Modify) FillObjects();
+        }
+
+        private void OnIdle(object sender, EventArgs e)
+        {
+            UpdateCommands();
+            UIEnvironment.RaiseIdle();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Logger.MessageAdded -= OnMessageAdded;
+                ProjectObject.ProjectObjectChanged -= OnProjectObjectChanged;
+                Application.Idle -= OnIdle;
+            }
+            base.Dispose(disposing);
         }
 
         public IEnumerable<ToolStripButton> CommandButtons => _buttons.Values;

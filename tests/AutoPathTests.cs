@@ -28,7 +28,7 @@ namespace Tests
         public AutoPathTests()
         {
             Selection.SelectedObjects.Clear();
-            _host = Example.Program.Start();
+            _host = TestHost.Start();
             _host.Show();
             _task = Station.ActiveStation.ActiveTask;
             _wobj = new RsWorkObject { Name = "wobj1" };

@@ -26,7 +26,7 @@ namespace Tests
         public EditExternalAxisTests()
         {
             Selection.SelectedObjects.Clear();
-            _host = Example.Program.Start();
+            _host = TestHost.Start();
             _host.Show();
             _controller = Station.ActiveStation.Irc5Controllers[0];
             _task = _controller.Tasks[0];

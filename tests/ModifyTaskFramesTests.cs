@@ -24,7 +24,7 @@ namespace Tests
         public ModifyTaskFramesTests()
         {
             Selection.SelectedObjects.Clear();
-            _host = Example.Program.Start();
+            _host = TestHost.Start();
             _host.Show();
             _station = Station.ActiveStation;
             _controller = _station.Irc5Controllers[0];

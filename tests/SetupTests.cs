@@ -22,7 +22,7 @@ namespace Tests
         public SetupTests()
         {
             Selection.SelectedObjects.Clear();
-            _host = Example.Program.Start();
+            _host = TestHost.Start();
             _host.Show();
             _station = Station.ActiveStation;
             _robot = _station.Irc5Controllers[0].Tasks[0].Mechanism;
@@ -46,9 +46,11 @@ namespace Tests
         [Fact]
         public void LicensedRegistrationIsRefusedAndRegistersNothing()
         {
-            var host = new HostWindow();
-            Assert.Throws<LicenseException>(() => Setup.RegisterTools(host));
-            Assert.Empty(host.CommandButtons);
+            using (var host = new HostWindow())
+            {
+                Assert.Throws<LicenseException>(() => Setup.RegisterTools(host));
+                Assert.Empty(host.CommandButtons);
+            }
             Assert.Contains(Logger.Messages, m => m.Severity == LogMessageSeverity.Error && m.Text.Contains("licence"));
         }
 

@@ -25,7 +25,7 @@ namespace Tests
             Selection.SelectedObjects.Clear();
             Options.SetValue("RobotStudio", "Rapid.NotificationDefaultDataUsage", true);
             Notifications.Suspend("InsertMoveInstructionTool", false);
-            _host = Example.Program.Start();
+            _host = TestHost.Start();
             _host.Show();
             _task = Station.ActiveStation.ActiveTask;
             _wobj1 = new RsWorkObject { Name = "wobj1" };

@@ -25,7 +25,7 @@ namespace Tests
         public WorkObjectToolDataTests()
         {
             Selection.SelectedObjects.Clear();
-            _host = Example.Program.Start();
+            _host = TestHost.Start();
             _host.Show();
             _task = Station.ActiveStation.ActiveTask;
         }
