@@ -6,16 +6,10 @@ namespace ABB.Robotics.RobotStudio.Stations
 {
     public partial class RsJointTarget
     {
-        private ExternalAxisValues _externalAxes = new ExternalAxisValues { Eax_a = 9E9, Eax_b = 9E9, Eax_c = 9E9, Eax_d = 9E9, Eax_e = 9E9, Eax_f = 9E9 };
+        private readonly ExternalAxesHolder _externalAxes = new ExternalAxesHolder();
 
-        /// <summary>The values in mm and degrees, or in m and rad (siUnits).</summary>
-        public ExternalAxisValues GetExternalAxes(bool siUnits) => siUnits ? _externalAxes.Convert(Parent as RsTask, true) : _externalAxes;
-
-        public void SetExternalAxes(ExternalAxisValues values, bool siUnits)
-        {
-            _externalAxes = siUnits ? values.Convert(Parent as RsTask, false) : values;
-            RaiseChanged(this, ProjectObjectChangeType.Modify);
-        }
+        public ExternalAxisValues GetExternalAxes(bool siUnits) => _externalAxes.Get(this, siUnits);
+        public void SetExternalAxes(ExternalAxisValues values, bool siUnits) => _externalAxes.Set(this, values, siUnits);
     }
 }
 
@@ -34,13 +28,6 @@ namespace ABB.Robotics.RobotStudio.Stations
         }
 
         /// <summary>The values of the mechanism's active joints, taken from the robot axes.</summary>
-        public double[] GetJointValues(Mechanism mechanism, bool siUnits)
-        {
-            double[] axes = _robotAxes.GetAxisValues();
-            int[] active = mechanism.GetActiveJoints();
-            double[] values = new double[active.Length];
-            for (int i = 0; i < active.Length; i++) values[i] = axes[active[i] - 1];
-            return values;
-        }
+        public double[] GetJointValues(Mechanism mechanism, bool siUnits) => _robotAxes.GetAxisValues(mechanism.GetActiveJoints());
     }
 }

@@ -6,16 +6,10 @@ namespace ABB.Robotics.RobotStudio.Stations
 {
     public partial class RsRobTarget
     {
-        private ExternalAxisValues _externalAxes = new ExternalAxisValues { Eax_a = 9E9, Eax_b = 9E9, Eax_c = 9E9, Eax_d = 9E9, Eax_e = 9E9, Eax_f = 9E9 };
+        private readonly ExternalAxesHolder _externalAxes = new ExternalAxesHolder();
 
-        /// <summary>The values in mm and degrees, or in m and rad (siUnits).</summary>
-        public ExternalAxisValues GetExternalAxes(bool siUnits) => siUnits ? _externalAxes.Convert(Parent as RsTask, true) : _externalAxes;
-
-        public void SetExternalAxes(ExternalAxisValues values, bool siUnits)
-        {
-            _externalAxes = siUnits ? values.Convert(Parent as RsTask, false) : values;
-            RaiseChanged(this, ProjectObjectChangeType.Modify);
-        }
+        public ExternalAxisValues GetExternalAxes(bool siUnits) => _externalAxes.Get(this, siUnits);
+        public void SetExternalAxes(ExternalAxisValues values, bool siUnits) => _externalAxes.Set(this, values, siUnits);
     }
 }
 

@@ -39,4 +39,22 @@ namespace ABB.Robotics.RobotStudio.Stations
             return FromArray(v);
         }
     }
+
+    /// <summary>
+    /// The external axes a robtarget or joint target holds: in mm and degrees as RAPID holds them,
+    /// all 9E9 (not used) until set.
+    /// </summary>
+    internal sealed class ExternalAxesHolder
+    {
+        private ExternalAxisValues _values = new ExternalAxisValues { Eax_a = 9E9, Eax_b = 9E9, Eax_c = 9E9, Eax_d = 9E9, Eax_e = 9E9, Eax_f = 9E9 };
+
+        /// <summary>The values in mm and degrees, or in m and rad (siUnits).</summary>
+        internal ExternalAxisValues Get(ProjectObject owner, bool siUnits) => siUnits ? _values.Convert(owner.Parent as RsTask, true) : _values;
+
+        internal void Set(ProjectObject owner, ExternalAxisValues values, bool siUnits)
+        {
+            _values = siUnits ? values.Convert(owner.Parent as RsTask, false) : values;
+            ProjectObject.RaiseChanged(owner, ProjectObjectChangeType.Modify);
+        }
+    }
 }
