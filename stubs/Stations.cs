@@ -58,7 +58,9 @@ namespace ABB.Robotics.RobotStudio.Stations
         public Matrix4 Matrix { get { return Transform.Matrix; } set { Transform.Matrix = value; } }
     }
 
-    public enum SystemState { Unknown, Starting, RapidRunning, SysFail, Stopped, Executing_Rapid, Started }
+    // A controller that runs RAPID is in both states: the command rules ask for RapidRunning and
+    // the reachability check for Executing_Rapid, so the two names share one value.
+    public enum SystemState { Unknown, Starting, RapidRunning, Executing_Rapid = RapidRunning, SysFail, Stopped, Started }
     public enum MechanicalUnitType { None, Robot, Single, TCPRobot, ProcessUnit, Rotator }
     public enum MechanismType { Robot, ExternalAxis, Tool, Device, Conveyor }
     public enum JointType { Linear, Rotational, Undefined }

@@ -94,6 +94,14 @@ namespace Tests
             Assert.Equal(before[2], after[2], 6);
         }
 
+        // J12: the reachability window (built on Windows only) takes its layout from the plug-in.
+        [Fact]
+        public void ReachabilityWindowFindsItsLayoutInThePlugin()
+        {
+            var resources = new System.Resources.ResourceManager("ValleTia.ElementToolControls.ReachabilityTool", typeof(Setup).Assembly);
+            Assert.Equal(DockStyle.Fill, resources.GetObject("elementHost1.Dock"));
+        }
+
         [Fact]
         public void JogCommandRules()
         {
