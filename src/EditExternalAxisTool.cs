@@ -564,16 +564,18 @@ namespace ValleTia.ElementToolControls
 
         private void SetExternalAxisValues()
         {
-            ExternalAxisValues eax = new ExternalAxisValues();
-            eax.Eax_a = numericTextBox1.Value;
-            eax.Eax_b = numericTextBox2.Value;
-            eax.Eax_c = numericTextBox3.Value;
-            eax.Eax_d = numericTextBox4.Value;
-            eax.Eax_e = numericTextBox5.Value;
-            eax.Eax_f = numericTextBox6.Value;
-
             foreach (object selection in FilteredSelection)
             {
+                // Each target starts from its own values: a box that still shows ambiguous_STR was
+                // not edited and keeps them, the other boxes are written to every target.
+                ExternalAxisValues eax = (selection as RsRobTarget)?.GetExternalAxes(false) ?? (selection as RsJointTarget)?.GetExternalAxes(false) ?? new ExternalAxisValues();
+                if (numericTextBox1.InnerTextBox.Text != ambiguous_STR) eax.Eax_a = numericTextBox1.Value;
+                if (numericTextBox2.InnerTextBox.Text != ambiguous_STR) eax.Eax_b = numericTextBox2.Value;
+                if (numericTextBox3.InnerTextBox.Text != ambiguous_STR) eax.Eax_c = numericTextBox3.Value;
+                if (numericTextBox4.InnerTextBox.Text != ambiguous_STR) eax.Eax_d = numericTextBox4.Value;
+                if (numericTextBox5.InnerTextBox.Text != ambiguous_STR) eax.Eax_e = numericTextBox5.Value;
+                if (numericTextBox6.InnerTextBox.Text != ambiguous_STR) eax.Eax_f = numericTextBox6.Value;
+
                 if (selection is RsRobTarget)
                 {
                     ((RsRobTarget)selection).SetExternalAxes(eax, false);
@@ -858,13 +860,11 @@ namespace ValleTia.ElementToolControls
         {
             Boolean enabled = false;
             string strOut = null;
-            // eaxVal is declared outside the loop, so an ambiguous slot keeps the number left from
-            // the previous slot while its text shows ambiguous_STR.
-            double? eaxVal = null;
 
 
             for (int i = 0; i < 6; i++)
             {
+                double? eaxVal = null;
                 EaxInfo ei = this._arrayMechUnitInfo[i];
 
                 ValueState vs = ei.ValState;

@@ -245,6 +245,8 @@ namespace ValleTia.ElementToolControls
 						RsToolData tool = (RsToolData)GetDataDeclaration(rsTask, path.ModuleName, (toolArgument != null) ? toolArgument.Value : "tool0");
 						string name = rsJointTarget.Name;
 						RsRobTarget robTarget = CreateVirtualJointTarget(rsTask, rsJointTarget, "VJT");
+						// The pose changed is the tool's TCP in the work object, as the solve below reads it.
+						robTarget.Frame.Matrix = value.Inverse() * robTarget.Frame.Matrix * tool.Frame.Matrix;
 						// The original joint target is removed before a new one with the same name
 						// is created.
 						rsTask.DataDeclarations.Remove(rsJointTarget);
@@ -485,6 +487,9 @@ namespace ValleTia.ElementToolControls
 			RsRobTarget target4 = PathHelper.CreateVirtualJointTarget(m_task, jointTarget, uniqueNameForType);
 			m_task.DataDeclarations.Remove(jointTarget);
 			RsInstructionArgument toolArgument = moveInstruction.GetToolArgument();
+			// The pose interpolated is the tool's TCP in the work object, as ConvertToJointTarget reads it.
+			RsToolData tool = (RsToolData)PathHelper.GetDataDeclaration(m_task, moduleName, toolArgument.Value);
+			target4.Frame.Matrix = ((RsWorkObject)PathHelper.GetDataDeclaration(m_task, moduleName, text)).ObjectFrame.GlobalMatrix.Inverse() * target4.Frame.Matrix * tool.Frame.Matrix;
 			TargetInfo targetInfo = new TargetInfo(target4, text, TargetTypes.JointTarget, moduleName);
 			targetInfo.JointTarget = value;
 			targetInfo.Tool = toolArgument.Value;

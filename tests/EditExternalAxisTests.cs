@@ -186,6 +186,9 @@ namespace Tests
             Open(_t1, other);
             Assert.Equal("......", Box(1).InnerTextBox.Text);
             Assert.True(Box(1).Enabled);
+            // Apply leaves an ambiguous axis that was not edited at each target's own value.
+            _tool.ApplyButton.PerformClick();
+            Assert.Equal(new[] { 500.0, 600.0 }, new[] { EaxA(_t1), EaxA(other) });
 
             // A target without values shows 9E+9; only the track's axis is enabled.
             RsTarget unset = new RsTarget(_task.ActiveWorkObject, new RsRobTarget { Name = "Target_40" });

@@ -34,11 +34,7 @@ namespace Tests
             Rob("T10", 0.5, 0, 0, 0);
             _task.Targets.Add(new RsTarget(wobj1, Rob("T20", 0.2, 0, 0, 0)));
             Rob("T30", 0.3, 0.1, 0, 0);
-            var jt = new RsJointTarget { Name = "J10" };
-            _task.DataDeclarations.Add(jt);
-            var axes = default(RobotAxisValues);
-            RobotAxisValues.SetAxisValues(ref axes, new[] { 0.5, 0, 0.8, 0, 0, 0 });
-            jt.SetRobotAxes(axes, true);
+            Joint("J10", 0.5, 0, 0.8, 0, 0, 0);
             _task.PathProcedures.Add(_path = new RsPathProcedure("Path_10"));
             Move(_path, "ToPoint", "T10");
             Move(_path, "ToPoint", "T20", "WObj", "wobj1");
@@ -55,6 +51,27 @@ namespace Tests
             _task.DataDeclarations.Add(rt);
             return rt;
         }
+
+        private void Joint(string name, params double[] values)
+        {
+            var jt = new RsJointTarget { Name = name };
+            _task.DataDeclarations.Add(jt);
+            var axes = default(RobotAxisValues);
+            RobotAxisValues.SetAxisValues(ref axes, values);
+            jt.SetRobotAxes(axes, true);
+        }
+
+        // a joint move to J20 in wobj1 with tool gun: TCP at (0, 20, 150) mm turned 20 deg about Y
+        private void JointMoveWithTool(RsPathProcedure path)
+        {
+            var gun = new RsToolData { Name = "gun" };
+            gun.Frame.Matrix = new Matrix4(new Vector3(0, 0.02, 0.15), new Vector3(0, Deg(20), 0));
+            _task.DataDeclarations.Add(gun);
+            Joint("J20", 0.5, 0.1, 0.8, 0.3, 0.2, 0);
+            Move(path, "ToJointPos", "J20", "Tool", "gun", "WObj", "wobj1");
+        }
+
+        private Vector3 GunTcp() => (PathHelper.CreateVirtualJointTarget(_task, (RsJointTarget)Decl("J20"), "VJT").Frame.Matrix * ((RsToolData)Decl("gun")).Frame.Matrix).Translation;
 
         private static void Move(RsPathProcedure path, params string[] args)
         {
@@ -94,6 +111,14 @@ namespace Tests
             Near(new Vector3(0, 1, 0), Local("T10").GetAxisVector(Axis.X));
             Near(new Vector3(0.3, 0.5, 0.5), World("T20", "wobj1"));
             Assert.Equal(new[] { 0.5, 0, 0.8, Math.Round(Math.PI / 2, 9), 0, 0 }, Axes("J10"));
+
+            // A joint move's TCP moves by the translation, whatever its tool and work object.
+            var withTool = new RsPathProcedure("Path_20");
+            _task.PathProcedures.Add(withTool);
+            JointMoveWithTool(withTool);
+            Vector3 tcp = GunTcp(), v = new Vector3(-0.07, 0.12, 0.05);
+            new PathHelper().ChangePath(withTool, PathHelper.TranslateTarget, v);
+            Near(tcp + v, GunTcp());
 
             _controller.SystemState = SystemState.Stopped;
             ShellTaskDialog.Answer(DialogResult.OK);
@@ -144,6 +169,16 @@ namespace Tests
             Near(z, Local("P3").GetAxisVector(Axis.Z));
             Assert.Equal(0, Local("P3").GetAxisVector(Axis.X).Dot(z), 9);
             Near(new Vector3(0.3, 0, 0.5), Local("P3").Translation);
+
+            // A joint move's TCP keeps its position, whatever its tool and work object.
+            var withTool = new RsPathProcedure("Interp2");
+            _task.PathProcedures.Add(withTool);
+            Move(withTool, "ToPoint", "P1");
+            JointMoveWithTool(withTool);
+            Move(withTool, "ToPoint", "P5");
+            Vector3 tcp = GunTcp();
+            new PathInterpolationHelper(withTool).InterpolatePath(false, Axis.None);
+            Near(tcp, GunTcp());
 
             Move(path, "CirPoint", Rob("C1", 1.1, 0.1, 0, 0).Name, "ToPoint", Rob("P6", 1.0, 0.2, 0, 0).Name);
             var helper = new PathInterpolationHelper(path);

@@ -195,10 +195,13 @@ namespace Tests
             var name = Get<TextBox>(tool, "textBoxTargetName");
             Assert.Equal("Target_20", name.Text);
 
-            // A taken or invalid name is replaced on leaving the box; a free valid one is kept.
-            name.Text = "Target_10";
-            Call(tool, "textBoxTargetName_Leave", name, System.EventArgs.Empty);
-            Assert.Equal("Target_20", name.Text);
+            // A taken (in any letter case) or invalid name is replaced on leaving the box; a free valid one is kept.
+            foreach (string taken in new[] { "Target_10", "TARGET_10" })
+            {
+                name.Text = taken;
+                Call(tool, "textBoxTargetName_Leave", name, System.EventArgs.Empty);
+                Assert.Equal("Target_20", name.Text);
+            }
             name.Text = "Pick_A";
             Call(tool, "textBoxTargetName_Leave", name, System.EventArgs.Empty);
             Assert.Equal("Pick_A", name.Text);

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using ABB.Robotics.RobotStudio.Stations;
+using ValleTia.StationLogic;
 
 namespace ValleTia.ElementCommands
 {
@@ -16,7 +17,7 @@ namespace ValleTia.ElementCommands
         public static RsPathProcedure CreatePath(RsTask task)
         {
             int number = 10;
-            while (task.PathProcedures.Contains("Path_" + number) || task.DataDeclarations.Contains("Path_" + number))
+            while (ValidateWorkObject.IsNamed(task.PathProcedures, "Path_" + number) || ValidateWorkObject.IsDeclared(task, "Path_" + number))
             {
                 number += 10;
             }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ABB.Robotics.RobotStudio;
 using ABB.Robotics.RobotStudio.Stations;
+using ValleTia.StationLogic;
 
 namespace ValleTia.ElementCommands
 {
@@ -44,7 +45,7 @@ namespace ValleTia.ElementCommands
                 number += Step;
                 name = TargetPrefix + number;
             }
-            while (_handedOut.Contains(name) || (task != null && (task.DataDeclarations.Contains(name) || task.Targets.Contains(name))));
+            while (_handedOut.Contains(name) || (task != null && (ValidateWorkObject.IsDeclared(task, name) || ValidateWorkObject.IsNamed(task.Targets, name))));
             if (_useNamingHelper) _handedOut.Add(name);
             return name;
         }

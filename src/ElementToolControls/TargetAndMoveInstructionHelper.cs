@@ -9,6 +9,7 @@ using ABB.Robotics.RobotStudio;
 using ABB.Robotics.RobotStudio.Stations;
 using ABB.Robotics.RobotStudio.Stations.Forms;
 using ValleTia.ElementCommands;
+using ValleTia.StationLogic;
 
 namespace ValleTia.ElementToolControls
 {
@@ -276,7 +277,7 @@ namespace ValleTia.ElementToolControls
 		private static bool IsFreeName(RsTask task, string name)
 		{
 			return name != null && s_RapidName.IsMatch(name)
-				&& (task == null || (!task.DataDeclarations.Contains(name) && !task.Targets.Contains(name)));
+				&& (task == null || (!ValidateWorkObject.IsDeclared(task, name) && !ValidateWorkObject.IsNamed(task.Targets, name)));
 		}
 
 		/// <summary>The colour of a value that has not been confirmed yet.</summary>

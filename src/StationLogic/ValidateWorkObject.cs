@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using ABB.Robotics.RobotStudio;
@@ -22,7 +23,13 @@ namespace ValleTia.StationLogic
         /// <summary>True when data of the task other than except is declared by name (RAPID names ignore case).</summary>
         internal static bool IsDeclared(RsTask task, string name, RsDataDeclaration except = null)
         {
-            return task.DataDeclarations.Any(d => d != except && string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase));
+            return IsNamed(task.DataDeclarations.Where(d => d != except), name);
+        }
+
+        /// <summary>True when one of the objects is named name (RAPID names ignore case).</summary>
+        internal static bool IsNamed(IEnumerable<ProjectObject> objects, string name)
+        {
+            return objects.Any(o => string.Equals(o.Name, name, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
