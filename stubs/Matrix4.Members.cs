@@ -1,5 +1,4 @@
-// Stand-in of the host's math library: rigid-frame checks and clean-up.
-// Stand-in of the host's math library: comparing two frames within rounding.
+// Stand-in of the host's math library: rigid-frame checks, clean-up and comparison within rounding.
 
 namespace ABB.Robotics.Math
 {

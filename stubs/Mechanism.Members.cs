@@ -1,6 +1,4 @@
-// Stand-in of the host SDK: setting joint values as a task.
-// Stand-in for the host SDK: inverse kinematics for a target in its work object, with a tool.
-// Stand-in of the host SDK: whether the robot reaches a robtarget in a work object with a tool.
+// Stand-in of the host SDK's mechanism: joint values set as a task, inverse kinematics and reach.
 using ABB.Robotics.Math;
 
 namespace ABB.Robotics.RobotStudio.Stations

@@ -1,5 +1,4 @@
-// Stand-in of the host SDK: the project's undo context, the same one as
-// ABB.Robotics.RobotStudio.Project.UndoContext.
+// Stand-in of the host's project: its undo context.
 
 namespace ABB.Robotics.RobotStudio.Stations
 {

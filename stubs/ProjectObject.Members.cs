@@ -1,6 +1,4 @@
-// Stand-in for the host SDK: the test for a key among an object's attributes.
-// Stand-in of the host SDK: an object (target, joint target, move instruction) drawn highlighted in
-// a colour in the station's graphics.
+// Stand-in of the host SDK's project object: its attributes and its highlight in the graphics.
 using System.Collections.Generic;
 using System.Drawing;
 

@@ -1,6 +1,4 @@
-// Stand-in of the host SDK: the external axis values of jointtargets, in mm and degrees
-// as RAPID holds them; all are 9E9 (not used) until set.
-// Stand-in for the host SDK: a joint target's robot axes (in the units of the mechanism's joints).
+// Stand-in of the host SDK's jointtarget: its external axis values and its robot axes.
 
 namespace ABB.Robotics.RobotStudio.Stations
 {

@@ -1,9 +1,5 @@
-// Stand-in of the host SDK: activation of a mechanical unit, its logical axes and the
-// joints of its mechanism they drive, and the units of a task.
-// Stand-in of the host SDK: the controller configuration's "base frame moved by" of a mechanical
-// unit (a robot on a track has its base, and so its task frame, moved by the track's unit).
-// Stand-in of the host SDK: the controller configuration's permissions to activate and deactivate
-// a mechanical unit.
+// Stand-in of the host SDK's mechanical unit: its activation, its logical axes and the
+// configuration that moves its base frame and allows its activation.
 using System.Linq;
 using System;
 using RobotStudio.API.Internal;

@@ -1,6 +1,4 @@
-// Stand-in of the host SDK: the external axis values of robtargets, in mm and degrees
-// as RAPID holds them; all are 9E9 (not used) until set.
-// Stand-in for the host SDK: the arm configuration a robtarget asks for.
+// Stand-in of the host SDK's robtarget: its external axis values and its arm configuration.
 
 namespace ABB.Robotics.RobotStudio.Stations
 {

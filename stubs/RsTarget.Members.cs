@@ -1,6 +1,5 @@
-// Stand-in of the host SDK: the approach vector of a target.
-// Stand-in for the host SDK: the frame a target is drawn at in the station (world), kept by the
-// target apart from its robtarget's data.
+// Stand-in of the host SDK's target: its approach vector and the frame it is drawn at in the
+// station.
 using ABB.Robotics.Math;
 
 namespace ABB.Robotics.RobotStudio.Stations

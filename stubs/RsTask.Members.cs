@@ -1,9 +1,5 @@
-// Stand-in of the host SDK: the task frame of a controller task (in station world).
-// Stand-in for the host SDK: a task's data looked up by name from a module's scope, by type and by
-// the targets that show a robtarget, and the instruction descriptions the task knows.
-// Stand-in of the host SDK: a task's targets of a work object, the change of its active tool, and
-// the joint values of its external axes (the joints of its units other than robots, in the order
-// of the controller's units, as eax_a to eax_f; metres and radians).
+// Stand-in of the host SDK's task: its task frame, its data looked up by name from a module's
+// scope, its targets, its active tool and the joint values of its external axes.
 using System.Collections.Generic;
 using System.Linq;
 using System;

@@ -1,6 +1,4 @@
-// Stand-in of the host's tool-window framework: as with its commands, the host asks an open tool
-// window whether it can be applied whenever the host is idle, and enables Create/Apply by it.
-// Stand-in of the host SDK: a tool window that works on the selection says so.
+// Stand-in of the host's tool-window framework: Create/Apply enabled on idle, and the selection.
 
 namespace ABB.Robotics.RobotStudio.Stations.Forms
 {

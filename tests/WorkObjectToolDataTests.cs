@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
@@ -134,6 +135,15 @@ namespace Tests
             for (int i = 0; i < values.Length; i++) boxes[i].Value = (decimal)values[i];
         }
 
+        /// <summary>True when the control lies inside the client area of each of its parents.</summary>
+        private static bool Whole(Control c)
+        {
+            Rectangle r = c.RectangleToScreen(c.ClientRectangle);
+            for (Control p = c.Parent; p != null; p = p.Parent)
+                if (!p.RectangleToScreen(p.ClientRectangle).Contains(r)) return false;
+            return true;
+        }
+
         [Fact]
         public void RotationRowOpensTheOrientationDropDownAndOkWritesTheValueBack()
         {
@@ -150,8 +160,17 @@ namespace Tests
             Assert.Equal(new Vector3(10, 20, 30) * (Math.PI / 180), target.ObjectFrameRotation.Orientation);
             Assert.True(row.PropertyDescriptor.ShouldSerializeValue(target));
 
-            // Shown as a quaternion and entered so, the orientation comes back as Euler angles.
-            DropDown(grid, row, c => { ((RadioButton)c.Parent.Controls["radioButtonQuat"]).Checked = true; Boxes(c, Math.Sqrt(0.5), 0, 0, Math.Sqrt(0.5)); }, "OK");
+            // Shown as a quaternion (all four boxes whole in the drop-down) and entered so, the
+            // orientation comes back as Euler angles.
+            int whole = 0;
+            DropDown(grid, row, c =>
+            {
+                ((RadioButton)c.Parent.Controls["radioButtonQuat"]).Checked = true;
+                Application.DoEvents();
+                whole = c.Controls[0].Controls.OfType<NumericUpDown>().Count(Whole);
+                Boxes(c, Math.Sqrt(0.5), 0, 0, Math.Sqrt(0.5));
+            }, "OK");
+            Assert.Equal(4, whole);
             Assert.Equal("0, 0, 90", Text(row));
         }
 

@@ -11,7 +11,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
     public abstract partial class CoordinateControl : UserControl
     {
         private readonly Label _label = new Label { AutoSize = true };
-        private readonly FlowLayoutPanel _panel = new FlowLayoutPanel { Dock = DockStyle.Fill };
+        private readonly FlowLayoutPanel _panel = new FlowLayoutPanel { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink };
         private readonly string _labelName;
         private BuiltinQuantity _quantity;
         private Vector3 _value;
@@ -32,6 +32,9 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             }
             NumTextBoxes = 3;
             Controls.Add(_panel);
+            // The control sizes itself to its label and boxes, whatever size its user gives it.
+            AutoSize = true;
+            AutoSizeMode = AutoSizeMode.GrowAndShrink;
             UpdateLabel();
         }
 

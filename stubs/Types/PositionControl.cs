@@ -1,7 +1,5 @@
-// Stand-in of the host's position entry: three boxes showing a position (Value, in metres) in the
-// unit of its quantity (millimetres for Length), relative to its reference.
-// Stand-in of the host's position entry: a point picked in the graphics. The host calls
-// PerformPick with the picked world point; the control shows it in its current reference.
+// Stand-in of the host's position entry: three boxes showing a position in millimetres relative
+// to its reference, and a point picked in the graphics.
 using System;
 using ABB.Robotics.Math;
 

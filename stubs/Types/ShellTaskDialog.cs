@@ -1,8 +1,4 @@
-// Stand-in for the host program's message dialog. Each message is kept (Messages); a test answers
-// the next dialog beforehand (Answer), otherwise a real modal message box is shown.
-// Stand-in for the host program's message dialog: a warning that asks the user to confirm, with a
-// "do not warn again" check box. A test answers the next one beforehand (AnswerWarning); otherwise
-// a real modal dialog is shown.
+// Stand-in of the host program's message dialogs; a test may answer the next one beforehand.
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;

@@ -1,8 +1,5 @@
-// Stand-in of the host SDK's user-interface environment: the idle event, raised by the host
-// window whenever it has no more messages to handle, and the visual style whose theme colours the
-// tool windows use.
-// Stand-in for the host program's UI environment: the command being executed and the
-// announcement of each executed command.
+// Stand-in of the host program's user-interface environment: the idle event, the visual style and
+// the commands it executes.
 using System;
 using System.Drawing;
 
