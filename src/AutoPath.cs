@@ -105,6 +105,8 @@ namespace ValleTia.ElementToolControls
             this.ValidateToolControlInternal();
 
             this.UpdatePicker(GraphicControl.ActiveGraphicControl);
+            // The constructor has subscribed already: one subscription, which Deactivate removes.
+            GraphicControl.ActiveGraphicControlChanged -= this.GraphicControl_ActiveGraphicControlChanged;
             GraphicControl.ActiveGraphicControlChanged += this.GraphicControl_ActiveGraphicControlChanged;
             GraphicPicker.GraphicPick += this.GraphicPicker_GraphicPick;
             GraphicPicker.GraphicPickPreview += this.GraphicPicker_GraphicPickPreview;
@@ -119,8 +121,9 @@ namespace ValleTia.ElementToolControls
             GraphicPicker.GraphicPickPreview -= this.GraphicPicker_GraphicPickPreview;
             this.UpdatePicker(null);
 
-            // The generator's path is dropped on deactivate, but the list box keeps its names.
+            // The generator's path is dropped on deactivate, and the list box's names with it.
             this._pathGenerator.Clear();
+            this.listBoxEdges.Items.Clear();
             this.ClearTemporaryGraphics();
         }
 
@@ -130,6 +133,9 @@ namespace ValleTia.ElementToolControls
             this._pathGenerator.Clear();
             this.numericStartOffset.Value = 0;
             this.numericEndOffset.Value = 0;
+            // Offsets already at zero raise no change, so the preview is cleared here too.
+            this.ClearTemporaryGraphics();
+            this.labelHelpText.Visible = true;
         }
 
         private void CreatePathFromCurve2_Apply(object sender, EventArgs e)
@@ -304,8 +310,9 @@ namespace ValleTia.ElementToolControls
             // surface instead of a path edge.
             if (this._isSelectingReferenceSurface)
             {
-                this.textBoxReferenceSurface.Text = face.ToString();
+                // The face goes into Tag first, so the TextChanged check keeps the new name.
                 this.textBoxReferenceSurface.Tag = face;
+                this.textBoxReferenceSurface.Text = face.ToString();
                 this._isSelectingReferenceSurface = false;
 
                 this._pathGenerator.ReferenceSurface = face;

@@ -19,6 +19,7 @@ namespace ValleTia.ElementToolControls
         private System.ComponentModel.IContainer components;
         private int _nJogIndex;
         private int _nDir;
+        private bool _bJogLeftDown;
         private Quantity _quantityAngle;
         private Quantity _quantityLength;
         private RsIrc5Controller _irc5ctrl;
@@ -710,9 +711,9 @@ namespace ValleTia.ElementToolControls
             // object.
             if (_irc5ctrl.Tasks.Count > 1)
             {
-                // A conveyor without a mechanism is excluded when there are several tasks, because
-                // the task lookup below needs mu.Mechanism.
-                if (mu.Mechanism == null && mu.IsConveyor()) { return false; }
+                // A unit without a mechanism, such as a conveyor, is excluded when there are several
+                // tasks, because the task lookup below needs mu.Mechanism.
+                if (mu.Mechanism == null) { return false; }
                 RsMechanicalUnit[] unitsOfTask = RsIrc5Controller.FindMechanicalUnitsByTask(mu.Mechanism.Task);
 
                 if (unitsOfTask.Length == 1) { return true; }
@@ -969,7 +970,8 @@ namespace ValleTia.ElementToolControls
 
                     if (bUseOriginal)
                     {
-                        strOut = ((ei.ValState & ValueState.valid) > 0) ? unit.ConvertFromSIToDisplayString(ei.OriginalJointValue, digitsAfterComma) : "";
+                        // The original value is stored in deg or mm: it goes back to SI for the unit.
+                        strOut = ((ei.ValState & ValueState.valid) > 0) ? unit.ConvertFromSIToDisplayString(ei.OriginalJointValue / (ei.JointType == JointType.Linear ? 1000 : 180.0 / Math.PI), digitsAfterComma) : "";
                     }
                     else
                     {
@@ -1121,10 +1123,12 @@ namespace ValleTia.ElementToolControls
             // The undo step stays open while the button is held and is closed on MouseUp, so one
             // press with repeated ticks undoes as a single step.
             Project.UndoContext.BeginUndoStep(ElementToolControl.UNDOSTEP_JOGEAX);
+            _bJogLeftDown = true;
             try
             {
                 await jogMechanism();
-                timer1.Start();
+                // The button may have been released while the first step was pending.
+                if (_bJogLeftDown) timer1.Start();
             }
             catch (Exception exc1)
             {
@@ -1138,6 +1142,7 @@ namespace ValleTia.ElementToolControls
 
         private void jogLeft_MouseUp(object sender, MouseEventArgs e)
         {
+            _bJogLeftDown = false;
             timer1.Stop();
             Project.UndoContext.EndUndoStep();
         }

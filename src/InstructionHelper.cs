@@ -99,8 +99,7 @@ namespace ValleTia.ElementToolControls
 
         /// <summary>
         /// Adds one property per argument of an existing instruction. An argument with no matching
-        /// parameter in the description gets no data type and yields a property only if its value
-        /// is non-empty.
+        /// parameter in the description gets no data type and is shown as its plain text.
         /// </summary>
         protected void AddInstructionArgumentToDynamicPropertyContainer(RsInstruction instruction, DynamicPropertyContainer dynamicPropertyContainer, RsTask task, RsInstructionDescription instructionDescription)
         {
@@ -130,8 +129,8 @@ namespace ValleTia.ElementToolControls
 
                 bool arrayOfItems;
                 // instructionParameter stays null when the argument name is not found in the
-                // description, so AccessMode here needs a matching parameter.
-                string[] dataTypeItems = this.GetGenericDataDeclarationNames(task, moduleName, procedureName, instructionArgumentDataType, value, out arrayOfItems, readOnlyWorkObject, instructionParameterOptional, instructionParameter.AccessMode);
+                // description; such an argument has no data type, so its access mode is not read.
+                string[] dataTypeItems = this.GetGenericDataDeclarationNames(task, moduleName, procedureName, instructionArgumentDataType, value, out arrayOfItems, readOnlyWorkObject, instructionParameterOptional, instructionParameter?.AccessMode ?? default(ParameterAccessMode));
 
                 if (dataTypeItems != null && dataTypeItems.Length > 0)
                 {
@@ -204,7 +203,7 @@ namespace ValleTia.ElementToolControls
                 bool argumentEnabled = instructionArgument.Enabled;
 
                 bool arrayOfItems;
-                string[] dataTypeItems = this.GetGenericDataDeclarationNames(task, null, null, instructionArgumentDataType, value, out arrayOfItems, readOnlyWorkObject, instructionParameterOptional, instructionParameter.AccessMode);
+                string[] dataTypeItems = this.GetGenericDataDeclarationNames(task, null, null, instructionArgumentDataType, value, out arrayOfItems, readOnlyWorkObject, instructionParameterOptional, instructionParameter?.AccessMode ?? default(ParameterAccessMode));
 
                 if (dataTypeItems != null && dataTypeItems.Length > 0)
                 {
@@ -373,7 +372,7 @@ namespace ValleTia.ElementToolControls
         /// </summary>
         private bool ArgumentReadOnlyInPropertyGrid(string instructionArgumentName, RsInstructionParameter instructionParameter)
         {
-            RsPointType parameterPointType = instructionParameter.PointType;
+            RsPointType? parameterPointType = instructionParameter?.PointType;
 
             bool readOnlyArgument = false;
             if (instructionArgumentName == "WObj" || parameterPointType == RsPointType.Target || parameterPointType == RsPointType.InRangeTarget || parameterPointType == RsPointType.OutOfRangeTarget)
@@ -622,8 +621,7 @@ namespace ValleTia.ElementToolControls
 
         /// <summary>
         /// True when any template argument is a plain Target point. The work object is then treated
-        /// as read-only. Every argument name must exist in the description, because the parameter
-        /// is used without a null check.
+        /// as read-only. An argument whose name the description lacks is no Target point.
         /// </summary>
         private bool CheckIfWeShallAllowToEditTheWorkobject(InstructionData instructionData, RsInstructionDescription instructionDescription)
         {
@@ -632,7 +630,7 @@ namespace ValleTia.ElementToolControls
                 bool instructionParameterOptional;
                 RsInstructionParameter instructionParameter;
                 this.GetInstructionArgumentDataType(instructionDescription, instructionArgument.Name, out instructionParameterOptional, out instructionParameter);
-                if (instructionParameter.PointType == RsPointType.Target)
+                if (instructionParameter?.PointType == RsPointType.Target)
                 {
                     return true;
                 }
@@ -650,7 +648,7 @@ namespace ValleTia.ElementToolControls
                 bool instructionParameterOptional;
                 RsInstructionParameter instructionParameter;
                 this.GetInstructionArgumentDataType(instructionDescription, instructionArgument.Name, out instructionParameterOptional, out instructionParameter);
-                if (instructionParameter.PointType == RsPointType.Target)
+                if (instructionParameter?.PointType == RsPointType.Target)
                 {
                     return true;
                 }

@@ -187,7 +187,9 @@ namespace ValleTia.ElementToolControls
       comboBoxTasks.Visible = false;
       label1.Visible = true;
       label1.Text = ElementToolControl.MODIFY_TASK_FRAMES_RELATIVE_STATION_WORLD;
-      // Failures are swallowed, leaving the combo hidden if they occur before the mode check.
+      // Failures are swallowed, leaving the combo hidden if they occur before the mode check, and
+      // the mode at its start value, not at the last controller's.
+      m_MultiMoveType = default(VcConfigurationData.MultiMoveOptionType);
       try
       {
         RobotStudio.Services.Controller.VcConfigurationData configData = RobotStudio.Services.Controller.VcManager.GetConfigData(m_controller);

@@ -136,10 +136,9 @@ namespace ValleTia.ElementToolControls
 				flip = true;
 			}
 			double[] jointValues;
-			// On failure the rob target stays in the task's declarations, because the exception is
-			// thrown before the removal below.
 			if (!task.Mechanism.CalculateInverseKinematics(rsTarget, tool, flip, out jointValues))
 			{
+				task.DataDeclarations.Remove(robTarget);
 				throw new CommonException("Error JointTarget", newName);
 			}
 			if (task.DataDeclarations.Contains(robTarget))
@@ -248,11 +247,20 @@ namespace ValleTia.ElementToolControls
 						// The pose changed is the tool's TCP in the work object, as the solve below reads it.
 						robTarget.Frame.Matrix = value.Inverse() * robTarget.Frame.Matrix * tool.Frame.Matrix;
 						// The original joint target is removed before a new one with the same name
-						// is created.
+						// is created, and put back when none can be.
 						rsTask.DataDeclarations.Remove(rsJointTarget);
 						rotateOrTranslateTarget(robTarget, value, obj, null);
 						RsWorkObject wobj = (RsWorkObject)GetDataDeclaration(rsTask, path.ModuleName, text);
-						RsJointTarget value2 = CreateJointTargetFromRobTarget(robTarget, rsTask, name, wobj, tool);
+						RsJointTarget value2;
+						try
+						{
+							value2 = CreateJointTargetFromRobTarget(robTarget, rsTask, name, wobj, tool);
+						}
+						catch
+						{
+							rsTask.DataDeclarations.Add(rsJointTarget);
+							throw;
+						}
 						// The new joint target is recorded, not the removed one.
 						m_duplicateTargets.Add(value2, null);
 					}
@@ -449,8 +457,8 @@ namespace ValleTia.ElementToolControls
 
 		/// <summary>
 		/// Targets are listed in travel order: via point, then circle point, then to point. Joint
-		/// moves produce a virtual rob target and remove the joint target from the task. The joint
-		/// target is recreated later under its stored name.
+		/// moves produce a virtual rob target. The joint target is replaced later, when it is
+		/// converted, under its stored name.
 		/// </summary>
 		private List<TargetInfo> GetMoveInstructionTargetInfo(RsMoveInstruction moveInstruction)
 		{
@@ -485,7 +493,6 @@ namespace ValleTia.ElementToolControls
 			RsJointTarget jointTarget = (RsJointTarget)PathHelper.GetDataDeclaration(m_task, moduleName, value);
 			string uniqueNameForType = NamingManager.GetUniqueNameForType(typeof(RsRobTarget), m_task);
 			RsRobTarget target4 = PathHelper.CreateVirtualJointTarget(m_task, jointTarget, uniqueNameForType);
-			m_task.DataDeclarations.Remove(jointTarget);
 			RsInstructionArgument toolArgument = moveInstruction.GetToolArgument();
 			// The pose interpolated is the tool's TCP in the work object, as ConvertToJointTarget reads it.
 			RsToolData tool = (RsToolData)PathHelper.GetDataDeclaration(m_task, moduleName, toolArgument.Value);
@@ -613,12 +620,25 @@ namespace ValleTia.ElementToolControls
 			RsRobTarget target = info.Target;
 			RsWorkObject wobj = (RsWorkObject)PathHelper.GetDataDeclaration(m_task, info.Module, info.WorkObject);
 			RsToolData tool = (RsToolData)PathHelper.GetDataDeclaration(m_task, info.Module, info.Tool);
-			return PathHelper.CreateJointTargetFromRobTarget(target, m_task, info.JointTarget, wobj, tool);
+			// The joint target is removed only here, just before its replacement is created, and
+			// put back when none can be.
+			RsDataDeclaration jointTarget = PathHelper.GetDataDeclaration(m_task, info.Module, info.JointTarget);
+			m_task.DataDeclarations.Remove(jointTarget);
+			try
+			{
+				return PathHelper.CreateJointTargetFromRobTarget(target, m_task, info.JointTarget, wobj, tool);
+			}
+			catch
+			{
+				m_task.DataDeclarations.Add(jointTarget);
+				throw;
+			}
 		}
 
 		/// <summary>
 		/// Restores the chosen axis of each target to its direction before interpolation. The other
-		/// two axes follow the interpolated orientation.
+		/// two axes follow the interpolated orientation. Joint targets are solved again from the
+		/// aligned pose.
 		/// </summary>
 		private void AlignTargets(Axis alignAxis)
 		{
@@ -628,6 +648,10 @@ namespace ValleTia.ElementToolControls
 				Vector3 alignVec = target.originalMat.GetAxisVector(alignAxis);
 				matrix = AlignMatrix(matrix, alignVec, alignAxis);
 				SetTargetGlobalMatrix(target, matrix);
+				if (target.TargetType == TargetTypes.JointTarget)
+				{
+					ConvertToJointTarget(target);
+				}
 			}
 		}
 

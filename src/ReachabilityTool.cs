@@ -116,13 +116,14 @@ namespace ValleTia.ElementToolControls
 
     /// <summary>
     /// Setting each item to Unknown before clearing removes its highlight from the station.
-    /// Clearing the list alone would leave the colours shown.
+    /// Clearing the list alone would leave the colours shown. Detach lets the task drop the item.
     /// </summary>
     void Reset()
     {
       foreach (var item in _items)
       {
         item.State = ReachabilityState.Unknown;
+        item.Detach();
       }
       _items.Clear();
     }
@@ -231,8 +232,10 @@ namespace ValleTia.ElementToolControls
               if (toJointPoint != null && toJointPoint.Enabled) points.Add(task.FindDataDeclarationFromModuleScope(toJointPoint.Value, pathProc.ModuleName));
 
               // Point names that don't resolve give null and are skipped. All remaining points are
-              // checked with the same work object and tool.
-              var hits = await Task.WhenAll(points.Where(t => t != null).Select(t => CheckReach(task, t, wobj, tool)));
+              // checked with the same work object and tool, one after the other, because each
+              // check sets and restores the task's external axes.
+              var hits = new List<ReachabilityState>();
+              foreach (var t in points.Where(t => t != null)) hits.Add(await CheckReach(task, t, wobj, tool));
 
               var states = hits.Distinct();
 
@@ -325,13 +328,19 @@ namespace ValleTia.ElementToolControls
     {
       Object = obj;
       NeedUpdate = true;
-      // The ActiveToolChanged handler is never removed. The task keeps a reference to the item
-      // after Reset.
-      RsTask task = obj.GetInternalParentOfType<RsTask>();
-      if (task != null)
+      // The ActiveToolChanged handler is removed by Detach when the tool drops the item.
+      _task = obj.GetInternalParentOfType<RsTask>();
+      if (_task != null)
       {
-        task.ActiveToolChanged += task_ActiveToolChanged;
+        _task.ActiveToolChanged += task_ActiveToolChanged;
       }
+    }
+
+    RsTask _task;
+
+    public void Detach()
+    {
+      if (_task != null) _task.ActiveToolChanged -= task_ActiveToolChanged;
     }
 
     public ProjectObject Object { get; private set; }
@@ -472,8 +481,7 @@ namespace ValleTia.ElementToolControls
             return true;
           }
         }
-        // Only ToPoint, ViaPoint and CirPoint names are matched here. A change to a ToJointPos
-        // target does not requeue the move.
+        // ToPoint, ViaPoint, CirPoint and ToJointPos names are matched here.
         if (args.ChangedObject is RsRobTarget || args.ChangedObject is RsJointTarget)
         {
           if (args.ChangedObject.Parent == task)
@@ -489,6 +497,11 @@ namespace ValleTia.ElementToolControls
               return true;
             }
             arg = mi.GetCirPointArgument();
+            if (arg != null && arg.Value == args.ChangedObject.Name)
+            {
+              return true;
+            }
+            arg = mi.GetToJointPosArgument();
             if (arg != null && arg.Value == args.ChangedObject.Name)
             {
               return true;

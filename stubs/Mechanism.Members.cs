@@ -5,8 +5,12 @@ namespace ABB.Robotics.RobotStudio.Stations
 {
     public partial class Mechanism
     {
-        public System.Threading.Tasks.Task<bool> SetJointValuesAsync(double[] values, bool notify) =>
-            System.Threading.Tasks.Task.FromResult(SetJointValues(values, notify));
+        /// <summary>Sets the joint values on a later turn of the caller's message loop: the call returns pending.</summary>
+        public async System.Threading.Tasks.Task<bool> SetJointValuesAsync(double[] values, bool notify)
+        {
+            await System.Threading.Tasks.Task.Yield();
+            return SetJointValues(values, notify);
+        }
     }
 }
 

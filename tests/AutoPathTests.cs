@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using ABB.Robotics.Math;
 using ABB.Robotics.RobotStudio;
@@ -65,6 +66,8 @@ namespace Tests
         }
 
         private T Find<T>(string name) where T : Control => (T)_tool.Controls.Find(name, true).Single();
+        private static void Invoke(object o, string method) => o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { EventArgs.Empty });
+        private void Raise(string toolEvent) => ((EventHandler)typeof(ToolControlBase).GetField(toolEvent, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_tool))(_tool, EventArgs.Empty);
         private ListBox Edges => Find<ListBox>("listBoxEdges");
 
         private RsMoveInstruction[] Create()
@@ -194,6 +197,28 @@ namespace Tests
             remove.PerformClick();
             Assert.Empty(Edges.Items);
             Assert.False(_tool.CreateButton.Enabled);
+
+            // The reference surface box shows the face picked last.
+            TextBox surface = Find<TextBox>("textBoxReferenceSurface");
+            foreach (string face in new[] { "Face_1", "Face_2" })
+            {
+                Invoke(surface, "OnClick");
+                GraphicPicker.Pick(new Face { Name = face }, PartAt);
+            }
+            Assert.Equal("Face_2", surface.Text);
+            // Edges picked before the tool was left are gone when it is back.
+            GraphicPicker.Pick(_wire, PartAt + new Vector3(0.1, 0, 0));
+            Raise("Deactivate");
+            Raise("Activate");
+            Assert.Empty(Edges.Items);
+            Assert.False(_tool.CreateButton.Enabled);
+            // A closed tool leaves the picker of a new view alone.
+            _tool.CloseTool();
+            _tool = null;
+            GraphicControl view = GraphicControl.ActiveGraphicControl;
+            GraphicControl.ActiveGraphicControl = new GraphicControl();
+            Assert.Equal(default(SelectionModes), GraphicControl.ActiveGraphicControl.Picker.SelectionMode);
+            GraphicControl.ActiveGraphicControl = view;
         }
 
         [Fact]

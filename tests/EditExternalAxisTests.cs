@@ -104,8 +104,13 @@ namespace Tests
             MethodInfo up = typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance);
             var args = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
             down.Invoke(button, new object[] { args });
-            for (DateTime end = DateTime.Now.AddMilliseconds(ms); DateTime.Now < end; Thread.Sleep(5)) Application.DoEvents();
+            Pump(ms);
             up.Invoke(button, new object[] { args });
+        }
+
+        private static void Pump(int ms)
+        {
+            for (DateTime end = DateTime.Now.AddMilliseconds(ms); DateTime.Now < end; Thread.Sleep(5)) Application.DoEvents();
         }
 
         [Fact]
@@ -127,6 +132,7 @@ namespace Tests
 
             // Holding + jogs the track while held; the joint box follows it (mm).
             Hold(Ctl<Button>("buttonU1"), 300);
+            Application.DoEvents();
             double moved = _track.GetJointValues()[0];
             Assert.True(moved > 0, "track at " + moved);
             Thread.Sleep(120);
@@ -140,6 +146,16 @@ namespace Tests
             Ctl<Button>("buttonL1").PerformClick();
             Assert.Equal(0.25, _track.GetJointValues()[0], 9);
             Assert.Equal(250.0.ToString("F2"), Ctl<TextBox>("textBoxJ1").Text);
+            // Clear shows the joint as it was when the targets were selected.
+            Select(_t1, _t2);
+            Box(1).InnerTextBox.Text = "100";
+            Ctl<Button>("buttonL1").PerformClick();
+            _tool.ClearButton.PerformClick();
+            Assert.Equal(250.0.ToString("F2"), Ctl<TextBox>("textBoxJ1").Text);
+            // A jog button released before its first step has ended makes that one step.
+            Hold(Ctl<Button>("buttonD1"), 0);
+            Pump(200);
+            Assert.Equal(0.1 - Math.PI / 180, _track.GetJointValues()[0], 9);
         }
 
         [Fact]
@@ -219,6 +235,12 @@ namespace Tests
             _controller.MechanicalUnits.Add(new RsMechanicalUnit { Name = "CNV1", MechanicalUnitType = MechanicalUnitType.Single });
             Open(_t1);
             Assert.False(Box(2).Enabled);
+            // A unit with neither backs no axis, with several tasks too.
+            var second = new RsTask { Name = "T_ROB2" };
+            _controller.Tasks.Add(second);
+            Select(_t1);
+            Assert.True(Box(1).Enabled && !Box(2).Enabled);
+            _controller.Tasks.Remove(second);
 
             var conveyor = new Conveyor { Name = "Conveyor" };
             Station.ActiveStation.GraphicComponents.Add(conveyor);

@@ -172,6 +172,10 @@ namespace Tests
             AssertFrame(second.Frame, 0.2, 0, 0, 0);
             ChooseTask(tool, 0);
             Assert.Equal(new double[] { 200, 0, 0 }, Shown<PositionControl>(tool));
+            // Without a controller the tool is off.
+            ChooseTask(tool, 2);
+            Select(_station);
+            Assert.False(tool.Enabled);
 
             // Other systems have no task combo.
             VcManager.GetConfigData(_controller).MultiMoveType = VcConfigurationData.MultiMoveOptionType.SingleTasks;

@@ -71,7 +71,8 @@ namespace Tests
             Move(path, "ToJointPos", "J20", "Tool", "gun", "WObj", "wobj1");
         }
 
-        private Vector3 GunTcp() => (PathHelper.CreateVirtualJointTarget(_task, (RsJointTarget)Decl("J20"), "VJT").Frame.Matrix * ((RsToolData)Decl("gun")).Frame.Matrix).Translation;
+        private Matrix4 GunFrame() => PathHelper.CreateVirtualJointTarget(_task, (RsJointTarget)Decl("J20"), "VJT").Frame.Matrix * ((RsToolData)Decl("gun")).Frame.Matrix;
+        private Vector3 GunTcp() => GunFrame().Translation;
 
         private static void Move(RsPathProcedure path, params string[] args)
         {
@@ -118,6 +119,9 @@ namespace Tests
             JointMoveWithTool(withTool);
             Vector3 tcp = GunTcp(), v = new Vector3(-0.07, 0.12, 0.05);
             new PathHelper().ChangePath(withTool, PathHelper.TranslateTarget, v);
+            Near(tcp + v, GunTcp());
+            // A joint target that the change takes out of reach stays as it was.
+            Assert.Throws<CommonException>(() => new PathHelper().ChangePath(withTool, PathHelper.TranslateTarget, new Vector3(10, 0, 0)));
             Near(tcp + v, GunTcp());
 
             _controller.SystemState = SystemState.Stopped;
@@ -170,14 +174,23 @@ namespace Tests
             Assert.Equal(0, Local("P3").GetAxisVector(Axis.X).Dot(z), 9);
             Near(new Vector3(0.3, 0, 0.5), Local("P3").Translation);
 
-            // A joint move's TCP keeps its position, whatever its tool and work object.
+            // A joint move's TCP keeps a locked axis and its position, whatever its tool and work object.
             var withTool = new RsPathProcedure("Interp2");
             _task.PathProcedures.Add(withTool);
             Move(withTool, "ToPoint", "P1");
             JointMoveWithTool(withTool);
             Move(withTool, "ToPoint", "P5");
-            Vector3 tcp = GunTcp();
+            Vector3 tcp = GunTcp(), gunZ = GunFrame().GetAxisVector(Axis.Z);
+            new PathInterpolationHelper(withTool).InterpolatePath(false, Axis.Z);
+            Near(gunZ, GunFrame().GetAxisVector(Axis.Z));
             new PathInterpolationHelper(withTool).InterpolatePath(false, Axis.None);
+            Near(tcp, GunTcp());
+            // Its joint target stays declared when the range starts after it, or when interpolation fails.
+            Move(withTool, "ToPoint", "P2");
+            Move(withTool, "ToPoint", "P3");
+            new PathInterpolationHelper(withTool).InterpolatePath(false, Axis.None, "P5", "P3");
+            Near(tcp, GunTcp());
+            Assert.Throws<CommonException>(() => new PathInterpolationHelper(withTool).InterpolatePath(false, Axis.None, "P1", "J20"));
             Near(tcp, GunTcp());
 
             Move(path, "CirPoint", Rob("C1", 1.1, 0.1, 0, 0).Name, "ToPoint", Rob("P6", 1.0, 0.2, 0, 0).Name);
@@ -243,7 +256,7 @@ namespace Tests
             Group(d, "On:switch:opt", "Off:switch:opt");
             foreach (string p in new[] { "Tool:tooldata", "WObj:wobjdata:opt", "Unit:mecunit", "Flag:bool", "Value:num:opt" }) Group(d, p);
             var instruction = new RsInstruction();
-            foreach (string[] a in new[] { "On:", "Off:", "Tool:tool0", "WObj:wobj1", "Unit:", "Flag:flag1", "Value:" }.Select(a => a.Split(':')))
+            foreach (string[] a in new[] { "On:", "Off:", "Tool:tool0", "WObj:wobj1", "Unit:", "Flag:flag1", "Value:", "Extra:abc" }.Select(a => a.Split(':')))
                 instruction.InstructionArguments.Add(new RsInstructionArgument(a[0], a[1]) { Enabled = a[0] != "Off" && a[0] != "Value" });
             _path.Instructions.Add(instruction);
 
@@ -262,6 +275,8 @@ namespace Tests
             Choice("Unit", ElementToolControl.NO_MECHANICAL_UNIT, true, ElementToolControl.NO_MECHANICAL_UNIT);
             Choice("Flag", "flag1", true, "FALSE", "flag1", "TRUE");
             Choice("Value", "Disabled", false, "Disabled", "reg10");
+            // An argument the description lacks is shown as its text.
+            Assert.Equal("abc", helper.Grid.GetValue("Extra"));
         }
 
         [Fact]
@@ -271,13 +286,14 @@ namespace Tests
             Group(d, "ToPoint:robtarget");
             Group(d, "WObj:wobjdata:opt");
             var data = new InstructionData(new RsMoveInstruction(), d);
-            data.NewTemplateArguments.AddRange(new[] { new TempInstructionArgument("ToPoint", "T10", true), new TempInstructionArgument("WObj", "wobj1", true) });
+            data.NewTemplateArguments.AddRange(new[] { new TempInstructionArgument("ToPoint", "T10", true), new TempInstructionArgument("WObj", "wobj1", true), new TempInstructionArgument("Extra", "abc", true) });
             var helper = new Helper();
             helper.Fill(data, _task);
             Assert.True(helper.Props["ToPoint"].IsReadOnly);
             Assert.True(helper.Props["WObj"].IsReadOnly);
             Assert.Equal("wobj1", helper.Grid.GetValue("WObj"));
             Assert.False(helper.Props["WObj"].Converter.GetStandardValuesSupported());
+            Assert.Equal("abc", helper.Grid.GetValue("Extra"));
         }
     }
 }
