@@ -99,14 +99,12 @@ namespace ValleTia.ElementToolControls
 			PathRotationInfo obj2 = (PathRotationInfo)obj;
 			Matrix4 other = wobjMatrix * robTarget.Frame.Matrix;
 			other.Rotate(obj2.RotationPoint, obj2.AxisVector, obj2.RotationAngle);
-			Matrix4 matrix;
-			robTarget.Frame.Matrix = (matrix = wobjMatrix.Inverse() * other);
+			robTarget.Frame.Matrix = wobjMatrix.Inverse() * other;
 			if (targets == null)
 			{
 				return;
 			}
-			RsTarget[] array = targets;
-			foreach (RsTarget rsTarget in array)
+			foreach (RsTarget rsTarget in targets)
 			{
 				Matrix4 matrix2 = rsTarget.ReferenceFrame.GlobalMatrix;
 				matrix2.Rotate(obj2.RotationPoint, obj2.AxisVector, obj2.RotationAngle);
@@ -290,14 +288,12 @@ namespace ValleTia.ElementToolControls
 			Vector3 vector = (Vector3)obj;
 			Matrix4 other = wobjMatrix * robTarget.Frame.Matrix;
 			other.Translate(vector);
-			Matrix4 matrix;
-			robTarget.Frame.Matrix = (matrix = wobjMatrix.Inverse() * other);
+			robTarget.Frame.Matrix = wobjMatrix.Inverse() * other;
 			if (targets == null)
 			{
 				return;
 			}
-			RsTarget[] array = targets;
-			foreach (RsTarget rsTarget in array)
+			foreach (RsTarget rsTarget in targets)
 			{
 				Matrix4 matrix2 = rsTarget.ReferenceFrame.GlobalMatrix;
 				matrix2.Translate(vector);
@@ -417,8 +413,7 @@ namespace ValleTia.ElementToolControls
 				{
 					continue;
 				}
-				List<TargetInfo> moveInstructionTargetInfo = GetMoveInstructionTargetInfo(moveInstruction);
-				foreach (TargetInfo item in moveInstructionTargetInfo)
+				foreach (TargetInfo item in GetMoveInstructionTargetInfo(moveInstruction))
 				{
 					if (!flag2)
 					{
@@ -593,10 +588,9 @@ namespace ValleTia.ElementToolControls
 				}
 				else
 				{
-					fraction = (double)i / totalLength;
+					fraction = i / totalLength;
 				}
-				Quaternion quaternion2 = quaternion.Interpolate(q, fraction);
-				targetGlobalMatrix.Quaternion = quaternion2;
+				targetGlobalMatrix.Quaternion = quaternion.Interpolate(q, fraction);
 				target.Frame.Matrix = wObjMatrix.Inverse() * targetGlobalMatrix;
 				if (targetInfo.TargetType == TargetTypes.JointTarget)
 				{
