@@ -55,23 +55,23 @@ namespace ValleTia.ElementToolControls
 				throw new ArgumentNullException("CreateVirtualJointTarget");
 			}
 			int[] activeJoints = task.Mechanism.GetActiveJoints();
-			double[] array = new double[activeJoints.Length];
+			double[] jointValues = new double[activeJoints.Length];
 			double[] axisValues = jointTarget.GetRobotAxes(true).GetAxisValues();
 			// Multi-axis robots read their values through the mechanism. For other robots, the
 			// active joint numbers are 1-based and index into the six robot axis values.
 			if (task.Mechanism.MultiAxisRobot)
 			{
-				array = jointTarget.GetJointValues(task.Mechanism, false);
+				jointValues = jointTarget.GetJointValues(task.Mechanism, false);
 			}
 			else
 			{
 				for (int i = 0; i < activeJoints.Length; i++)
 				{
-					array[i] = axisValues[activeJoints[i] - 1];
+					jointValues[i] = axisValues[activeJoints[i] - 1];
 				}
 			}
 			ForwardKinematicsResult r;
-			Matrix4 globalMatrix = task.Mechanism.CalculateForwardKinematics(array, out r);
+			Matrix4 globalMatrix = task.Mechanism.CalculateForwardKinematics(jointValues, out r);
 			if (r != ForwardKinematicsResult.Success)
 			{
 				throw new CommonException("Error JointTarget", jointTarget.Name);
@@ -96,19 +96,19 @@ namespace ValleTia.ElementToolControls
 		/// </summary>
 		internal static void RotateTarget(RsRobTarget robTarget, Matrix4 wobjMatrix, object obj, RsTarget[] targets)
 		{
-			PathRotationInfo obj2 = (PathRotationInfo)obj;
-			Matrix4 other = wobjMatrix * robTarget.Frame.Matrix;
-			other.Rotate(obj2.RotationPoint, obj2.AxisVector, obj2.RotationAngle);
-			robTarget.Frame.Matrix = wobjMatrix.Inverse() * other;
+			PathRotationInfo rotationInfo = (PathRotationInfo)obj;
+			Matrix4 globalMatrix = wobjMatrix * robTarget.Frame.Matrix;
+			globalMatrix.Rotate(rotationInfo.RotationPoint, rotationInfo.AxisVector, rotationInfo.RotationAngle);
+			robTarget.Frame.Matrix = wobjMatrix.Inverse() * globalMatrix;
 			if (targets == null)
 			{
 				return;
 			}
 			foreach (RsTarget rsTarget in targets)
 			{
-				Matrix4 matrix2 = rsTarget.ReferenceFrame.GlobalMatrix;
-				matrix2.Rotate(obj2.RotationPoint, obj2.AxisVector, obj2.RotationAngle);
-				rsTarget.ReferenceFrame.GlobalMatrix = matrix2;
+				Matrix4 referenceMatrix = rsTarget.ReferenceFrame.GlobalMatrix;
+				referenceMatrix.Rotate(rotationInfo.RotationPoint, rotationInfo.AxisVector, rotationInfo.RotationAngle);
+				rsTarget.ReferenceFrame.GlobalMatrix = referenceMatrix;
 			}
 		}
 
@@ -145,18 +145,18 @@ namespace ValleTia.ElementToolControls
 			}
 			RsJointTarget rsJointTarget = new RsJointTarget();
 			rsJointTarget.Name = newName;
-			RobotAxisValues reference = default(RobotAxisValues);
+			RobotAxisValues robotAxes = default(RobotAxisValues);
 			int[] activeJoints = task.Mechanism.GetActiveJoints();
 			// Robot axes are always six values. Active joint i is written to slot activeJoints[i]
 			// - 1, and inactive axes stay 0.
-			double[] array = new double[6];
+			double[] axisValues = new double[6];
 			for (int i = 0; i < activeJoints.Length && i < jointValues.Length; i++)
 			{
-				array[activeJoints[i] - 1] = jointValues[i];
+				axisValues[activeJoints[i] - 1] = jointValues[i];
 			}
-			RobotAxisValues.SetAxisValues(ref reference, array);
+			RobotAxisValues.SetAxisValues(ref robotAxes, axisValues);
 			task.DataDeclarations.Add(rsJointTarget);
-			rsJointTarget.SetRobotAxes(reference, true);
+			rsJointTarget.SetRobotAxes(robotAxes, true);
 			return rsJointTarget;
 		}
 
@@ -185,7 +185,7 @@ namespace ValleTia.ElementToolControls
 			RsTask rsTask = (RsTask)path.Parent;
 			// Work object global matrices are cached by name, so each work object is looked up
 			// once per call.
-			Dictionary<string, Matrix4> dictionary = new Dictionary<string, Matrix4>(path.Instructions.Count);
+			Dictionary<string, Matrix4> wobjMatrices = new Dictionary<string, Matrix4>(path.Instructions.Count);
 			foreach (RsInstruction instruction in path.Instructions)
 			{
 				if (!(instruction is RsMoveInstruction rsMoveInstruction))
@@ -194,42 +194,42 @@ namespace ValleTia.ElementToolControls
 				}
 				RsInstructionArgument wObjArgument = rsMoveInstruction.GetWObjArgument();
 				// A missing, disabled or empty WObj argument means the default work object wobj0.
-				string text = ((wObjArgument != null && wObjArgument.Enabled && !string.IsNullOrEmpty(wObjArgument.Value)) ? wObjArgument.Value : "wobj0");
-				if (!dictionary.TryGetValue(text, out var value))
+				string wobjName = ((wObjArgument != null && wObjArgument.Enabled && !string.IsNullOrEmpty(wObjArgument.Value)) ? wObjArgument.Value : "wobj0");
+				if (!wobjMatrices.TryGetValue(wobjName, out var wobjMatrix))
 				{
-					value = ((RsWorkObject)GetDataDeclaration(rsTask, path.ModuleName, text)).ObjectFrame.GlobalMatrix;
-					dictionary.Add(text, value);
+					wobjMatrix = ((RsWorkObject)GetDataDeclaration(rsTask, path.ModuleName, wobjName)).ObjectFrame.GlobalMatrix;
+					wobjMatrices.Add(wobjName, wobjMatrix);
 				}
-				List<RsInstructionArgument> list = new List<RsInstructionArgument>(3);
+				List<RsInstructionArgument> pointArguments = new List<RsInstructionArgument>(3);
 				RsInstructionArgument toPointArgument = rsMoveInstruction.GetToPointArgument();
 				if (toPointArgument != null)
 				{
-					list.Add(toPointArgument);
+					pointArguments.Add(toPointArgument);
 					RsInstructionArgument viaPointArgument = rsMoveInstruction.GetViaPointArgument();
 					if (viaPointArgument != null)
 					{
-						list.Add(viaPointArgument);
+						pointArguments.Add(viaPointArgument);
 					}
 					RsInstructionArgument cirPointArgument = rsMoveInstruction.GetCirPointArgument();
 					if (cirPointArgument != null)
 					{
-						list.Add(cirPointArgument);
+						pointArguments.Add(cirPointArgument);
 					}
 				}
-				foreach (RsInstructionArgument item in list)
+				foreach (RsInstructionArgument pointArgument in pointArguments)
 				{
-					RsRobTarget rsRobTarget = (RsRobTarget)GetDataDeclaration(rsTask, path.ModuleName, item.Value);
+					RsRobTarget rsRobTarget = (RsRobTarget)GetDataDeclaration(rsTask, path.ModuleName, pointArgument.Value);
 					if (!m_duplicateTargets.ContainsKey(rsRobTarget))
 					{
 						m_duplicateTargets.Add(rsRobTarget, null);
 						RsTarget[] targets = rsTask.FindTargetsByRobTarget(rsRobTarget);
-						rotateOrTranslateTarget(rsRobTarget, value, obj, targets);
+						rotateOrTranslateTarget(rsRobTarget, wobjMatrix, obj, targets);
 					}
 				}
 				// An instruction without a ToPoint is treated as a joint move. Its joint target is
 				// turned into a pose, changed, and solved back under the same name, which replaces
 				// the original declaration.
-				if (list.Count <= 0)
+				if (pointArguments.Count <= 0)
 				{
 					if (!IsVCRunning(rsTask))
 					{
@@ -243,16 +243,16 @@ namespace ValleTia.ElementToolControls
 						string name = rsJointTarget.Name;
 						RsRobTarget robTarget = CreateVirtualJointTarget(rsTask, rsJointTarget, "VJT");
 						// The pose changed is the tool's TCP in the work object, as the solve below reads it.
-						robTarget.Frame.Matrix = value.Inverse() * robTarget.Frame.Matrix * tool.Frame.Matrix;
+						robTarget.Frame.Matrix = wobjMatrix.Inverse() * robTarget.Frame.Matrix * tool.Frame.Matrix;
 						// The original joint target is removed before a new one with the same name
 						// is created, and put back when none can be.
 						rsTask.DataDeclarations.Remove(rsJointTarget);
-						rotateOrTranslateTarget(robTarget, value, obj, null);
-						RsWorkObject wobj = (RsWorkObject)GetDataDeclaration(rsTask, path.ModuleName, text);
-						RsJointTarget value2;
+						rotateOrTranslateTarget(robTarget, wobjMatrix, obj, null);
+						RsWorkObject wobj = (RsWorkObject)GetDataDeclaration(rsTask, path.ModuleName, wobjName);
+						RsJointTarget newJointTarget;
 						try
 						{
-							value2 = CreateJointTargetFromRobTarget(robTarget, rsTask, name, wobj, tool);
+							newJointTarget = CreateJointTargetFromRobTarget(robTarget, rsTask, name, wobj, tool);
 						}
 						catch
 						{
@@ -260,7 +260,7 @@ namespace ValleTia.ElementToolControls
 							throw;
 						}
 						// The new joint target is recorded, not the removed one.
-						m_duplicateTargets.Add(value2, null);
+						m_duplicateTargets.Add(newJointTarget, null);
 					}
 				}
 			}
@@ -285,19 +285,19 @@ namespace ValleTia.ElementToolControls
 		/// </summary>
 		internal static void TranslateTarget(RsRobTarget robTarget, Matrix4 wobjMatrix, object obj, RsTarget[] targets)
 		{
-			Vector3 vector = (Vector3)obj;
-			Matrix4 other = wobjMatrix * robTarget.Frame.Matrix;
-			other.Translate(vector);
-			robTarget.Frame.Matrix = wobjMatrix.Inverse() * other;
+			Vector3 offset = (Vector3)obj;
+			Matrix4 globalMatrix = wobjMatrix * robTarget.Frame.Matrix;
+			globalMatrix.Translate(offset);
+			robTarget.Frame.Matrix = wobjMatrix.Inverse() * globalMatrix;
 			if (targets == null)
 			{
 				return;
 			}
 			foreach (RsTarget rsTarget in targets)
 			{
-				Matrix4 matrix2 = rsTarget.ReferenceFrame.GlobalMatrix;
-				matrix2.Translate(vector);
-				rsTarget.ReferenceFrame.GlobalMatrix = matrix2;
+				Matrix4 referenceMatrix = rsTarget.ReferenceFrame.GlobalMatrix;
+				referenceMatrix.Translate(offset);
+				rsTarget.ReferenceFrame.GlobalMatrix = referenceMatrix;
 			}
 		}
 	}
