@@ -342,14 +342,14 @@ namespace ValleTia.ElementToolControls
 			m_workObjectMatrices = new Dictionary<string, Matrix4>(count);
 			// In linear mode the fraction uses arc length. Otherwise it uses the target index:
 			// with 5 targets the divisor is 4, so target 2 gets fraction 0.5.
-			double num = (linear ? GetSegmentLengths() : (count - 1));
+			double totalLength = (linear ? GetSegmentLengths() : (count - 1));
 			if (lockAxis == Axis.None)
 			{
-				InterpolateTargetsByQuaternion(linear, num);
+				InterpolateTargetsByQuaternion(linear, totalLength);
 			}
 			else
 			{
-				InterpolateTargetsBySlerpAndAlign(linear, num, lockAxis);
+				InterpolateTargetsBySlerpAndAlign(linear, totalLength, lockAxis);
 			}
 		}
 
@@ -359,19 +359,19 @@ namespace ValleTia.ElementToolControls
 		/// </summary>
 		private void GetStartAndEndMatrices(out Matrix4 startGlobalMatrix, out Matrix4 endGlobalMatrix)
 		{
-			TargetInfo targetInfo = m_targets[0];
-			startGlobalMatrix = GetTargetGlobalMatrix(targetInfo, out var _);
+			TargetInfo startInfo = m_targets[0];
+			startGlobalMatrix = GetTargetGlobalMatrix(startInfo, out var _);
 			m_targets[0].originalMat = startGlobalMatrix;
-			if (targetInfo.TargetType == TargetTypes.JointTarget)
+			if (startInfo.TargetType == TargetTypes.JointTarget)
 			{
-				ConvertToJointTarget(targetInfo);
+				ConvertToJointTarget(startInfo);
 			}
-			TargetInfo targetInfo2 = m_targets[m_targets.Count - 1];
-			endGlobalMatrix = GetTargetGlobalMatrix(targetInfo2, out var _);
+			TargetInfo endInfo = m_targets[m_targets.Count - 1];
+			endGlobalMatrix = GetTargetGlobalMatrix(endInfo, out var _);
 			m_targets[m_targets.Count - 1].originalMat = endGlobalMatrix;
-			if (targetInfo2.TargetType == TargetTypes.JointTarget)
+			if (endInfo.TargetType == TargetTypes.JointTarget)
 			{
-				ConvertToJointTarget(targetInfo2);
+				ConvertToJointTarget(endInfo);
 			}
 		}
 
@@ -391,21 +391,21 @@ namespace ValleTia.ElementToolControls
 		/// </summary>
 		private void SetTargetGlobalMatrix(TargetInfo targetInfo, Matrix4 globalMat)
 		{
-			if (!m_workObjectMatrices.TryGetValue(targetInfo.WorkObject, out var value))
+			if (!m_workObjectMatrices.TryGetValue(targetInfo.WorkObject, out var wObjMatrix))
 			{
-				value = ((RsWorkObject)PathHelper.GetDataDeclaration(m_task, targetInfo.Module, targetInfo.WorkObject)).ObjectFrame.GlobalMatrix;
-				m_workObjectMatrices.Add(targetInfo.WorkObject, value);
+				wObjMatrix = ((RsWorkObject)PathHelper.GetDataDeclaration(m_task, targetInfo.Module, targetInfo.WorkObject)).ObjectFrame.GlobalMatrix;
+				m_workObjectMatrices.Add(targetInfo.WorkObject, wObjMatrix);
 			}
-			value.InvertRigid();
-			targetInfo.Target.Frame.Matrix = value * globalMat;
+			wObjMatrix.InvertRigid();
+			targetInfo.Target.Frame.Matrix = wObjMatrix * globalMat;
 		}
 
 		private void GetTargetsToInterpolate(string startTarget, string endTarget, bool linear)
 		{
 			// A range is used only when both names are given. Without one, collecting starts
 			// immediately.
-			bool flag = startTarget.Length > 0 && endTarget.Length > 0;
-			bool flag2 = !flag;
+			bool hasRange = startTarget.Length > 0 && endTarget.Length > 0;
+			bool collecting = !hasRange;
 			m_targets = new List<TargetInfo>(m_path.Instructions.Count * 2);
 			foreach (RsInstruction instruction in m_path.Instructions)
 			{
@@ -413,26 +413,26 @@ namespace ValleTia.ElementToolControls
 				{
 					continue;
 				}
-				foreach (TargetInfo item in GetMoveInstructionTargetInfo(moveInstruction))
+				foreach (TargetInfo targetInfo in GetMoveInstructionTargetInfo(moveInstruction))
 				{
-					if (!flag2)
+					if (!collecting)
 					{
-						if (!(item.MixedTarget == startTarget))
+						if (!(targetInfo.MixedTarget == startTarget))
 						{
 							continue;
 						}
-						if (linear && item.TargetType == TargetTypes.CirPoint)
+						if (linear && targetInfo.TargetType == TargetTypes.CirPoint)
 						{
 							throw new CommonException("No start cirPoint");
 						}
-						flag2 = true;
+						collecting = true;
 					}
-					m_targets.Add(item);
+					m_targets.Add(targetInfo);
 					// Collecting stops at the end target. A range therefore never passes the end
 					// target, and a circle point cannot end a linear range.
-					if (flag && item.MixedTarget == endTarget)
+					if (hasRange && targetInfo.MixedTarget == endTarget)
 					{
-						if (linear && item.TargetType == TargetTypes.CirPoint)
+						if (linear && targetInfo.TargetType == TargetTypes.CirPoint)
 						{
 							throw new CommonException("No end cirPoint");
 						}
@@ -440,11 +440,11 @@ namespace ValleTia.ElementToolControls
 					}
 				}
 			}
-			if (!flag2)
+			if (!collecting)
 			{
 				throw new CommonException("StartTarget not found", startTarget);
 			}
-			if (flag)
+			if (hasRange)
 			{
 				throw new CommonException("EndTarget not found", endTarget);
 			}
@@ -458,45 +458,45 @@ namespace ValleTia.ElementToolControls
 		private List<TargetInfo> GetMoveInstructionTargetInfo(RsMoveInstruction moveInstruction)
 		{
 			string moduleName = (moveInstruction.Parent as RsPathProcedure).ModuleName;
-			List<TargetInfo> list = new List<TargetInfo>(3);
+			List<TargetInfo> targetInfos = new List<TargetInfo>(3);
 			RsInstructionArgument wObjArgument = moveInstruction.GetWObjArgument();
-			string text = ((wObjArgument != null && wObjArgument.Enabled && !string.IsNullOrEmpty(wObjArgument.Value)) ? wObjArgument.Value : "wobj0");
+			string wobjName = ((wObjArgument != null && wObjArgument.Enabled && !string.IsNullOrEmpty(wObjArgument.Value)) ? wObjArgument.Value : "wobj0");
 			RsInstructionArgument toPointArgument = moveInstruction.GetToPointArgument();
 			if (toPointArgument != null)
 			{
 				RsInstructionArgument viaPointArgument = moveInstruction.GetViaPointArgument();
 				if (viaPointArgument != null)
 				{
-					RsRobTarget target = (RsRobTarget)PathHelper.GetDataDeclaration(m_task, moduleName, viaPointArgument.Value);
-					list.Add(new TargetInfo(target, text, TargetTypes.ViaPoint, moduleName));
+					RsRobTarget viaPoint = (RsRobTarget)PathHelper.GetDataDeclaration(m_task, moduleName, viaPointArgument.Value);
+					targetInfos.Add(new TargetInfo(viaPoint, wobjName, TargetTypes.ViaPoint, moduleName));
 				}
 				RsInstructionArgument cirPointArgument = moveInstruction.GetCirPointArgument();
 				if (cirPointArgument != null)
 				{
-					RsRobTarget target2 = (RsRobTarget)PathHelper.GetDataDeclaration(m_task, moduleName, cirPointArgument.Value);
-					list.Add(new TargetInfo(target2, text, TargetTypes.CirPoint, moduleName));
+					RsRobTarget cirPoint = (RsRobTarget)PathHelper.GetDataDeclaration(m_task, moduleName, cirPointArgument.Value);
+					targetInfos.Add(new TargetInfo(cirPoint, wobjName, TargetTypes.CirPoint, moduleName));
 				}
-				RsRobTarget target3 = (RsRobTarget)PathHelper.GetDataDeclaration(m_task, moduleName, toPointArgument.Value);
-				list.Add(new TargetInfo(target3, text, TargetTypes.ToPoint, moduleName));
-				return list;
+				RsRobTarget toPoint = (RsRobTarget)PathHelper.GetDataDeclaration(m_task, moduleName, toPointArgument.Value);
+				targetInfos.Add(new TargetInfo(toPoint, wobjName, TargetTypes.ToPoint, moduleName));
+				return targetInfos;
 			}
-			string value = moveInstruction.GetToJointPosArgument().Value;
+			string jointTargetName = moveInstruction.GetToJointPosArgument().Value;
 			if (!PathHelper.IsVCRunning(m_task))
 			{
 				throw new CommonException("No VC running");
 			}
-			RsJointTarget jointTarget = (RsJointTarget)PathHelper.GetDataDeclaration(m_task, moduleName, value);
+			RsJointTarget jointTarget = (RsJointTarget)PathHelper.GetDataDeclaration(m_task, moduleName, jointTargetName);
 			string uniqueNameForType = NamingManager.GetUniqueNameForType(typeof(RsRobTarget), m_task);
-			RsRobTarget target4 = PathHelper.CreateVirtualJointTarget(m_task, jointTarget, uniqueNameForType);
+			RsRobTarget virtualTarget = PathHelper.CreateVirtualJointTarget(m_task, jointTarget, uniqueNameForType);
 			RsInstructionArgument toolArgument = moveInstruction.GetToolArgument();
 			// The pose interpolated is the tool's TCP in the work object, as ConvertToJointTarget reads it.
 			RsToolData tool = (RsToolData)PathHelper.GetDataDeclaration(m_task, moduleName, toolArgument.Value);
-			target4.Frame.Matrix = ((RsWorkObject)PathHelper.GetDataDeclaration(m_task, moduleName, text)).ObjectFrame.GlobalMatrix.Inverse() * target4.Frame.Matrix * tool.Frame.Matrix;
-			TargetInfo targetInfo = new TargetInfo(target4, text, TargetTypes.JointTarget, moduleName);
-			targetInfo.JointTarget = value;
+			virtualTarget.Frame.Matrix = ((RsWorkObject)PathHelper.GetDataDeclaration(m_task, moduleName, wobjName)).ObjectFrame.GlobalMatrix.Inverse() * virtualTarget.Frame.Matrix * tool.Frame.Matrix;
+			TargetInfo targetInfo = new TargetInfo(virtualTarget, wobjName, TargetTypes.JointTarget, moduleName);
+			targetInfo.JointTarget = jointTargetName;
 			targetInfo.Tool = toolArgument.Value;
-			list.Add(targetInfo);
-			return list;
+			targetInfos.Add(targetInfo);
+			return targetInfos;
 		}
 
 		/// <summary>
@@ -506,9 +506,9 @@ namespace ValleTia.ElementToolControls
 		/// </summary>
 		private double GetSegmentLengths()
 		{
-			double num = 0.0;
-			Vector3 vector = default(Vector3);
-			bool flag = false;
+			double totalLength = 0.0;
+			Vector3 previousPoint = default(Vector3);
+			bool toPointCounted = false;
 			for (int i = 0; i < m_targets.Count; i++)
 			{
 				TargetInfo targetInfo = m_targets[i];
@@ -519,58 +519,58 @@ namespace ValleTia.ElementToolControls
 					{
 						throw new CommonException("No start cirPoint");
 					}
-					vector = translation;
+					previousPoint = translation;
 					continue;
 				}
 				// The to point after a circle point is already counted, so it only becomes the new
 				// previous point.
-				if (flag)
+				if (toPointCounted)
 				{
-					flag = false;
-					vector = translation;
+					toPointCounted = false;
+					previousPoint = translation;
 					continue;
 				}
 				if (targetInfo.TargetType == TargetTypes.CirPoint)
 				{
 					// A circle point is assumed to be followed by its to point in the list.
-					TargetInfo targetInfo2 = m_targets[i + 1];
-					flag = true;
-					Vector3 translation2 = GetTargetGlobalMatrix(targetInfo2, out var _).Translation;
-					if (MathFunctions.ThreePointCircle(vector, translation, translation2, out var radius, out var center, out var _))
+					TargetInfo toPointInfo = m_targets[i + 1];
+					toPointCounted = true;
+					Vector3 toPointTranslation = GetTargetGlobalMatrix(toPointInfo, out var _).Translation;
+					if (MathFunctions.ThreePointCircle(previousPoint, translation, toPointTranslation, out var radius, out var center, out var _))
 					{
-						Vector3 value = vector - center;
-						Vector3 value2 = translation - center;
-						double num2 = value.Angle(value2) * radius;
-						targetInfo.SegmentLength = num2;
-						num += num2;
-						value = translation2 - center;
-						num2 = value.Angle(value2) * radius;
-						targetInfo2.SegmentLength = num2;
-						num += num2;
-						vector = translation;
+						Vector3 radial = previousPoint - center;
+						Vector3 cirRadial = translation - center;
+						double arcLength = radial.Angle(cirRadial) * radius;
+						targetInfo.SegmentLength = arcLength;
+						totalLength += arcLength;
+						radial = toPointTranslation - center;
+						arcLength = radial.Angle(cirRadial) * radius;
+						toPointInfo.SegmentLength = arcLength;
+						totalLength += arcLength;
+						previousPoint = translation;
 						continue;
 					}
 					// When no circle fits the three points, the to point gets its straight
 					// distance from the circle point. The circle point gets its own straight
 					// distance below.
-					double num4 = translation2.Distance(translation);
-					targetInfo2.SegmentLength = num4;
-					num += num4;
+					double toPointLength = toPointTranslation.Distance(translation);
+					toPointInfo.SegmentLength = toPointLength;
+					totalLength += toPointLength;
 				}
-				double num3 = translation.Distance(vector);
-				targetInfo.SegmentLength = num3;
-				num += num3;
-				vector = translation;
+				double segmentLength = translation.Distance(previousPoint);
+				targetInfo.SegmentLength = segmentLength;
+				totalLength += segmentLength;
+				previousPoint = translation;
 			}
-			return num;
+			return totalLength;
 		}
 
 		private void InterpolateTargetsByQuaternion(bool linear, double totalLength)
 		{
 			GetStartAndEndMatrices(out var startGlobalMatrix, out var endGlobalMatrix);
-			Quaternion quaternion = startGlobalMatrix.Quaternion;
-			Quaternion q = endGlobalMatrix.Quaternion;
-			double num = 0.0;
+			Quaternion startQuaternion = startGlobalMatrix.Quaternion;
+			Quaternion endQuaternion = endGlobalMatrix.Quaternion;
+			double travelled = 0.0;
 			// Only inner targets are changed. Each gets the slerp between the start and end
 			// orientations at its fraction, while its position is kept.
 			for (int i = 1; i < m_targets.Count - 1; i++)
@@ -583,14 +583,14 @@ namespace ValleTia.ElementToolControls
 				double fraction;
 				if (linear)
 				{
-					num += targetInfo.SegmentLength;
-					fraction = num / totalLength;
+					travelled += targetInfo.SegmentLength;
+					fraction = travelled / totalLength;
 				}
 				else
 				{
 					fraction = i / totalLength;
 				}
-				targetGlobalMatrix.Quaternion = quaternion.Interpolate(q, fraction);
+				targetGlobalMatrix.Quaternion = startQuaternion.Interpolate(endQuaternion, fraction);
 				target.Frame.Matrix = wObjMatrix.Inverse() * targetGlobalMatrix;
 				if (targetInfo.TargetType == TargetTypes.JointTarget)
 				{
