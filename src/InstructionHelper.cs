@@ -344,7 +344,7 @@ namespace ValleTia.ElementToolControls
         /// Looks up a parameter by exact name across all groups and stops at the first match. When
         /// nothing matches, it returns an empty type, false and a null parameter.
         /// </summary>
-        private string GetInstructionArgumentDataType(RsInstructionDescription instructionDescription, string instructionArgument, out bool instructionParameterOptional, out RsInstructionParameter instructionParameter)
+        private string GetInstructionArgumentDataType(RsInstructionDescription instructionDescription, string instructionArgumentName, out bool instructionParameterOptional, out RsInstructionParameter instructionParameter)
         {
             string instructionArgumentDataType = "";
             instructionParameterOptional = false;
@@ -354,7 +354,7 @@ namespace ValleTia.ElementToolControls
             {
                 foreach (RsInstructionParameter parameter in instructionParameterGroup.InstructionParameters)
                 {
-                    if (parameter.Name == instructionArgument)
+                    if (parameter.Name == instructionArgumentName)
                     {
                         instructionArgumentDataType = parameter.DataType;
                         instructionParameterOptional = parameter.Optional;
