@@ -516,12 +516,12 @@ namespace ValleTia.ElementToolControls
 				}
 			}
 
-			bool closeTool = m_Helper.CreateTargetAndMoveInstruction(checkBoxMoveInstr.Checked, parentRefCoordSys, listBoxCoordinates, positionControl, orientationControl, referenceComboBox, comboBoxWorkObject,
+			bool showCreateButton = m_Helper.CreateTargetAndMoveInstruction(checkBoxMoveInstr.Checked, parentRefCoordSys, listBoxCoordinates, positionControl, orientationControl, referenceComboBox, comboBoxWorkObject,
 				 textBoxTargetName, textBoxNormalToSurfacePartDummy, relativeInstruction, bPathProcedureMatch, false, comboBoxPathProcedure);
 
 			EnableCreateButton(ValidateToolControl());
 			// The helper's result decides whether the Create button stays visible.
-			ShowCreateButton = closeTool;
+			ShowCreateButton = showCreateButton;
 			m_ApplyRunning = false;
 		}
 
