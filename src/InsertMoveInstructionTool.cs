@@ -14,7 +14,7 @@ using Environment = ABB.Robotics.RobotStudio.Environment;
 
 namespace ValleTia.ElementToolControls
 {
-	#region CreateMoveInstructionTool
+	#region InsertMoveInstructionTool
 
 	public class InsertMoveInstructionTool : ToolControlBase
 	{
@@ -93,9 +93,9 @@ namespace ValleTia.ElementToolControls
 			SetInitialValuesToControls();
 			UpdateMoreLessState();
 
-			Environment.UIEnvironment.ExecutedCommand += new Environment.ExecutedCommandEventHandler(CreateMoveInstructionTool_ExecutedCommand);
-			Apply += new EventHandler(CreateMoveInstructionTool_Apply);
-			Clear += new EventHandler(CreateMoveInstructionTool_Clear);
+			Environment.UIEnvironment.ExecutedCommand += new Environment.ExecutedCommandEventHandler(InsertMoveInstructionTool_ExecutedCommand);
+			Apply += new EventHandler(InsertMoveInstructionTool_Apply);
+			Clear += new EventHandler(InsertMoveInstructionTool_Clear);
 
 			ProjectObject.ProjectObjectChanged += new ProjectObjectChangedEventHandler(ProjectObject_ProjectObjectChanged);
 
@@ -398,7 +398,7 @@ namespace ValleTia.ElementToolControls
 			this.ShowClearButton = true;
 			this.ShowCloseButton = true;
 			this.ShowCreateButton = true;
-			this.Deactivate += new System.EventHandler(CreateMoveInstructionTool_Deactivate);
+			this.Deactivate += new System.EventHandler(InsertMoveInstructionTool_Deactivate);
 			panel2.ResumeLayout(false);
 			panel2.PerformLayout();
 			panel3.ResumeLayout(false);
@@ -742,15 +742,15 @@ namespace ValleTia.ElementToolControls
 			textBoxNormalToSurfacePartDummy.ForeColor = m_Helper.GetUnconfirmedColor();
 		}
 
-		private void CreateMoveInstructionTool_Deactivate(object sender, EventArgs e)
+		private void InsertMoveInstructionTool_Deactivate(object sender, EventArgs e)
 		{
 			m_Helper.ClearValues(listBoxCoordinates, positionControl, orientationControl, referenceComboBox, comboBoxWorkObject, textBoxTargetName, textBoxNormalToSurfacePartDummy);
 			// This undoes the subscription made in the constructor, so a deactivated tool no
 			// longer reacts to teach commands.
-			Environment.UIEnvironment.ExecutedCommand -= new Environment.ExecutedCommandEventHandler(CreateMoveInstructionTool_ExecutedCommand);
+			Environment.UIEnvironment.ExecutedCommand -= new Environment.ExecutedCommandEventHandler(InsertMoveInstructionTool_ExecutedCommand);
 		}
 
-		private void CreateMoveInstructionTool_ExecutedCommand(object sender, Environment.ExecutedCommandEventArgs e)
+		private void InsertMoveInstructionTool_ExecutedCommand(object sender, Environment.ExecutedCommandEventArgs e)
 		{
 			// After a teach command the helper reruns its target name handling, as when leaving
 			// the name box.
@@ -760,7 +760,7 @@ namespace ValleTia.ElementToolControls
 			}
 		}
 
-		private void CreateMoveInstructionTool_Apply(object sender, EventArgs e)
+		private void InsertMoveInstructionTool_Apply(object sender, EventArgs e)
 		{
 			// Set before Apply so that Dispose keeps the notification suspension that was made
 			// during this session.
@@ -769,7 +769,7 @@ namespace ValleTia.ElementToolControls
 			s_CreateMoveInstr = checkBoxMoveInstr.Checked ? 1 : 0;
 		}
 
-		private void CreateMoveInstructionTool_Clear(object sender, EventArgs e)
+		private void InsertMoveInstructionTool_Clear(object sender, EventArgs e)
 		{
 			m_Helper.ClearValues(listBoxCoordinates, positionControl, orientationControl, referenceComboBox, comboBoxWorkObject,
 				textBoxTargetName, textBoxNormalToSurfacePartDummy);
