@@ -37,7 +37,6 @@ namespace ValleTia.ElementToolControls
 
             this.UpdatePicker(GraphicControl.ActiveGraphicControl);
             GraphicControl.ActiveGraphicControlChanged += this.GraphicControl_ActiveGraphicControlChanged;
-            Station station = Station.ActiveStation;
 
             this.Apply += this.CreatePathFromCurve2_Apply;
             this.Clear += this.CreatePathFromCurve2_Clear;
@@ -635,7 +634,6 @@ namespace ValleTia.ElementToolControls
             double dRollAngleInDegrees = 0.0;
             double dSpinAngleInDegrees = 0.0;
             Vector3 PathOffset = new Vector3();
-            bool isCircularTrue = this.radioButtonCircular.Checked;
 
             Matrix4 StationMatrix = useWobj.ObjectFrame.GlobalMatrix;
             StationMatrix.InvertRigid();
@@ -662,7 +660,6 @@ namespace ValleTia.ElementToolControls
             {
 
                 // pre-process matrices.
-                int i0 = 0;
                 Matrix4 lastMatrix = Matrix4.Identity;
                 bool firstrun = true;
                 foreach (Matrix4 theMat in matrixArray)
@@ -709,7 +706,6 @@ namespace ValleTia.ElementToolControls
                     rotatedIdentity.Rotate(rotatedIdentity.Translation, SideDirVector, -dTiltAngleInDegrees);
                     rotatedIdentity.CleanRigid();
 
-                    i0 = i0 + 1;
                     TempMatrixArray.Add(rotatedIdentity);
                     ToolPositionArray.Add(StationMatrix * CurMatrix);
                 }
