@@ -646,8 +646,8 @@ namespace ValleTia.ElementToolControls
             _nameServices.SetUseNamingHelper(true);
 
             ProgressPane.SetupProgressBar("", false);
-            int theloopnumber = matrixArray.Count;
-            int nloopindex = 0;
+            int pointCount = matrixArray.Count;
+            int progressIndex = 0;
             Cursor.Current = Cursors.WaitCursor;
 
             AxisDirection ApproachDirection = GetDirectionFromVectorIndex(nAppVecIndex);
@@ -674,10 +674,10 @@ namespace ValleTia.ElementToolControls
                         // These read the first axis column of the previous and the current frame,
                         // not their positions. The distance between them measures how far the
                         // orientation has flipped.
-                        var lastPos = new Vector3(lastMatrix.x.x, lastMatrix.x.y, lastMatrix.x.z);
-                        var currentPos = new Vector3(CurMatrix.x.x, CurMatrix.x.y, CurMatrix.x.z);
+                        var lastXAxis = new Vector3(lastMatrix.x.x, lastMatrix.x.y, lastMatrix.x.z);
+                        var currentXAxis = new Vector3(CurMatrix.x.x, CurMatrix.x.y, CurMatrix.x.z);
 
-                        var distance = (lastPos - currentPos).Length();
+                        var distance = (lastXAxis - currentXAxis).Length();
                         // Consecutive frames whose first axis differs by more than 1.99 point
                         // almost opposite ways, since unit vectors can be at most 2 apart. Such a
                         // frame is turned half a turn about its own Z axis so the tool does not
@@ -717,7 +717,7 @@ namespace ValleTia.ElementToolControls
                 // Every generated point is walked in order. A circular move needs a Cir1 entry
                 // directly followed by a Cir2 entry, and Cir1 only stores its frames until the
                 // Cir2 that follows arrives.
-                for (int k = 0; k < theloopnumber; k++)
+                for (int k = 0; k < pointCount; k++)
                 {
                     RsPointType curInstructionType = matrixTypeArray[k];
                     Matrix4 rotatedIdentity = TempMatrixArray[k];
@@ -727,12 +727,12 @@ namespace ValleTia.ElementToolControls
                     // approach distance is not zero.
                     if (k == 0 && dAppApproachDelta != 0)
                     {
-                        strTargetName = this.CreateMoveInstructionInPathWithName(path, rotatedIdentity, frameMat, PathOffset, strTargetName, useWobj, useTool, ApproachDirection, dAppApproachDelta, (((double)(++nloopindex)) / ((double)theloopnumber)));
+                        strTargetName = this.CreateMoveInstructionInPathWithName(path, rotatedIdentity, frameMat, PathOffset, strTargetName, useWobj, useTool, ApproachDirection, dAppApproachDelta, (((double)(++progressIndex)) / ((double)pointCount)));
                     }
 
                     if (curInstructionType == RsPointType.Linear)
                     {
-                        strTargetName = this.CreateMoveInstructionInPathWithName(path, rotatedIdentity, frameMat, PathOffset, strTargetName, useWobj, useTool, ApproachDirection, 0.0, (((double)(++nloopindex)) / ((double)theloopnumber)));
+                        strTargetName = this.CreateMoveInstructionInPathWithName(path, rotatedIdentity, frameMat, PathOffset, strTargetName, useWobj, useTool, ApproachDirection, 0.0, (((double)(++progressIndex)) / ((double)pointCount)));
                     }
                     else if (curInstructionType == RsPointType.Cir1)
                     {
@@ -743,8 +743,8 @@ namespace ValleTia.ElementToolControls
                     {
                         // One circular instruction consumes two points, so the progress index
                         // moves on by two.
-                        nloopindex += 2;
-                        strTargetName = this.CreateCircularMoveInstructionInPathWithName(path, cirRotatedIdentity, cirFrameMat, rotatedIdentity, frameMat, PathOffset, strTargetName, useWobj, useTool, ApproachDirection, (((double)nloopindex) / ((double)theloopnumber)));
+                        progressIndex += 2;
+                        strTargetName = this.CreateCircularMoveInstructionInPathWithName(path, cirRotatedIdentity, cirFrameMat, rotatedIdentity, frameMat, PathOffset, strTargetName, useWobj, useTool, ApproachDirection, (((double)progressIndex) / ((double)pointCount)));
                         // The arguments of the new circular instruction are copied from the
                         // instruction just before it, except for its target points, so speed and
                         // zone settings match the previous move.
@@ -756,9 +756,9 @@ namespace ValleTia.ElementToolControls
 
                     // The depart point is added after the last path point, with the same frame as
                     // that point and the depart distance, and only when the distance is not zero.
-                    if (k == theloopnumber - 1 && dAppDepartDelta != 0)
+                    if (k == pointCount - 1 && dAppDepartDelta != 0)
                     {
-                        strTargetName = this.CreateMoveInstructionInPathWithName(path, rotatedIdentity, frameMat, PathOffset, strTargetName, useWobj, useTool, ApproachDirection, dAppDepartDelta, (((double)(++nloopindex)) / ((double)theloopnumber)));
+                        strTargetName = this.CreateMoveInstructionInPathWithName(path, rotatedIdentity, frameMat, PathOffset, strTargetName, useWobj, useTool, ApproachDirection, dAppDepartDelta, (((double)(++progressIndex)) / ((double)pointCount)));
                     }
 
                     prevInstructionType = curInstructionType;
@@ -823,13 +823,13 @@ namespace ValleTia.ElementToolControls
 
             // Each frame is multiplied by the inverse of the base axis frame. This re-expresses
             // the tool orientation so that its Z axis is the configured approach vector.
-            Matrix4 rotatedIdentityInverse = cirRotatedIdentity;
-            rotatedIdentityInverse.InvertRigid();
-            Matrix4 circFrameMatTemp = cirFrameMat * rotatedIdentityInverse;
+            Matrix4 cirRotatedIdentityInverse = cirRotatedIdentity;
+            cirRotatedIdentityInverse.InvertRigid();
+            Matrix4 circFrameMatTemp = cirFrameMat * cirRotatedIdentityInverse;
 
-            Matrix4 rotatedIdentityInverse1 = toRotatedIdentity;
-            rotatedIdentityInverse1.InvertRigid();
-            Matrix4 toFrameMatTemp = toFrameMat * rotatedIdentityInverse1;
+            Matrix4 toRotatedIdentityInverse = toRotatedIdentity;
+            toRotatedIdentityInverse.InvertRigid();
+            Matrix4 toFrameMatTemp = toFrameMat * toRotatedIdentityInverse;
 
             // CleanRigid is applied only when IsRigid holds.
             if (toFrameMatTemp.IsRigid())
@@ -882,17 +882,17 @@ namespace ValleTia.ElementToolControls
         {
             Matrix4 rotatedIdentityInverse = rotatedIdentity;
             rotatedIdentityInverse.InvertRigid();
-            var theo2 = frameMat * rotatedIdentityInverse;
+            var targetFrame = frameMat * rotatedIdentityInverse;
             // A non-zero offset moves the target back along its own negative Z axis, which is the
             // approach axis after the re-expression above. For example, an offset of 0.05 places
             // the point 0.05 behind the path point.
             if (dApproachDepartOffset != 0.0)
-                theo2.TranslateLocal(0.0, 0.0, -dApproachDepartOffset);
-            if (theo2.IsRigid())
-                theo2.CleanRigid();
+                targetFrame.TranslateLocal(0.0, 0.0, -dApproachDepartOffset);
+            if (targetFrame.IsRigid())
+                targetFrame.CleanRigid();
             RsRobTarget pRobTarget = new RsRobTarget();
-            theo2.TranslateLocal(PathOffset);
-            pRobTarget.Frame.Matrix = theo2;
+            targetFrame.TranslateLocal(PathOffset);
+            pRobTarget.Frame.Matrix = targetFrame;
             // Each target gets the next name derived from the previous one. The returned name is
             // carried into the next call.
             strTargetName = _nameServices.UpdateTargetName(strTargetName);
