@@ -1114,9 +1114,9 @@ namespace ValleTia.ElementToolControls
         {
             _nDir = -1;
 
-            string indexStr = ((System.Windows.Forms.Button)sender).Name;
+            string buttonName = ((System.Windows.Forms.Button)sender).Name;
             _nJogIndex =
-                   Convert.ToInt32(indexStr[indexStr.Length - 1].ToString());
+                   Convert.ToInt32(buttonName[buttonName.Length - 1].ToString());
 
             if (_nJogIndex < 1 || _nJogIndex > 6) { return; }
 
@@ -1151,9 +1151,9 @@ namespace ValleTia.ElementToolControls
         {
             _nDir = +1;
 
-            string indexStr = ((System.Windows.Forms.Button)sender).Name;
+            string buttonName = ((System.Windows.Forms.Button)sender).Name;
             _nJogIndex =
-                   Convert.ToInt32(indexStr[indexStr.Length - 1].ToString());
+                   Convert.ToInt32(buttonName[buttonName.Length - 1].ToString());
 
             if (_nJogIndex < 1 || _nJogIndex > 6) { return; }
 
@@ -1169,8 +1169,8 @@ namespace ValleTia.ElementToolControls
 
         private void arrowRight_Click(object sender, EventArgs e)
         {
-            string postIndex = ((System.Windows.Forms.Button)sender).Name;
-            int index = Convert.ToInt32(postIndex[postIndex.Length - 1].ToString());
+            string buttonName = ((System.Windows.Forms.Button)sender).Name;
+            int index = Convert.ToInt32(buttonName[buttonName.Length - 1].ToString());
             if (index < 1 || index > 6) { return; }
 
             EaxInfo ei = this._arrayMechUnitInfo[index - 1];
@@ -1195,8 +1195,8 @@ namespace ValleTia.ElementToolControls
 
         private void arrowLeft_Click(object sender, EventArgs e)
         {
-            string postIndex = ((System.Windows.Forms.Button)sender).Name;
-            int index = Convert.ToInt32(postIndex[postIndex.Length - 1].ToString());
+            string buttonName = ((System.Windows.Forms.Button)sender).Name;
+            int index = Convert.ToInt32(buttonName[buttonName.Length - 1].ToString());
 
             double eaxTarget;
             if (index < 1 || index > 6) { return; }
