@@ -759,10 +759,10 @@ namespace ValleTia.ElementToolControls
 
         private RsIrc5Controller GetController()
         {
-            ProjectObject graphElem = FilteredSelection.FirstOrDefault() as ProjectObject;
-            if (graphElem != null)
+            ProjectObject firstSelected = FilteredSelection.FirstOrDefault() as ProjectObject;
+            if (firstSelected != null)
             {
-                RsTask t = graphElem.Parent as RsTask;
+                RsTask t = firstSelected.Parent as RsTask;
                 if (t != null) { return t.Parent as RsIrc5Controller; }
             }
             return null;
@@ -892,36 +892,36 @@ namespace ValleTia.ElementToolControls
                 }
 
                 NumericTextBox ntb = null;
-                string txt = "";
+                string axisLabel = "";
                 if (i == 0)
                 {
                     ntb = numericTextBox1;
-                    txt = "Eax_a: ";
+                    axisLabel = "Eax_a: ";
                 }
                 if (i == 1)
                 {
                     ntb = numericTextBox2;
-                    txt = "Eax_b: ";
+                    axisLabel = "Eax_b: ";
                 }
                 if (i == 2)
                 {
                     ntb = numericTextBox3;
-                    txt = "Eax_c: ";
+                    axisLabel = "Eax_c: ";
                 }
                 if (i == 3)
                 {
                     ntb = numericTextBox4;
-                    txt = "Eax_d: ";
+                    axisLabel = "Eax_d: ";
                 }
                 if (i == 4)
                 {
                     ntb = numericTextBox5;
-                    txt = "Eax_e: ";
+                    axisLabel = "Eax_e: ";
                 }
                 if (i == 5)
                 {
                     ntb = numericTextBox6;
-                    txt = "Eax_f: ";
+                    axisLabel = "Eax_f: ";
                 }
 
                 if (ntb != null)
@@ -940,7 +940,7 @@ namespace ValleTia.ElementToolControls
                     // The unit is chosen from the joint type only. A slot with no unit
                     // (JointType.Undefined) is labelled deg.
                     string unitStr = (ei.JointType == JointType.Linear) ? " (mm)" : " (deg)";
-                    toolTip1.SetToolTip(ntb, txt + ei.MechUnitName + unitStr);
+                    toolTip1.SetToolTip(ntb, axisLabel + ei.MechUnitName + unitStr);
                 }
             }
         }
