@@ -621,7 +621,7 @@ namespace ValleTia.ElementToolControls
             foreach (RsMechanicalUnit mu in _irc5ctrl.MechanicalUnits)
             {
                 // Check available mechanical units of controller (whether activated and within task of first selected object)
-                if (mu.ActivationMode == MechanicalUnitActivationMode.Active && GetTaskSetup(mu))
+                if (mu.ActivationMode == MechanicalUnitActivationMode.Active && IsInShownTask(mu))
                 {
                     double[] jointValues = null;
                     int[] activeJoints = null;
@@ -704,7 +704,7 @@ namespace ValleTia.ElementToolControls
             EnableControls();
         }
 
-        private bool GetTaskSetup(RsMechanicalUnit mu)
+        private bool IsInShownTask(RsMechanicalUnit mu)
         {
             // With a single task every active unit is shown. With several tasks, a unit is shown
             // only if its task holds it alone, or if its task is the task of the first selected
@@ -1023,7 +1023,7 @@ namespace ValleTia.ElementToolControls
             }
         }
 
-        private async Task<bool> jogMechanism()
+        private async Task<bool> JogOneStep()
         {
             EaxInfo ei = _arrayMechUnitInfo[_nJogIndex - 1];
             double[] jv = ei.Mechanism != null ? ei.Mechanism.GetJointValues() : new double[1];
@@ -1126,7 +1126,7 @@ namespace ValleTia.ElementToolControls
             _bJogLeftDown = true;
             try
             {
-                await jogMechanism();
+                await JogOneStep();
                 // The button may have been released while the first step was pending.
                 if (_bJogLeftDown) timer1.Start();
             }
@@ -1238,7 +1238,7 @@ namespace ValleTia.ElementToolControls
                 // The text boxes are refreshed before the step, so they show the position from the
                 // previous tick.
                 SetJointValues(false);
-                await jogMechanism();
+                await JogOneStep();
             }
             catch (Exception exc1)
             {
@@ -1308,7 +1308,7 @@ namespace ValleTia.ElementToolControls
             UpdateFilteredSelection();
             ProjectObject prjObj = FilteredSelection.FirstOrDefault() as ProjectObject;
             // The task of the first selected object decides which units qualify when several tasks
-            // exist. See GetTaskSetup.
+            // exist. See IsInShownTask.
             if (prjObj != null) { m_SelObjectTask = prjObj.Parent as RsTask; }
             _needUpdateEaxControls = true;
             _needUpdateEaxControls_GetOriginalValues = true;
