@@ -1334,8 +1334,7 @@ namespace ValleTia.ElementToolControls
             if (ControllerHelper.GetArmPlaneInfo(mech, out baseToArmFrame, out baseToTCP,
                     out armAngle, out armOffset, out turns))
             {
-                armAngle = val;
-                double[] armAngles = new double[1] { armAngle };
+                double[] armAngles = new double[1] { val };
                 ForwardKinematicsResult result;
                 Matrix4 mat = mech.CalculateForwardKinematics(jv, out result);
 
