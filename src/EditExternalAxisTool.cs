@@ -1336,13 +1336,13 @@ namespace ValleTia.ElementToolControls
             {
                 double[] armAngles = new double[1] { val };
                 ForwardKinematicsResult result;
-                Matrix4 mat = mech.CalculateForwardKinematics(jv, out result);
+                Matrix4 tcpFrame = mech.CalculateForwardKinematics(jv, out result);
 
                 if (result != ForwardKinematicsResult.Success) { return false; }
 
-                if (mech.CalculateInverseKinematics(mat, jv, armAngles, Matrix4.Identity, false, out double[] robtsc))
+                if (mech.CalculateInverseKinematics(tcpFrame, jv, armAngles, Matrix4.Identity, false, out double[] jointSolution))
                 {
-                    return mech.SetJointValues(robtsc, false);
+                    return mech.SetJointValues(jointSolution, false);
                 }
             }
 
