@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ABB.Robotics.Math;
 using ABB.Robotics.RobotStudio;
@@ -33,8 +32,6 @@ namespace ValleTia.ElementToolControls
 				return string.Format("{0:0.00}, {1:0.00}, {2:0.00}", p.x, p.y, p.z);
 			}
 		}
-
-		private static readonly Regex s_RapidName = new Regex("^[A-Za-z][A-Za-z0-9_]{0,31}$");
 
 		private readonly ElementCommands.ElementNameServices m_Services = new ElementCommands.ElementNameServices();
 		private RsWorkObject m_WorkObject;
@@ -276,7 +273,7 @@ namespace ValleTia.ElementToolControls
 
 		private static bool IsFreeName(RsTask task, string name)
 		{
-			return name != null && s_RapidName.IsMatch(name)
+			return name != null && ValidateWorkObject.IsValidName(name)
 				&& (task == null || (!ValidateWorkObject.IsDeclared(task, name) && !ValidateWorkObject.IsNamed(task.Targets, name)));
 		}
 
