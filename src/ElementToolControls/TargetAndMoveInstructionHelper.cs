@@ -33,7 +33,7 @@ namespace ValleTia.ElementToolControls
 			}
 		}
 
-		private readonly ElementCommands.ElementNameServices m_Services = new ElementCommands.ElementNameServices();
+		private readonly ElementNameServices m_Services = new ElementNameServices();
 		private RsWorkObject m_WorkObject;
 		private Matrix4 m_DefaultFrame = Matrix4.Identity;
 
