@@ -88,7 +88,6 @@ namespace Tests
 
         private static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected.Distance(actual) < 1e-9, actual.ToString());
 
-        // J13
         [Fact]
         public void TranslatePathMovesEachTargetOnceInWorldAndConvertsTheJointTarget()
         {
@@ -144,7 +143,6 @@ namespace Tests
 
         private double[] Rz(params string[] names) => names.Select(n => Math.Round(Local(n).EulerZYX.z * 180 / Math.PI, 9)).ToArray();
 
-        // J14
         [Fact]
         public void InterpolatePathSlerpsInnerOrientationsAndKeepsPositions()
         {
@@ -235,7 +233,6 @@ namespace Tests
             d.InstructionParameterGroups.Add(g);
         }
 
-        // J15
         [Fact]
         public void ActionTemplatesAreListedWithoutPrivateOnes()
         {

@@ -94,7 +94,7 @@ namespace Tests
             Assert.Equal(before[2], after[2], 6);
         }
 
-        // J12: the reachability window (built on Windows only) takes its layout from the plug-in.
+        // The reachability window (built on Windows only) takes its layout from the plug-in.
         [Fact]
         public void ReachabilityWindowFindsItsLayoutInThePlugin()
         {
