@@ -26,13 +26,7 @@ namespace ABB.Robotics.Math
             z = new Vector4(az, 0);
             t.w = 1;
         }
-    }
-}
 
-namespace ABB.Robotics.Math
-{
-    public partial struct Matrix4
-    {
         /// <summary>True when every element differs by at most 1e-6.</summary>
         public bool AlmostEquals(Matrix4 other)
         {
