@@ -11,13 +11,7 @@ namespace ABB.Robotics.RobotStudio.Stations
             await System.Threading.Tasks.Task.Yield();
             return SetJointValues(values, notify);
         }
-    }
-}
 
-namespace ABB.Robotics.RobotStudio.Stations
-{
-    public partial class Mechanism
-    {
         /// <summary>
         /// Joint values that put the tool's TCP at the target (its robtarget in its work object).
         /// flip asks for the other wrist solution: the same orientation from the Euler angles
@@ -38,13 +32,7 @@ namespace ABB.Robotics.RobotStudio.Stations
         }
 
         private static double Wrap(double a) => System.Math.Atan2(System.Math.Sin(a), System.Math.Cos(a));
-    }
-}
 
-namespace ABB.Robotics.RobotStudio.Stations
-{
-    public partial class Mechanism
-    {
         /// <summary>
         /// True when inverse kinematics finds joint values within the limits that put the tool's TCP
         /// at the robtarget (its frame in the work object's object frame; the world without one).
