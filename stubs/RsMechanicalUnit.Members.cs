@@ -50,6 +50,12 @@ namespace ABB.Robotics.RobotStudio.Stations
         public bool IsConveyor() =>
             Mechanism?.MechanismType == MechanismType.Conveyor
             || ApiServices.Conveyor.GetConnection(Parent as RsIrc5Controller, Name) != null;
+
+        /// <summary>The unit whose motion moves this unit's base frame, or null.</summary>
+        public RsMechanicalUnit BaseFrameMovedBy { get; set; }
+
+        public bool ActivationAllowed { get; set; } = true;
+        public bool DeactivationAllowed { get; set; } = true;
     }
 
     public partial class RsIrc5Controller
@@ -61,23 +67,5 @@ namespace ABB.Robotics.RobotStudio.Stations
             if (controller == null) return new RsMechanicalUnit[0];
             return controller.MechanicalUnits.Where(mu => mu.Mechanism != null && mu.Mechanism.Task == task).ToArray();
         }
-    }
-}
-
-namespace ABB.Robotics.RobotStudio.Stations
-{
-    public partial class RsMechanicalUnit
-    {
-        /// <summary>The unit whose motion moves this unit's base frame, or null.</summary>
-        public RsMechanicalUnit BaseFrameMovedBy { get; set; }
-    }
-}
-
-namespace ABB.Robotics.RobotStudio.Stations
-{
-    public partial class RsMechanicalUnit
-    {
-        public bool ActivationAllowed { get; set; } = true;
-        public bool DeactivationAllowed { get; set; } = true;
     }
 }
