@@ -8,13 +8,7 @@ namespace ABB.Robotics.RobotStudio.Stations
 
         public ExternalAxisValues GetExternalAxes(bool siUnits) => _externalAxes.Get(this, siUnits);
         public void SetExternalAxes(ExternalAxisValues values, bool siUnits) => _externalAxes.Set(this, values, siUnits);
-    }
-}
 
-namespace ABB.Robotics.RobotStudio.Stations
-{
-    public partial class RsRobTarget
-    {
         public ConfigurationStatus ConfigurationStatus { get; set; }
     }
 }
