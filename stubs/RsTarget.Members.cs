@@ -7,13 +7,7 @@ namespace ABB.Robotics.RobotStudio.Stations
     public partial class RsTarget
     {
         public AxisDirection ApproachVector { get; set; } = AxisDirection.PlusZ;
-    }
-}
 
-namespace ABB.Robotics.RobotStudio.Stations
-{
-    public partial class RsTarget
-    {
         public Transform ReferenceFrame { get; } = new Transform(() => Matrix4.Identity);
     }
 }
