@@ -17,13 +17,7 @@ namespace ABB.Robotics.RobotStudio.Stations
             get { return _frame; }
             set { _frame = value; RaiseChanged(this, ProjectObjectChangeType.Modify); }
         }
-    }
-}
 
-namespace ABB.Robotics.RobotStudio.Stations
-{
-    public partial class RsTask
-    {
         public List<RsInstructionDescription> InstructionDescriptions { get; } = new List<RsInstructionDescription>();
 
         /// <summary>
@@ -40,13 +34,7 @@ namespace ABB.Robotics.RobotStudio.Stations
         public RsDataDeclaration[] FindDataDeclarationsByType(Type type) => DataDeclarations.Where(type.IsInstanceOfType).ToArray();
 
         public RsTarget[] FindTargetsByRobTarget(RsRobTarget robTarget) => Targets.Where(t => t.RobTarget == robTarget).ToArray();
-    }
-}
 
-namespace ABB.Robotics.RobotStudio.Stations
-{
-    public partial class RsTask
-    {
         private const double NotUsed = 9E9;
         private RsToolData _activeTool;
 
