@@ -9,13 +9,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         {
             if (!IsDisposed) ValidateToolControlInternal();
         }
-    }
-}
 
-namespace ABB.Robotics.RobotStudio.Stations.Forms
-{
-    public partial class ToolControlBase
-    {
         public bool NeedsSelection { get; set; }
     }
 }
