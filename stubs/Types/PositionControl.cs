@@ -10,13 +10,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         public PositionControl() : base("Position", BuiltinQuantity.Length) { }
 
         public RefCoordSys RefCoordSys { get; set; }
-    }
-}
 
-namespace ABB.Robotics.RobotStudio.Stations.Forms
-{
-    public partial class PositionControl
-    {
         /// <summary>Raised after a picked point has been taken into Value.</summary>
         public event EventHandler Pick;
 
