@@ -22,13 +22,7 @@ namespace ABB.Robotics.RobotStudio
             if (_answers.Count > 0) return _answers.Dequeue();
             return MessageBox.Show(Form.ActiveForm, message, "Robot station", buttons, icon);
         }
-    }
-}
 
-namespace ABB.Robotics.RobotStudio
-{
-    public static partial class ShellTaskDialog
-    {
         private static readonly Queue<KeyValuePair<DialogResult, bool>> _warningAnswers = new Queue<KeyValuePair<DialogResult, bool>>();
 
         /// <summary>The warnings shown so far.</summary>
