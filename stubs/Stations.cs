@@ -187,6 +187,7 @@ namespace ABB.Robotics.RobotStudio.Stations
             set { _activeTool = value; ActiveToolChanged?.Invoke(this, new ProjectObjectPropertyChangedEventArgs()); }
         }
         public RsPathProcedure ActivePathProcedure { get; set; }
+        public RsProcessDefinition ActiveProcessDefinition { get; set; }
     }
 
     public enum RapidStorageType { Persistent, Variable, Constant }
@@ -276,17 +277,9 @@ namespace ABB.Robotics.RobotStudio.Stations
         public RsInstructionArgument GetCirPointArgument() => InstructionArguments["CirPoint"];
         public RsInstructionArgument GetViaPointArgument() => InstructionArguments["ViaPoint"];
     }
-}
 
-namespace ABB.Robotics.RobotStudio.Stations
-{
     public enum RsPointType { None, Target, InRangeTarget, OutOfRangeTarget, CartTarget, JointTarget, Linear, Cir1, Cir2 }
     public enum MotionType { Joint, Linear, Circular }
-
-    public partial class RsTask
-    {
-        public RsProcessDefinition ActiveProcessDefinition { get; set; }
-    }
 
     /// <summary>A process (such as plain motion) with its templates.</summary>
     public partial class RsProcessDefinition : ProjectObject
