@@ -15,6 +15,15 @@ namespace ABB.Robotics.RobotStudio.Environment
         public static void RaiseIdle() => Idle?.Invoke(null, EventArgs.Empty);
 
         public static VisualStyle VisualStyle { get; } = new VisualStyle();
+
+        /// <summary>The command whose execute handlers are running, else null.</summary>
+        public static CommandBarControl CurrentlyExecutingCommand { get; internal set; }
+
+        /// <summary>Raised after a command has been executed.</summary>
+        public static event ExecutedCommandEventHandler ExecutedCommand;
+
+        internal static void OnExecutedCommand(CommandBarControl control) =>
+            ExecutedCommand?.Invoke(control, new ExecutedCommandEventArgs(control));
     }
 
     /// <summary>The host's colour theme: here the system colours.</summary>
@@ -29,10 +38,7 @@ namespace ABB.Robotics.RobotStudio.Environment
             }
         }
     }
-}
 
-namespace ABB.Robotics.RobotStudio.Environment
-{
     public class ExecutedCommandEventArgs : EventArgs
     {
         public ExecutedCommandEventArgs(CommandBarControl control) { Control = control; }
@@ -40,16 +46,4 @@ namespace ABB.Robotics.RobotStudio.Environment
     }
 
     public delegate void ExecutedCommandEventHandler(object sender, ExecutedCommandEventArgs e);
-
-    public static partial class UIEnvironment
-    {
-        /// <summary>The command whose execute handlers are running, else null.</summary>
-        public static CommandBarControl CurrentlyExecutingCommand { get; internal set; }
-
-        /// <summary>Raised after a command has been executed.</summary>
-        public static event ExecutedCommandEventHandler ExecutedCommand;
-
-        internal static void OnExecutedCommand(CommandBarControl control) =>
-            ExecutedCommand?.Invoke(control, new ExecutedCommandEventArgs(control));
-    }
 }
