@@ -30,7 +30,6 @@ namespace Tests
         {
             Selection.SelectedObjects.Clear();
             _host = TestHost.Start();
-            _host.Show();
             _task = Station.ActiveStation.ActiveTask;
             _wobj = new RsWorkObject { Name = "wobj1" };
             _wobj.UserFrame.Matrix = new Matrix4(new Vector3(0.5, 0, 0), new Vector3());

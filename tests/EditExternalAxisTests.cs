@@ -27,7 +27,6 @@ namespace Tests
         {
             Selection.SelectedObjects.Clear();
             _host = TestHost.Start();
-            _host.Show();
             _controller = Station.ActiveStation.Irc5Controllers[0];
             _task = _controller.Tasks[0];
             // A linear track beside the robot: its joint is logical axis 7, eax_a.

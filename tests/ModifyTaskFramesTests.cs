@@ -25,7 +25,6 @@ namespace Tests
         {
             Selection.SelectedObjects.Clear();
             _host = TestHost.Start();
-            _host.Show();
             _station = Station.ActiveStation;
             _controller = _station.Irc5Controllers[0];
             _task = _controller.Tasks[0];

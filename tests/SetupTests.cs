@@ -23,7 +23,6 @@ namespace Tests
         {
             Selection.SelectedObjects.Clear();
             _host = TestHost.Start();
-            _host.Show();
             _station = Station.ActiveStation;
             _robot = _station.Irc5Controllers[0].Tasks[0].Mechanism;
         }

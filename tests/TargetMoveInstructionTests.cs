@@ -26,7 +26,6 @@ namespace Tests
             Options.SetValue("RobotStudio", "Rapid.NotificationDefaultDataUsage", true);
             Notifications.Suspend("InsertMoveInstructionTool", false);
             _host = TestHost.Start();
-            _host.Show();
             _task = Station.ActiveStation.ActiveTask;
             _wobj1 = new RsWorkObject { Name = "wobj1" };
             _wobj1.UserFrame.Matrix = new Matrix4(new Vector3(1, 0, 0), new Vector3(0, 0, 0));

@@ -27,7 +27,6 @@ namespace Tests
         {
             Selection.SelectedObjects.Clear();
             _host = TestHost.Start();
-            _host.Show();
             _task = Station.ActiveStation.ActiveTask;
         }
 
