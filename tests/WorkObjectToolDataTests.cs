@@ -128,7 +128,7 @@ namespace Tests
             Application.Idle -= answer;
         }
 
-        private static void Boxes(OrientationControl c, params double[] values)
+        private static void Enter(OrientationControl c, params double[] values)
         {
             NumericUpDown[] boxes = c.Controls[0].Controls.OfType<NumericUpDown>().ToArray();
             for (int i = 0; i < values.Length; i++) boxes[i].Value = (decimal)values[i];
@@ -152,9 +152,9 @@ namespace Tests
             target.UserInputEvent += () => revalidated++;
             GridItem row = Row(grid, "Object Frame", Rot);
 
-            DropDown(grid, row, c => Boxes(c, 10, 20, 30), "Cancel");
+            DropDown(grid, row, c => Enter(c, 10, 20, 30), "Cancel");
             Assert.Equal("0, 0, 0", Text(row));
-            DropDown(grid, row, c => Boxes(c, 10, 20, 30), "OK");
+            DropDown(grid, row, c => Enter(c, 10, 20, 30), "OK");
             Assert.Equal(1, revalidated);
             Assert.Equal(new Vector3(10, 20, 30) * (Math.PI / 180), target.ObjectFrameRotation.Orientation);
             Assert.True(row.PropertyDescriptor.ShouldSerializeValue(target));
@@ -167,7 +167,7 @@ namespace Tests
                 ((RadioButton)c.Parent.Controls["radioButtonQuat"]).Checked = true;
                 Application.DoEvents();
                 whole = c.Controls[0].Controls.OfType<NumericUpDown>().Count(Whole);
-                Boxes(c, Math.Sqrt(0.5), 0, 0, Math.Sqrt(0.5));
+                Enter(c, Math.Sqrt(0.5), 0, 0, Math.Sqrt(0.5));
             }, "OK");
             Assert.Equal(4, whole);
             Assert.Equal("0, 0, 90", Text(row));
