@@ -25,7 +25,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             _quantity = quantity;
             _panel.Controls.Add(_label);
             _panel.SetFlowBreak(_label, true);
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Boxes.Length; i++)
             {
                 Boxes[i] = new NumericUpDown { Width = 90, DecimalPlaces = 2, Minimum = -1000000, Maximum = 1000000 };
                 Boxes[i].ValueChanged += (s, e) => OnBoxChanged();
@@ -45,7 +45,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             get { return Boxes.Count(b => b.Parent == _panel); }
             set
             {
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < Boxes.Length; i++)
                 {
                     if (i >= value) _panel.Controls.Remove(Boxes[i]);
                     else if (Boxes[i].Parent != _panel) _panel.Controls.Add(Boxes[i]);
