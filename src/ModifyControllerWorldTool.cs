@@ -250,7 +250,7 @@ namespace ValleTia.ElementToolControls
         {
           // Combo index 0 is the all-tasks entry, so index n maps to Tasks[n - 1] (index 2 gives
           // Tasks[1]). The all-tasks entry passes a null task.
-          selectedTask = comboBoxTasks.SelectedIndex > 0 ? m_controller.Tasks[comboBoxTasks.SelectedIndex - 1] : (RsTask)null;
+          selectedTask = comboBoxTasks.SelectedIndex > 0 ? m_controller.Tasks[comboBoxTasks.SelectedIndex - 1] : null;
         }
         await TaskFrameServices.MoveTaskFrameAsync(m_controller, selectedTask, NewReferenceJogMatrix * NewTaskFrameMatrix);
         Logger.AddMessage(new LogMessage(ElementToolControl.TASK_FRAMES_UPDATED + " <" + sSystemName + ">", LogMessageSeverity.Information));
