@@ -367,17 +367,17 @@ namespace ValleTia.ElementToolControls
             else if (Selection.SelectedObjects.Count > 1)
             {
                 e.Enabled = false;
-                Type lastObjectType = ((object[])Selection.SelectedObjects.ToArray())[1].GetType();
-                if (lastObjectType == typeof(RsTarget)
-                    || lastObjectType == typeof(RsPathProcedure)
-                    || lastObjectType == typeof(RsMoveInstruction)
-                    || lastObjectType == typeof(RsJointTarget))
+                Type secondObjectType = ((object[])Selection.SelectedObjects.ToArray())[1].GetType();
+                if (secondObjectType == typeof(RsTarget)
+                    || secondObjectType == typeof(RsPathProcedure)
+                    || secondObjectType == typeof(RsMoveInstruction)
+                    || secondObjectType == typeof(RsJointTarget))
                 {
                     // Every selected object must have exactly the same runtime type; a subclass
                     // does not match.
                     foreach (object obj in Selection.SelectedObjects)
                     {
-                        if (obj.GetType() != lastObjectType)
+                        if (obj.GetType() != secondObjectType)
                             return;
                     }
                     e.Enabled = true;
