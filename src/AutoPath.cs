@@ -595,7 +595,7 @@ namespace ValleTia.ElementToolControls
                     this.numericChoordDev2.Enabled = false;
                     this.numericMaxRadius2.Enabled = true;
                     this.numericMinDist2.Enabled = true;
-                    this.numericMinDist2.LabelText = ElementToolControlResource.ConstanDistance;
+                    this.numericMinDist2.LabelText = ElementToolControlResource.ConstantDistance;
                     if (Math.Abs(this.numericMinDist2.Value - this._pathGenerator.ConstantDistance) > 1e-10)
                     {
                         this.numericMinDist2.Value = this._pathGenerator.ConstantDistance;

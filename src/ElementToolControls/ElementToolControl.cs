@@ -38,7 +38,7 @@ namespace ValleTia.ElementToolControls
     internal static partial class ElementToolControlResource
     {
         internal const string AutoPathEnsureCorrectMotionType = "Set the active motion type to linear or circular to create a path from a curve.";
-        internal const string ConstanDistance = "Constant distance";
+        internal const string ConstantDistance = "Constant distance";
         internal const string Edge = "Edge";
         internal const string FromCurve = "From curve";
         internal const string MinimumDistance = "Minimum distance";
