@@ -126,7 +126,8 @@ namespace ABB.Robotics.RobotStudio.Stations
         public Transform Transform { get; }
         /// <summary>The task that drives it.</summary>
         public RsTask Task { get; set; }
-        public bool MultiAxisRobot => false;
+        /// <summary>A robot with more than six joints (an arm plane beside its six axes).</summary>
+        public bool MultiAxisRobot => MechanismType == MechanismType.Robot && JointTypes.Length > 6;
 
         public double[] GetJointValues() => (double[])_jointValues.Clone();
 
